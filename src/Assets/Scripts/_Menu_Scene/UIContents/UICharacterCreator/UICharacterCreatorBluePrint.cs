@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class itemCellCharacterCreatorBluePrint : IReuseCellData
+{
+    public int m_Index;
+
+    public int Index
+    {
+        get
+        {
+            return m_Index;
+        }
+        set
+        {
+            m_Index = value;
+        }
+    }
+    public System.Action<UICharacterCreatorBluePrint> callbackSelect;
+    public System.Action<UICharacterCreatorBluePrint> callbackNeedReserarch;
+    public Table_RobotMaking TableRobotMaking { get; set; }
+    public bool firstSelect { get; set; }
+    public bool isSelect { get; set; }
+
+    public int GetGrade() { return 0; }
+    public int GetLevel() { return 0; }
+    public int GetUse() { return 0; }
+    public string GetName() { return string.Empty; }
+    public uint GetFavor() { return 0; }
+    public int GetHp() { return 0; }
+    public float GetAtt() { return 0; }
+    public float GetDef() { return 0; }
+    public float GetApply() { return 0; }
+    public float GetEvade() { return 0; }
+    public float GetCri() { return 0; }
+    public float GetActivePoint() { return 0; }
+    public ulong GetGetTime() { return 0; }
+    public int GetTargetType() { return 0; }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class UIEnemyInfoBar : MonoBehaviour
+{
+    [SerializeField]
+    UISlider _sliderHP;
+
+    Creature _enemy;
+
+    void Start()
+    {
+
+    }
+
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using TileMap;
+using WarGrid;
+
+public class BattleLoading : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

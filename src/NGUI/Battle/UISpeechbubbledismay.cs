@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UISpeechbubbledismay : UIAnimatorAni {
+	public override void DestroySelf()
+	{
+		MonoSingleton<ObjectPoolsUI>.Instance.Despawn(transform);
+	}
+}

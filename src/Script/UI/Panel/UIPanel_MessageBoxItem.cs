@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Panel_MessageBoxItem : MonoBehaviour
+{
+	void Start ()
+    {
+	}
+
+	void Update ()
+    {
+	}
+}

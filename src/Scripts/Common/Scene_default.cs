@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Scene_default : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+}

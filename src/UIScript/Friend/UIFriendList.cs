@@ -1,0 +1,21 @@
+using TQ;
+using UnityEngine;
+
+public class UIFriendList : UIFriendListBase
+{
+    public void OnBtnChat()
+    {
+        if (callbackfunc != null)
+        {
+            callbackfunc(2);
+        }
+    }
+
+    public void OnBtnDelete()
+    {
+        if (callbackfunc != null)
+        {
+            callbackfunc(3);
+        }
+    }
+}

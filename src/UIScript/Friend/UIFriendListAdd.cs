@@ -1,0 +1,11 @@
+using TQ;
+public class UIFriendListAdd : UIFriendListBase
+{
+    public void OnBtnAddRequest()
+    {
+        if (callbackfunc != null)
+        {
+            callbackfunc(2);
+        }
+    }
+}
