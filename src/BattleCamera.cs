@@ -1,6 +1,3 @@
-using AssemblyCSharp.Assets.Plugins.Messenger.Scripts;
-using AssemblyCSharp.Kakaosdks.enums;
-using BansheeGz.BGSpline.Components;
 using EventSystem;
 using EventSystem.Msg;
 using System.Collections;

@@ -1,13 +1,10 @@
-using DEFINE_INSTANTIATE_RESOURCE;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using NodeEditorFramework.Conversation;
 using NodeEditorFramework;
-using ConditionalExpressionsDemo;
 
 public class Scene_Tutorial : Scene_DialogNovel
 {

@@ -1,4 +1,3 @@
-using DEFINE_INSTANTIATE_RESOURCE;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using DEFINE_INSTANTIATE_RESOURCE;
 
 public class Scene_World : SceneBase {
 

@@ -1,4 +1,3 @@
-using Shared;
 using System;
 using UnityEngine;
 
@@ -319,7 +318,7 @@ public class UISquadSelect : MonoBehaviour
     public void OnBtnLock()
     {
         GameObject obj = NGUITools.AddChild(UIRoot.list[0].gameObject, PrefabLoader.GetPrefab("Panel_MessageBox"));
-        obj.GetComponent<Panel_MessageBox>().SetMessage(Localization.Get("225"), GlobalDefines.MessageType.YesNo, null, null);
+        obj.GetComponent<Panel_MessageBox>().SetMessage(Localization.Get("225"), GlobalDefines.MessageType.YESNO, null, null);
     }
 
     public LO_ClientNetwork.SquadInfo GetSquadInfo()
@@ -333,12 +332,12 @@ public class UISquadSelect : MonoBehaviour
         {
             if (this._goExplo.activeSelf)
             {
-                MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("279"), string.Empty, GlobalDefines.MessageType.YesNo, null, null);
+                MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("279"), string.Empty, GlobalDefines.MessageType.YESNO, null, null);
                 return;
             }
             if (this._goNeedRecovery.activeSelf)
             {
-                MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("281"), Localization.Get("303"), GlobalDefines.MessageType.YesOrNo, delegate
+                MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("281"), Localization.Get("303"), GlobalDefines.MessageType.YESNO, delegate
                 {
                     Panel_Workbench component = NGUITools.AddChild(UIRoot.list[0].gameObject, PrefabLoader.GetPrefab("Panel_Workbench")).GetComponent<Panel_Workbench>();
                     KeyListener.GetClass().AddPopupObj(component.gameObject);
@@ -348,7 +347,7 @@ public class UISquadSelect : MonoBehaviour
             }
             if (this._IsRecoveryIng)
             {
-                MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("280"), string.Empty, GlobalDefines.MessageType.YesNo, delegate
+                MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("280"), string.Empty, GlobalDefines.MessageType.YESNO, delegate
                 {
                     Panel_Workbench component = NGUITools.AddChild(UIRoot.list[0].gameObject, PrefabLoader.GetPrefab("Panel_Workbench")).GetComponent<Panel_Workbench>();
                     KeyListener.GetClass().AddPopupObj(component.gameObject);

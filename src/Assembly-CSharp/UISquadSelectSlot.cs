@@ -1,4 +1,3 @@
-using Shared;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -251,7 +250,7 @@ public class UISquadSelectSlot : MonoBehaviour
     public void OnBtnLock()
     {
         GameObject obj = NGUITools.AddChild(UIRoot.list[0].gameObject, PrefabLoader.GetPrefab("Panel_MessageBox"));
-        obj.GetComponent<Panel_MessageBox>().SetMessage(Localization.Get("225"), GlobalDefines.MessageType.YesNo, null, null);
+        obj.GetComponent<Panel_MessageBox>().SetMessage(Localization.Get("225"), GlobalDefines.MessageType.YESNO, null, null);
     }
 
     public LO_ClientNetwork.SquadInfo GetSquadInfo()

@@ -7,7 +7,6 @@ using System.Linq;
 using GlobalDefines;
 using EventSystem.Msg;
 using AssetBundles;
-using Common;
 
 
 
@@ -1714,7 +1713,7 @@ public class CreatureAnimator : MonoBehaviour
                 }
 
                 Table_Grid _grid = SingleTon<DataManager>.Instance.GetTableGrid(_skilllv.GridIndex);
-                List<TargetGridData> data = SingleTon<DataManager>.Instance.GetTargetGridData(_grid);
+                List<Common.TargetGridData> data = SingleTon<DataManager>.Instance.GetTargetGridData(_grid);
 
                 LineData centerlineData = null;
                 if (_AndroidCreature.CreatureType == eCreatureType.MONSTER)
@@ -1726,7 +1725,7 @@ public class CreatureAnimator : MonoBehaviour
                     centerlineData = MonoSingleton<StageMapData>.Instance.GetMonsterLineData(_AndroidCreature.CenterTargetGrid);
                 }
 
-                foreach (TargetGridData d in data)
+                foreach (Common.TargetGridData d in data)
                 {
                     if (_skill.TargetType == 4)
                     {

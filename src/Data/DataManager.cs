@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using Common;
-using BestHTTP;
 using Random = UnityEngine.Random;
 using Google;
 
 using LO_ClientNetwork;
-using ConditionalExpression;
-using MilitaryCustomized.Unified.Extensions;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
@@ -315,7 +311,7 @@ public partial class DataManager : SingleTon<DataManager> {
             _listCollectionHero.Add(createdPcInfo.Index);
             _listReddotCollectionHero.Add(collection);
 
-            AlramNotice[(int)ALARM_NOTICE.BASIC_COLLECTION_SQUAD] = true;
+            AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_PC_COLLECTION] = true;
 
             // 새로운 기체가 생겼으니
             CheckReddotSquadCollectionReward(GetTableTroopCategory(collection.Troop_Category));
@@ -390,14 +386,14 @@ public partial class DataManager : SingleTon<DataManager> {
                 // 코어링크해금 레벨 체크
                 if (1 == notiType) {
                     if(info.CurrentLevel >= level) {
-                        AlramNotice[(int)ALARM_NOTICE.PC_LEVEL_LOCK_CORELINK] = true;
+                        AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_CORELINKOPEN] = true;
                         pcInfo.RedDotCoreLink = true;
                     }
                 }
                 // 장비장착 최대치해금 레벨 체크
                 else {
                     if (info.CurrentLevel >= level) {
-                        AlramNotice[(int)ALARM_NOTICE.PC_LEVEL_LOCK_EQUIP_MAX] = true;
+                        AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_ITEMSLOTOPEN] = true;
                         pcInfo.RedDotEquipSlotOpen = true;
                     }
                 }
@@ -409,7 +405,7 @@ public partial class DataManager : SingleTon<DataManager> {
             int needEnchantCount = pcInfo.MaxEnchantCount; ;
             needEnchantCount -= pcEnchantInfoList.Sum(l => (int)l.EnchantAfterCount);
             if (needEnchantCount > 10) {
-                AlramNotice[(int)ALARM_NOTICE.PC_LEVEL_LOCK_CONTROLLED] = true;
+                AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_ENCHANT10OVER] = true;
                 pcInfo.RedDotEnchant10Over = true;
             }
         }
@@ -485,10 +481,10 @@ public partial class DataManager : SingleTon<DataManager> {
     private void HandlePakcetGmMessage(WebResponseState obj) {
         W2C_GM_MESSAGE res = obj as W2C_GM_MESSAGE;
         if (res.result.ErrorCode == 0) {
-            MonoSingleton<SceneBase>.Instance.ShowMessage("치트 완료 게임 재시작 하세요", string.Empty, GlobalDefines.MessageType.ONE_BTN, null, null);
+            MonoSingleton<SceneBase>.Instance.ShowMessage("치트 완료 게임 재시작 하세요", string.Empty, GlobalDefines.MessageType.OK, null, null);
         } else {
             string text = "치트 실패 : " + res.result.ErrorCode;
-            MonoSingleton<SceneBase>.Instance.ShowMessage(text, string.Empty, GlobalDefines.MessageType.ONE_BTN, null, null);
+            MonoSingleton<SceneBase>.Instance.ShowMessage(text, string.Empty, GlobalDefines.MessageType.OK, null, null);
         }
     }
 

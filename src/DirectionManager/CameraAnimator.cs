@@ -1,4 +1,3 @@
-using AssemblyCSharp.Kakaosdks.enums;
 using System;
 using UnityEngine;
 

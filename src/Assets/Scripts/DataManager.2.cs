@@ -44,7 +44,7 @@ public partial class DataManager : SingleTon<DataManager>
         }
         else
         {
-            return clientQuestInfo != null && clientQuestInfo.Status == (byte)QUEST_STATUS.PROC_COMPLETE;
+            return clientQuestInfo != null && clientQuestInfo.Status == (byte)QUEST_STATUS.COMPLETE;
         }
     }
 
@@ -244,7 +244,7 @@ public partial class DataManager : SingleTon<DataManager>
     public bool IsAlramWorld()
     {
         bool flag = true;
-        return AlramNotice[(int) ALRAM.ALRAM_MYPC_NEW] || AlramNotice[(int) ALRAM.ALRAM_HERO_GROUPLEADER] || AlramNotice[(int) ALRAM.ALRAM_HERO_NEW] == flag;
+        return AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_DAILYTRAINING] || AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_STORYDUNGEON] || AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_EVENTDUNGEON] == flag;
     }
 
 
@@ -263,25 +263,25 @@ public partial class DataManager : SingleTon<DataManager>
     public bool IsAlramWorkShot()
     {
         bool flag = true;
-        return AlramNotice[(int) ALRAM.ALRAM_MYPC_NEWWEAPON] || AlramNotice[(int) ALRAM.ALRAM_MYPC_NEWARMOR] == flag;
+        return AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_CREATEPCCOMPELTE] || AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_CREATE_ITEM_COMPELTE] == flag;
     }
 
     public bool IsAlramBase()
     {
         bool flag = true;
-        return AlramNotice[(int) ALRAM.ALRAM_FACILITY_BUILD] || AlramNotice[(int) ALRAM.ALRAM_FACILITY_FREEFERATE] == flag;
+        return AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_RESEARCH_COMPELTE] || AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_RESEARCH_POSSIBLE] == flag;
     }
 
     public bool IsAlramFriend()
     {
         bool flag = true;
-        return AlramNotice[(int) ALRAM.ALRAM_FUNC_FRIEND_REQUEST] == flag;
+        return AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_NEW_FRIEND] == flag;
     }
 
     public bool IsAlramMail()
     {
         bool flag = true;
-        return AlramNotice[(int) ALRAM.ALRAM_MAIL_GET] ||  AlramNotice[(int) ALRAM.ALRAM_MAIL_SYSTEM] == flag;
+        return AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_NEW_NORMAL_MAIL] ||  AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_NEW_SYSTEM_MAIL] == flag;
     }
 
     public bool IsAlramQuest()
@@ -293,12 +293,12 @@ public partial class DataManager : SingleTon<DataManager>
     public bool IsAlramShop()
     {
         bool flag = true;
-        return AlramNotice[(int) ALRAM.ALRAM_SHOP_PRODUCT] == flag;
+        return AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_NEW_SHOPITEM] == flag;
     }
 
     public bool IsAlramCollectionBook()
     {
-        return _listReddotCollectionHero.Count > 0 || AlramNotice[(int) ALRAM.ALRAM_COLLECTIONBOOK_REWARD];
+        return _listReddotCollectionHero.Count > 0 || AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_SQUAD_COLLECTION_REWARD];
     }
 
     public bool IsAlramRecovery()
@@ -334,16 +334,16 @@ public partial class DataManager : SingleTon<DataManager>
     private void HandlePakcetMailInfo(WebResponseState obj)
     {
         LO_ClientNetwork.W2C_MAIL_INFO packet = obj as LO_ClientNetwork.W2C_MAIL_INFO;
-        if (packet.result.ErrorCode == (ushort)ERROR_CODE.ERR_NONE)
+        if (packet.result.ErrorCode == (ushort)ERROR_CODE.SUCCESS)
         {
             if (packet.result.SystemMailCount > GameOption.SystemMailCount)
             {
-                AlramNotice[(int) ALRAM.ALRAM_MAIL_SYSTEM] = true;
+                AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_NEW_SYSTEM_MAIL] = true;
             }
 
             if (packet.result.NormalMailCount > GameOption.NormalMailCount)
             {
-                AlramNotice[(int) ALRAM.ALRAM_MAIL_GET] = true;
+                AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_NEW_NORMAL_MAIL] = true;
             }
 
             GameOption.SystemMailCount = (int)packet.result.SystemMailCount;
@@ -403,7 +403,7 @@ public partial class DataManager : SingleTon<DataManager>
                     return;
                 }
             }
-            AlramNotice[(int) ALRAM.ALRAM_COLLECTIONBOOK_REWARD] = true;
+            AlramNotice[(int) GlobalDefines.REDDOT.REDDOT_SQUAD_COLLECTION_REWARD] = true;
             if (!_listReddotCollectionReward.Contains(troop))
             {
                 _listReddotCollectionReward.Add(troop);

@@ -73,7 +73,7 @@ public partial class DataManager : SingleTon<DataManager>
                     {
                         foreach (var pcEquipslot in pcInfo.PCEquipSlotList)
                         {
-                            if (pcEquipslot.EquippedItemInfo.ItemType == (int) eItemType.Core)
+                            if (pcEquipslot.EquippedItemInfo.ItemType == (int) ITEM_TYPE.PCITEM)
                             {
                                 // 추가시킬 코어장비 착용좌표
                                 var corePcInfo = new CorePcInfo();
@@ -110,7 +110,7 @@ public partial class DataManager : SingleTon<DataManager>
         var wResult = arg1 as W2C_LOGIN;
 
         var result = wResult.result;
-        if (result.ErrorCode == (int) ErrorCode.ER_SUCCESS)
+        if (result.ErrorCode == (int) ERROR_CODE.SUCCESS)
         {
             _userInfo = result.Result;
             AccessToken = _userInfo.AccessToken;
@@ -517,7 +517,7 @@ public partial class DataManager : SingleTon<DataManager>
     {
         foreach (var pcRestore in _dicPcResotreSlotInfo)
         {
-            if (pcRestore.Value.SlotState == (byte) eSlotState.Unlock && pcRestore.Value.PCID == 0)
+            if (pcRestore.Value.SlotState == (byte) RESTORE_STATE.UNLOCK && pcRestore.Value.PCID == 0)
             {
                 return pcRestore.Value;
             }
@@ -530,7 +530,7 @@ public partial class DataManager : SingleTon<DataManager>
     {
         foreach (var pcRestore in _dicPcResotreSlotInfo)
         {
-            if (pcRestore.Value.SlotState == (byte) eSlotState.Unlock && pcRestore.Value.PCID == pcid)
+            if (pcRestore.Value.SlotState == (byte) RESTORE_STATE.UNLOCK && pcRestore.Value.PCID == pcid)
             {
                 return pcRestore.Value;
             }

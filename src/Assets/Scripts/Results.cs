@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using LO_ClientNetwork;
-using LO_DefineManager;
 
 public class Panel_DailyBattleResult : Panel_Base
 {

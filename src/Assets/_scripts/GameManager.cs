@@ -134,9 +134,9 @@ public class GameManager : SingleTon<GameManager>
 
         InvertSort = 1;
 
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_STAGE_RESOURCE_LOADING_STATE, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetLoadingStage);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_STAGE_RESOURCE_LOADING_STATE, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetLoadingStage);
 
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_ENTER_STAGE, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetEnterStageSuccess);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_ENTER_STAGE_SUCCESS, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetEnterStageSuccess);
 
         _TutorialMap.Enqueue("Ch01Stage01");
         _TutorialMap.Enqueue("Ch01Stage02");
@@ -150,19 +150,19 @@ public class GameManager : SingleTon<GameManager>
 
         EventManager.StartListening(this, (UInt32)LO_ClientNetwork.W2C.W2C_ACCOUNT_LINK, (System.Action<LO_ClientNetwork.WebResponseState>)PacketHandlerAccountLink);
 
-        EventManager.ChatStartListening(this, (UInt32)LO_ClientNetwork.C2CH.C2CH_LOGIN, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetCh2cLogin);
-        EventManager.ChatStartListening(this, (UInt32)LO_ClientNetwork.C2CH.C2CH_FRIEND_CREATE_ROOM, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetFriendCreateRoomNtf);
-        EventManager.ChatStartListening(this, (UInt32)LO_ClientNetwork.C2CH.C2CH_FRIEND_ROOM_ENTER, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetFriendRoomEnterNtf);
+        EventManager.ChatStartListening(this, (UInt32)LO_ClientNetwork.CH2C.CH2C_LOGIN, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetCh2cLogin);
+        EventManager.ChatStartListening(this, (UInt32)LO_ClientNetwork.CH2C.CH2C_FRIEND_CREATE_ROOM_NTF, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetFriendCreateRoomNtf);
+        EventManager.ChatStartListening(this, (UInt32)LO_ClientNetwork.CH2C.CH2C_FRIEND_ROOM_ENTER_NTF, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetFriendRoomEnterNtf);
 
 
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_PACKET_VERSION, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetVersionSuccess);
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_PACKET_VERSION_FAIL, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetVersionFail);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_PACKET_VERSION_SUCCESS, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetVersionSuccess);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_PACKET_VERSION_FAIL, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetVersionFail);
        
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_BATTLE_LOGIN_FAIL, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetLoginFail);
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_ENTER_STAGE_FAIL, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetStageFail);
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_LOAD_STAGE_RESOURCE, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetStageResource);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_BATTLE_LOGIN_FAIL, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetLoginFail);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_ENTER_STAGE_FAIL, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetStageFail);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_LOAD_STAGE_RESOURCE, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlePakcetStageResource);
 
-        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.C2S.C2S_PING_PONG, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlerPacketPingPong);
+        EventManager.BattleStartListening(this, (UInt32)LO_ClientNetwork.S2C.S2C_PING_PONG, (System.Action<LO_ClientNetwork.IPacketHandler>)HandlerPacketPingPong);
 
         BattleSquadIndex = new List<int>();
     }
@@ -199,7 +199,7 @@ public class GameManager : SingleTon<GameManager>
             PlayerPrefs.SetInt(GlobalDefines.OPTION_TYPE.OPTION_AUTH_TYPE_LAST.ToString(), (int)DataManager.Instance.mAuthType);
 
             PlayerPrefs.SetString(GlobalDefines.OPTION_TYPE.OPTION_AUTH_GOOGLE.ToString(), DataManager.Instance.auth_id);
-             SceneBase.Instance.ShowMessage(Localization.Get("628"),string.Empty, GlobalDefines.MessageType.Ok);
+             SceneBase.Instance.ShowMessage(Localization.Get("628"),string.Empty, GlobalDefines.MessageType.OK);
              EventSystem.Handler.Broadcast( new EventSystem.Msg.GoogleBindSuccess() );
         }
         else if (packet.result.ErrorCode == 18)
@@ -207,7 +207,7 @@ public class GameManager : SingleTon<GameManager>
              SceneBase.Instance.ShowMessage(
                 Localization.Get("627"), 
                 string.Empty, 
-                GlobalDefines.MessageType.Ok, 
+                GlobalDefines.MessageType.OK, 
                 delegate{
                     // 계정 연동 이미 해당계정이 다른 계정에 연동되어 있습니다.
                     DataManager.Instance.mAuthType = GlobalDefines.AUTH_TYPE.DEVICE;
@@ -342,7 +342,7 @@ public class GameManager : SingleTon<GameManager>
                 msg = Localization.Get("829");
                 break;
         }
-        SceneBase.Instance.ShowMessage(msg, string.Empty, GlobalDefines.MessageType.Ok);
+        SceneBase.Instance.ShowMessage(msg, string.Empty, GlobalDefines.MessageType.OK);
     }
 
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using AssemblyCSharp;
 
 public class ProjectileManager : MonoBehaviour, EventSystem.Listener
 {

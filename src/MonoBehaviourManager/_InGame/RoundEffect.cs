@@ -1,4 +1,3 @@
-using BansheeGz.BGSpline.Components;
 using EventSystem.Msg;
 using UnityEngine;
 

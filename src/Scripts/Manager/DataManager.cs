@@ -139,7 +139,7 @@ public partial class DataManager : SingleTon<DataManager>
 
     public List<Table_MapStage> GetTableChapterAllStage(Table_MapChapter mapChapter)
     {
-        return _TableManager._Table_MapStage.Where(t => ((t.Value.GameModeType == (int)SingleTon<GameManager>.Instance.GameMode) || ((int)SingleTon<GameManager>.Instance.GameMode == (int)GAME_MODE.NORMAL && t.Value.GameModeType == (int)GAME_MODE.HARD)) && string.Equals(t.Value.ChapterIndex, mapChapter.Key) == true).Select(t => t.Value).ToList();
+        return _TableManager._Table_MapStage.Where(t => ((t.Value.GameModeType == (int)SingleTon<GameManager>.Instance.GameMode) || ((int)SingleTon<GameManager>.Instance.GameMode == (int)GAME_MODE.STORY && t.Value.GameModeType == (int)GAME_MODE.HARD)) && string.Equals(t.Value.ChapterIndex, mapChapter.Key) == true).Select(t => t.Value).ToList();
     }
 
     public Table_MapStage GetTableChapterOpenNeedStage(string clickStageIndex)

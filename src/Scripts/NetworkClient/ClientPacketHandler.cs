@@ -1,4 +1,3 @@
-using LuaNetwork;
 using GlobalDefines;
 
 namespace LO_ClientNetwork

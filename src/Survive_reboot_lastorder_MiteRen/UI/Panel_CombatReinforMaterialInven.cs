@@ -1,5 +1,4 @@
 using LO_ClientNetwork;
-using Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -567,9 +566,9 @@ public class Panel_CombatReinforMaterialInven : Panel_Base
 		{
 			var upInfo						= SingleTon<DataManager>.Instance.GetTablePCEnchantStatUpValue (((int)_attrType).ToString ());
 			decimal type					= (decimal)upInfo.StatUpValue;
-			if (_attrType == LO_ClientNetwork.ACTOR_ATTR_TYPE.APPLY ||
-				_attrType == LO_ClientNetwork.ACTOR_ATTR_TYPE.CRI ||
-				_attrType == LO_ClientNetwork.ACTOR_ATTR_TYPE.EVADE)
+			if (_attrType == ACTOR_ATTR_TYPE.APPLY ||
+				_attrType == ACTOR_ATTR_TYPE.CRI ||
+				_attrType == ACTOR_ATTR_TYPE.EVADE)
 			{
 				type = (decimal)Common.Get3float ((float)type);
 			}

@@ -35,7 +35,7 @@ public class Panel_EquipCreateResult : Panel_Base
 			return;
 		}
 
-		LO_ClientNetwork.ITEM_TYPE itemType			= (LO_ClientNetwork.ITEM_TYPE)table.ItemType;
+		ITEM_TYPE itemType			= (ITEM_TYPE)table.ItemType;
 
 		_sprItemIcon.spriteName						= table.ImgName;
 		_sprGrade.spriteName						= Common.GetItemGradeSpriteNameCommon ((ITEM_TYPE)table.ItemType, table.ItemGrade);

@@ -1,4 +1,3 @@
-using TQ;
 using UnityEngine;
 
 public class UIDailyTrainingTab : MonoBehaviour

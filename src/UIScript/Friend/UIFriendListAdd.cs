@@ -1,4 +1,3 @@
-using TQ;
 public class UIFriendListAdd : UIFriendListBase
 {
     public void OnBtnAddRequest()

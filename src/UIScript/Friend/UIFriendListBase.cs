@@ -1,5 +1,4 @@
 using UnityEngine;
-using TQ;
 using System;
 public class UIFriendListBase : UIReuseScrollViewCell
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TQ;
 
 public class UIMyChat : MonoBehaviour {
 

@@ -1,4 +1,3 @@
-using TQ;
 using UnityEngine;
 
 public class UIMailReward : MonoBehaviour
@@ -51,7 +50,7 @@ public class UIMailReward : MonoBehaviour
 
     public void SetItem(LO_ClientNetwork.ItemInfo item, int amount)
     {
-        if (item.ItemType == (int)ItemType.CONSUMABLE)
+        if (item.ItemType == (int)ITEM_TYPE.CONSUMABLE)
         {
             Table_ItemConsumable table = DataManager.Instance.GetTableItemConsumable(item.ItemKeyString);
             if (table != null)
@@ -62,7 +61,7 @@ public class UIMailReward : MonoBehaviour
                 _lblItemAmount.text = "X " + amount.ToString();
             }
         }
-        else if (item.ItemType == (int)ItemType.MATERIAL)
+        else if (item.ItemType == (int)ITEM_TYPE.MATERIAL)
         {
             Table_ItemMaterial table = DataManager.Instance.GetTableItemMatrial(item.ItemKeyString);
             if (table != null)

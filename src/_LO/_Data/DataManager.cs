@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using LitJson;
-using JsonFx.Json;
 
 public partial class DataManager : SingleTon<DataManager>
 {

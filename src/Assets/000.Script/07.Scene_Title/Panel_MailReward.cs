@@ -112,7 +112,7 @@ public class Panel_MailReward : Panel_Base
 			{
 				LO_ClientNetwork.UpdateItemInfo updateItemInfo = giveReward.ItemRewardList[i];
 				ClientItemInfo item = SingleTon<DataManager>.Instance.GetItem(updateItemInfo.Info.ItemSN);
-				if (item != null && item.ItemType != ITEM_TYPE.EQUIP_WEAPON && item.ItemType != ITEM_TYPE.EQUIP_COSTUME && item.ItemType != ITEM_TYPE.EQUIP_ACCESSORY)
+				if (item != null && item.ItemType != (byte)ITEM_TYPE.CHIP && item.ItemType != (byte)ITEM_TYPE.SPCHIP && item.ItemType != (byte)ITEM_TYPE.SUBEQ)
 				{
 					UIMailReward itemReward = NGUITools.AddChild(_tableEtc.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct("UIMailReward")).GetComponent<UIMailReward>();
 					itemReward.SetItem(item, item.StackCount - item.BeforeStatckCount);
@@ -133,7 +133,7 @@ public class Panel_MailReward : Panel_Base
 			{
 				LO_ClientNetwork.UpdateItemInfo updateItemInfo = giveReward.ItemRewardList[i];
 				ClientItemInfo item = SingleTon<DataManager>.Instance.GetItem(updateItemInfo.Info.ItemSN);
-				if (item != null && (item.ItemType == ITEM_TYPE.EQUIP_WEAPON || item.ItemType == ITEM_TYPE.EQUIP_COSTUME || item.ItemType == ITEM_TYPE.EQUIP_ACCESSORY))
+				if (item != null && (item.ItemType == (byte)ITEM_TYPE.CHIP || item.ItemType == (byte)ITEM_TYPE.SPCHIP || item.ItemType == (byte)ITEM_TYPE.SUBEQ))
 				{
 					UIMailReward equipReward = NGUITools.AddChild(_table.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct("UIMailReward")).GetComponent<UIMailReward>();
 					equipReward.SetEquip(item, item.StackCount - item.BeforeStatckCount);

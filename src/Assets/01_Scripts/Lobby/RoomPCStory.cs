@@ -10,7 +10,7 @@ public class RoomPCStory : PickableObject
         //동화 스토리 활성화 후 터치액션
         if (SingleTon<DataManager>.Instance.GetPcStoryDic().Count == 0)
         {
-            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("755"), string.Empty, GlobalDefines.MessageType.MT_OK, null, null);
+            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("755"), string.Empty, GlobalDefines.MessageType.OK, null, null);
         }
     }
 }

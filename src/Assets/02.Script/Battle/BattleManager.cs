@@ -1,4 +1,3 @@
-using Chronos;
 using GlobalDefines;
 using LO_ClientNetwork;
 using System;
@@ -8,12 +7,9 @@ using System.Linq;
 using UnityEngine;
 
 using AssetBundles;
-using common;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
-using Timeline;
 using UnityEngine.SceneManagement;
-using TEstBattleDefines;
 using UnityEngine.Rendering;
 
 public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
@@ -1591,14 +1587,14 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
 
     public void DamageCalcAttackHit(EventSystem.Msg.AttackHited msgAttackHit)
     {
-        eCreatureSpecialPositionType wrod = (eCreatureSpecialPositionType)UnityEngine.Random.Range((byte)eCreatureSpecialPositionType._hit_1, (byte)eCreatureSpecialPositionType._head+1);
+        eCreatureSpecialPositionType wrod = (eCreatureSpecialPositionType)UnityEngine.Random.Range((byte)eCreatureSpecialPositionType._hit_1, (byte)eCreatureSpecialPositionType._hit_3+1);
         if (!msgAttackHit.pTarget.DoDamage(0, wrod))
         {
             msgAttackHit.miss = true;
         }
         else
         {
-            if(msgAttackHit.hitPos != eCreatureSpecialPositionType._Point1)
+            if(msgAttackHit.hitPos != eCreatureSpecialPositionType._None)
             {
                 wrod = msgAttackHit.hitPos;
 

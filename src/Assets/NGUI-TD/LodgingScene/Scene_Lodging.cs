@@ -119,7 +119,7 @@ public class Scene_Lodging : SceneBase
 
 		GameSoundManager.Instance.PlayMusicExist(GameSoundManager.GameMusic.bgm_lobby);
 
-		SingleTon<DataManager>.Instance.AlramNotice[(int)DataManager.eMainMenuType.LodgingEvent] = false;
+		SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_GIFT] = false;
     }
 
 	public override void OnDestroy()

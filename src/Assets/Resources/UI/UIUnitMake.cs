@@ -230,9 +230,9 @@ public class UIUnitMake : MonoBehaviour
             }
             else
             {
-                if (_unitInfo != null && _unitInfo.Status == (int)E_BUILD_TUBE_STATE.START)
+                if (_unitInfo != null && _unitInfo.Status == (int)GlobalDefines.eMakingStatus.ING_MAKING)
                 {
-                    _unitInfo.Status = (int)E_BUILD_TUBE_STATE.END;
+                    _unitInfo.Status = (int)GlobalDefines.eMakingStatus.FINISH_MAKING;
                     SingleTon<TutorialManager>.Instance.SetSkip(true);
                     SingleTon<TutorialManager>.Instance.GuideUiOff();
                 }

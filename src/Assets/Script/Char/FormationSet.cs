@@ -1,4 +1,3 @@
-using Common_Enum;
 using GlobalDefines;
 using UnityEngine;
 using System.Collections;

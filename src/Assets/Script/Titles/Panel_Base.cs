@@ -318,7 +318,7 @@ public class Panel_Base : MonoBehaviour
     {
         GameObject goMsgBox = NGUITools.AddChild(this.gameObject, PrefabLoader.GetPrefab("Panel_MessageBox"));
         Panel_MessageBox _msgboxComponet = goMsgBox.GetComponent<Panel_MessageBox>();
-        _msgboxComponet.SetMessage(message, title, yes, item, itemCount, eventYESOKCallback, GlobalDefines.MessageType.YESNO_WARNING, eventNOCancelCallback);
+        _msgboxComponet.SetMessage(message, title, yes, item, itemCount, eventYESOKCallback, GlobalDefines.MessageType.WARNINGYESNO, eventNOCancelCallback);
         return goMsgBox;
     }
 

@@ -287,7 +287,7 @@ public class Panel_StageBattle : Panel_Base, EventSystem.Listener {
         }
         else
         {
-            if (SingleTon<GameManager>.Instance.MapStage.GameModeType == (byte)GlobalDefines.eGameMode.DAILY)
+            if (SingleTon<GameManager>.Instance.MapStage.GameModeType == (byte)GAME_MODE.DAILY)
             {//데일리 스테이지
                 Panel_DailyBattleResult _DailyBattleResult = NGUITools.AddChild(UIRoot.list[0].gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_DailyBattleResult")).GetComponent<Panel_DailyBattleResult>();
                 _DailyBattleResult.SetDailyBattleResult(MonoSingleton<BattleManager>.Instance.GetDailyAchievementRate(), packet.TotalExp + " Exp", packet);
@@ -327,7 +327,7 @@ public class Panel_StageBattle : Panel_Base, EventSystem.Listener {
     {
         yield return _coWaveClear;
 
-        if (SingleTon<GameManager>.Instance.MapStage.GameModeType == (byte)GlobalDefines.eGameMode.DAILY)
+        if (SingleTon<GameManager>.Instance.MapStage.GameModeType == (byte)GAME_MODE.DAILY)
         {
             Panel_DailyBattleResult _DailyBattleResult = NGUITools.AddChild(UIRoot.list[0].gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_DailyBattleResult")).GetComponent<Panel_DailyBattleResult>();
             _DailyBattleResult.SetDailyBattleResult(MonoSingleton<BattleManager>.Instance.GetDailyAchievementRate(), res.TotalExp + " Exp", res);

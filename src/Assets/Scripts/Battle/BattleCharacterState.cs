@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using EventSystem;
+using Msg = EventSystem.Msg;
 
 public class CreatureState_ChargeIdle : FSMState<GlobalDefines.eFSM_Creature_State>
 {

@@ -1,4 +1,3 @@
-using Common;
 using EventSystem;
 using LO_ClientNetwork;
 using System;

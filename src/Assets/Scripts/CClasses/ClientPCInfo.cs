@@ -166,7 +166,7 @@ public class ClientPcInfo : PCInfo
         for (int i = 0; i < PCEquipSlotList.Count; i++)
         {
             //코어조각이 아닐때
-            if (PCEquipSlotList[i].EquippedItemInfo.ItemType != (int)ITEM_TYPE.CHARCE)
+            if (PCEquipSlotList[i].EquippedItemInfo.ItemType != (int)ITEM_TYPE.PCITEM)
             {
                 Table_ItemEquip itemEquipTable = SingleTon<DataManager>.Instance.GetTableItemEquip(PCEquipSlotList[i].EquippedItemInfo.ItemKeyString);
                 EquippedItemMok item = new EquippedItemMok(itemEquipTable, PCEquipSlotList[i].EquippedItemInfo.EnchantLevel);

@@ -65,7 +65,7 @@ public partial class DataManager : SingleTon<DataManager>
                         if (oldShopList.Find(p => p.Key.Equals(_data.Key) == true) == null)
                         {
                             _listNewShopData.Add(_data);
-                            AlramNotice[(int)GlobalDefines.eAlrmaType.Shop] = true;
+                            AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_SHOPITEM] = true;
                         }
                     }
                 }
@@ -101,7 +101,7 @@ public partial class DataManager : SingleTon<DataManager>
                         if (oldShopList.Find(p => p.Key.Equals(_data.Key) == true) == null)
                         {
                             _listNewShopData.Add(_data);
-                            AlramNotice[(int)GlobalDefines.eAlrmaType.Shop] = true;
+                            AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_SHOPITEM] = true;
                         }
                     }
                 }
@@ -550,9 +550,9 @@ public partial class DataManager : SingleTon<DataManager>
             
 
             if (info.ResearchKeyString.Equals("Research_AI_Simulator_Lv1"))
-                AlramNotice[(int)GlobalDefines.eAlrmaType.AISimulator] = true;
+                AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_DAILYTRAINING] = true;
 
-            AlramNotice[(int)GlobalDefines.eAlrmaType.FinishResearch] = true;
+            AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_RESEARCH_COMPELTE] = true;
 
             Table_Research complete = GetTableResearch(info.ResearchKeyString);
             CheckResearchAlram(complete);
@@ -567,7 +567,7 @@ public partial class DataManager : SingleTon<DataManager>
         {
             if (IsResearchUnLock(list[ix].Unlock_Condition))
             {
-                AlramNotice[(int)GlobalDefines.eAlrmaType.NewResearch] = true;
+                AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_RESEARCH_NEW] = true;
             }
             for(int iReqi = 0;iReqi < list[ix].Research_ReqQuest.Length; ++iReqi)
             {
@@ -577,7 +577,7 @@ public partial class DataManager : SingleTon<DataManager>
                         SingleTon<DataManager>.Instance.GetTableQuest(list[ix].Research_ReqQuest[iReqi]);
                     if (IsQuestCompleteResearch(tableQuest))
                     {
-                        AlramNotice[(int)GlobalDefines.eAlrmaType.CompleteResearch] = true;
+                        AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_RESEARCH_POSSIBLE] = true;
                     }
                 }
             }
@@ -605,9 +605,9 @@ public partial class DataManager : SingleTon<DataManager>
                     info.ResultType = r.ResultType;
 
                     if (info.ResearchKeyString.Equals("Research_AI_Simulator_Lv1"))
-                        AlramNotice[(int)GlobalDefines.eAlrmaType.AISimulator] = true;
+                        AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_DAILYTRAINING] = true;
 
-                    AlramNotice[(int)GlobalDefines.eAlrmaType.FinishResearch] = true;
+                    AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_RESEARCH_COMPELTE] = true;
 
                     Table_Research complete = GetTableResearch(info.ResearchKeyString);
                     CheckResearchAlram(complete);

@@ -368,7 +368,7 @@ public partial class DataManager : SingleTon<DataManager> {
 	void HandlerPakcetFastPcRestore(IPacketHandler obj)
 	{
 		S2C_FAST_PCRESTORE res = obj as S2C_FAST_PCRESTORE;
-		if (res.nErrCode == ((int)ERROR_CODE_ETC.SUCCESS))
+		if (res.nErrCode == ((int)ERROR_CODE.SUCCESS))
 		{
 			Metal = res.Metal;
 			Nutrient = res.Nutrient;
@@ -418,7 +418,7 @@ public partial class DataManager : SingleTon<DataManager> {
 		{
 			if (_dicPcResotreSlotInfo.ContainsKey(res.result.SlotNo))
 			{
-				_dicPcResotreSlotInfo[res.result.SlotNo].SlotState = (int)RESTORE_SLOT_STATE_TYPE.OPENED;	//1
+				_dicPcResotreSlotInfo[res.result.SlotNo].SlotState = (int)RESTORE_STATE.UNLOCK;	//1
 			}
 		}
 	}
@@ -449,7 +449,7 @@ public partial class DataManager : SingleTon<DataManager> {
 	void HandlePakcetUnitRestoreAdd(WebResponseState obj)
 	{
 		W2C_PCRESTORE_ADD res = obj as W2C_PCRESTORE_ADD;
-		if (res.result.ErrorCode == ((int)ERROR_CODE_ETC.SUCCESS))
+		if (res.result.ErrorCode == ((int)ERROR_CODE.SUCCESS))
 		{
 			if (_dicPcResotreSlotInfo.ContainsKey(res.result.RegInfo.SlotNo))
 			{
@@ -541,7 +541,7 @@ public partial class DataManager : SingleTon<DataManager> {
 	void HandlePakcetUnitEnchant(WebResponseState obj)
 	{
 		W2C_PCENCHANT res = obj as W2C_PCENCHANT;
-		if (res.result.ErrorCode == ((int)ERROR_CODE_ETC.SUCCESS))
+		if (res.result.ErrorCode == ((int)ERROR_CODE.SUCCESS))
 		{
 			var pc = this.GetMyPCClient(res.result.Info.PCId);
 			
@@ -560,7 +560,7 @@ public partial class DataManager : SingleTon<DataManager> {
 	void HandlePakcetEnchant(WebResponseState obj)
 	{
 		W2C_ENCHANT res = obj as W2C_ENCHANT;
-		if (res.result.ErrorCode == ((int)ERROR_CODE_ETC.SUCCESS))
+		if (res.result.ErrorCode == ((int)ERROR_CODE.SUCCESS))
 		{
 			var item = SingleTon<DataManager>.Instance.GetItem(res.result.ItemSN);
 			if (item != null && item.EquippedPCID != 0)

@@ -1,4 +1,4 @@
-using WebAPI;
+using LO_ClientNetwork;
 using System;
 using UnityEngine;
 using System.Collections;
@@ -722,7 +722,7 @@ public class Panel_ResearchLab : Panel_Base, EventSystem.Listener
                 Table_Quest findQuest = DataManager.Instance.GetTableQuest(quest);
                 ClientQuestInfo myQuestInfo = DataManager.Instance.GetQuest(findQuest.Key);
                 //완료
-                if (myQuestInfo == null || myQuestInfo.Status != (int)eQUEST_STATUS.Complete)
+                if (myQuestInfo == null || myQuestInfo.Status != (int)QUEST_STATUS.COMPLETE)
                 {
                     complete = false;
                     break;
@@ -1001,7 +1001,7 @@ public class Panel_ResearchLab : Panel_Base, EventSystem.Listener
         LO_ClientNetwork.W2C_RESEARCH_BEGIN result = obj as LO_ClientNetwork.W2C_RESEARCH_BEGIN;
         ShowWaitMessage(false,false);
 
-        if (result.result.ErrorCode == FullResponse.FullResponseErrorCode.NONE_ERROR)
+        if (result.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
         {           
             _researchIng = result.result.NewInfo;
             _goIng.SetActive(true);
@@ -1015,7 +1015,7 @@ public class Panel_ResearchLab : Panel_Base, EventSystem.Listener
         LO_ClientNetwork.W2C_RESEARCH_USEITEM result = obj as LO_ClientNetwork.W2C_RESEARCH_USEITEM;
         ShowWaitMessage(false,false);
 
-        if (result.result.ErrorCode == FullResponse.FullResponseErrorCode.NONE_ERROR)
+        if (result.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
         {
             _goIng.SetActive(false);
             StopCoroutine("coResearchIng");
@@ -1036,7 +1036,7 @@ public class Panel_ResearchLab : Panel_Base, EventSystem.Listener
         LO_ClientNetwork.W2C_RESEARCH_UPDATE result = obj as LO_ClientNetwork.W2C_RESEARCH_UPDATE;
         ShowWaitMessage(false,false);
 
-        if (result.result.ErrorCode == FullResponse.FullResponseErrorCode.NONE_ERROR 
+        if (result.result.ErrorCode == (int)ERROR_CODE.SUCCESS 
             && result.result.UpdateResearchList != null 
             && result.result.UpdateResearchList.Count > 0 && result.result.UpdateResearchList.Find(u => u.UID == _researchIng.UID && u.Status == (byte)RESEARCH_STATUS.COMPLETE) != null)
         {
@@ -1059,7 +1059,7 @@ public class Panel_ResearchLab : Panel_Base, EventSystem.Listener
         LO_ClientNetwork.W2C_RESEARCH_CANCEL result = obj as LO_ClientNetwork.W2C_RESEARCH_CANCEL;
         ShowWaitMessage(false, false);
 
-        if (result.result.ErrorCode == FullResponse.FullResponseErrorCode.NONE_ERROR && result.result.UID == _researchIng.UID)
+        if (result.result.ErrorCode == (int)ERROR_CODE.SUCCESS && result.result.UID == _researchIng.UID)
         {
             _goIng.SetActive(false);
             StopCoroutine("coResearchIng");

@@ -63,8 +63,8 @@ public class Panel_Quest : Panel_Base, EventSystem.Listener
         _changeTabs[((byte)_eTabType)]();
 
 
-        EventManager.StartListening(this, EventManager.ePacketType.QUEST_REWARD, HandlePakcetQuestReward);
-        EventManager.StartListening(this, EventManager.ePacketType.QUEST_REWARD_ALL, HandlePakcetQuestRewardAll);
+        EventManager.StartListening(this, (uint)C2W.C2W_QUEST_REWARD, HandlePakcetQuestReward);
+        EventManager.StartListening(this, (uint)C2W.C2W_QUEST_REWARD_ALL, HandlePakcetQuestRewardAll);
 			
 			
         foreach (var s in _goNotice)
@@ -362,21 +362,21 @@ public class Panel_Quest : Panel_Base, EventSystem.Listener
                         ItemInfo item = rewards.item;
                         string imgName = string.Empty;
                         //장비
-                        if (item.ItemType == (int)eITEM_TYPE.ITEM_TYPE_EQUIP_WEAPON || item.ItemType == (int)eITEM_TYPE.ITEM_TYPE_EQUIP_ARMOR || item.ItemType == (int)eITEM_TYPE.ITEM_TYPE_EQUIP_ACCESSORY)
+                        if (item.ItemType == (int)ITEM_TYPE.CHIP || item.ItemType == (int)ITEM_TYPE.SPCHIP || item.ItemType == (int)ITEM_TYPE.SUBEQ)
                         {
                             var tbItem = SingleTon<DataManager>.Instance.GetTableItemEquip(item.ItemKeyString);
                             if (tbItem != null)
                                 imgName = tbItem.ImgName;
                         }
                         //소비
-                        else if (item.ItemType == (int)eITEM_TYPE.ITEM_TYPE_CONSUMABLE)
+                        else if (item.ItemType == (int)ITEM_TYPE.CONSUMABLE)
                         {
                             var tbItem = SingleTon<DataManager>.Instance.GetTableItemConsumable(item.ItemKeyString);
                             if (tbItem != null)
                                 imgName = tbItem.ImgName;
                         }
                         //재료
-                        else if (item.ItemType == (int)eITEM_TYPE.ITEM_TYPE_MATERIAL)
+                        else if (item.ItemType == (int)ITEM_TYPE.MATERIAL)
                         {
                             var tbItem = SingleTon<DataManager>.Instance.GetTableItemMatrial(item.ItemKeyString);
                             if (tbItem != null)

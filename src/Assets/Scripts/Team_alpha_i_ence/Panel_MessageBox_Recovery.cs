@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LO_ClientNetwork;
-using TableBase;
 
 public class Panel_MessageBox_Recovery : Panel_Base {
 	[SerializeField]private UILabel _lblMessage;    

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using EventSystem;
+using Msg = EventSystem.Msg;
 using Com.LuisPedroFonseca.ProCamera2D;
 
 public class Panel_RoomWarehouse : Panel_Base,EventSystem.Listener {

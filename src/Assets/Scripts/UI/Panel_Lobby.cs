@@ -21,7 +21,7 @@ public class Panel_Lobby : Panel_Base, EventSystem.Listener
 	private UISprite _sprExp;
 
 	[SerializeField]
-	private UnityEngine.GameObject[] _goNotice = new UnityEngine.GameObject[(int)EventSystem.eAlramType.Max];
+	private UnityEngine.GameObject[] _goNotice = new UnityEngine.GameObject[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_MAX];
 
 	[SerializeField]
 	private UIPanel _panel;
@@ -141,34 +141,34 @@ public class Panel_Lobby : Panel_Base, EventSystem.Listener
 			p.SetActive(false);
 
 		if(DataManager.Instance.IsAlramWorld())
-			_goNotice[(int)EventSystem.eAlramType.World].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_WORLD].SetActive(true);
 		
 		if(DataManager.Instance.IsAlramSquad())
-			_goNotice[(int)EventSystem.eAlramType.Squad].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_SQUAD].SetActive(true);
 		
 		if(DataManager.Instance.IsAlramWorkShot())
-			_goNotice[(int)EventSystem.eAlramType.Workshop].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_WORKSHOP].SetActive(true);
 		
 		if(DataManager.Instance.IsAlramBase())
-			_goNotice[(int)EventSystem.eAlramType.Base].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_BASE].SetActive(true);
 		
 		if(DataManager.Instance.IsAlramFriend())
-			_goNotice[(int)EventSystem.eAlramType.Friend].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_FRIEND].SetActive(true);
 		
 		if(DataManager.Instance.IsAlramMail())
-			_goNotice[(int)EventSystem.eAlramType.Mail].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_MAIL].SetActive(true);
 
 		if(DataManager.Instance.IsAlramQuest())
-			_goNotice[(int)EventSystem.eAlramType.Quest].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_MISSION].SetActive(true);
 
 		if(DataManager.Instance.IsAlramShop())
-			_goNotice[(int)EventSystem.eAlramType.Shop].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_SHOP].SetActive(true);
 
 		if (DataManager.Instance.IsAlramCollectionBook())
-			_goNotice[(int)EventSystem.eAlramType.CollectionBook].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_COLLECTIONBOOK].SetActive(true);
 
 		if (DataManager.Instance.IsAlramRecovery())
-			_goNotice[(int)EventSystem.eAlramType.Recovery].SetActive(true);
+			_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_RECOVER].SetActive(true);
 	}
 	#endregion
 
@@ -184,7 +184,7 @@ public class Panel_Lobby : Panel_Base, EventSystem.Listener
 		{
 			if (packet.result.AttendanceType == 0)
 			{
-				IList<Table_LoginReward> ltl = DataManager.Instance.GetTableLoginReward(packet.result.RewardYear, packet.result.RewardMonth);
+				List<Table_LoginReward> ltl = DataManager.Instance.GetTableLoginReward(packet.result.RewardYear, packet.result.RewardMonth);
 
 				Panel_Attendance pa = NGUITools.AddChildRoot(ResourceManager.Instance.LoadUIPrefab(PREFAB_KEY.Panel_Attendance)).GetComponent<Panel_Attendance>();
 				pa.SetAttendace(ltl, packet.result);
@@ -221,7 +221,7 @@ public class Panel_Lobby : Panel_Base, EventSystem.Listener
 				LO_ClientNetwork.C2WPacket.Send_C2W_FRIEND_LIST(DataManager.Instance.AccessToken, DataManager.Instance.WID, 0, DataManager.Instance.GetLastFriendWID(), 10);
 
 			if (DataManager.Instance.AlramNotice[14] == true)
-				_goNotice[(int)EventSystem.eAlramType.Friend].SetActive(true);
+				_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_FRIEND].SetActive(true);
 		}
 	}
 
@@ -323,9 +323,9 @@ public class Panel_Lobby : Panel_Base, EventSystem.Listener
 
 		pp.SetOnback(() => {
 			if (DataManager.Instance.AlramNotice[14] == true)
-				_goNotice[(int)EventSystem.eAlramType.Friend].SetActive(true);
+				_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_FRIEND].SetActive(true);
 			else
-				_goNotice[(int)EventSystem.eAlramType.Friend].SetActive(false);
+				_goNotice[(int)GlobalDefines.LOBBYMENU.LOBBYMENU_FRIEND].SetActive(false);
 		});
 	}
 

@@ -66,7 +66,7 @@ public class KeyListener : MonoBehaviour
 		switch (SingleTon<GameManager>.Instance.CurrentSceneType)
 		{
 		case GlobalDefines.eSceneType.LOBBY:
-			MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("109"), string.Empty, GlobalDefines.MessageType.OKCANCEL, delegate
+			MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("109"), string.Empty, GlobalDefines.MessageType.YESNO, delegate
 			{
 				Application.Quit();
 			});

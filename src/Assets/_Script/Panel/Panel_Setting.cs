@@ -1,4 +1,5 @@
 using EventSystem;
+using Msg = EventSystem.Msg;
 using System;
 using UnityEngine;
 
@@ -514,7 +515,7 @@ public class Panel_Setting : Panel_Base, Listener
     /// </summary>
     public void OnBtnCenter()
     {
-        ShowMessage(Localization.Get("817"),GlobalDefines.MessageType.MESSAGE_NORMAL,null);
+        ShowMessage(Localization.Get("817"),GlobalDefines.MessageType.OK,null);
     }
     /// <summary>
     /// 페이스북 연동

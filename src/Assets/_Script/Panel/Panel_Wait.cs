@@ -1,4 +1,5 @@
 using EventSystem;
+using Msg = EventSystem.Msg;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DTCsComDefine;
 
 public class Panel_LackDialog : Panel_Base
 {

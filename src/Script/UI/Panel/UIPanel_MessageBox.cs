@@ -1,9 +1,9 @@
 using UnityEngine;
-using DTCsComDefine;
+
+public delegate void MessageDialogCallBack();
 
 public class Panel_MessageBox : Panel_Base
 {
-    public delegate void MessageDialogCallBack();
     [SerializeField]
 	private UILabel labelMessage;
     [SerializeField]

@@ -35,7 +35,7 @@ public class LodgingCharacterPick : PickableObject, EventSystem.Listener
     {
 	    W2C_GIFT packet = obj as W2C_GIFT;
 
-        if (packet.result.ErrorCode == (int)LO_ClientNetwork.eGameErrorCode.NONE)
+        if (packet.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
         {            
             if (packet.result.TargetPCID == _character.ClientPcInfo.PCId)
             {
@@ -68,7 +68,7 @@ public class LodgingCharacterPick : PickableObject, EventSystem.Listener
 
             // 관심도 증가
             if (SingleTon<DataManager>.Instance.GetFavorPCList().Contains(_character.ClientPcInfo.PCId)
-                    && _character.ClientPcInfo.PCTable.ActorBodyType != (int)GlobalDefines.eCreatureBodyType.babybody)
+                    && _character.ClientPcInfo.PCTable.ActorBodyType != (int)ACTOR_BODY_TYPE.HUMANOID)
                 LO_ClientNetwork.C2WPacket.Send_C2W_GIVE_FAVORPOINT(SingleTon<DataManager>.Instance.AccessToken,
                                                                     SingleTon<DataManager>.Instance.WID,
                                                                     _character.GetClient().PCId);
@@ -104,7 +104,7 @@ public class LodgingCharacterPick : PickableObject, EventSystem.Listener
         if (_tItemConsumableGift.ItemSubType == 13)
         {
             //동화의 선물일때 동화인 경우 가질수 있는 선물이 아님
-            if (_character.TablePC.ActorBodyType == (int)GlobalDefines.eCreatureBodyType.babybody)
+            if (_character.TablePC.ActorBodyType == (int)ACTOR_BODY_TYPE.HUMANOID)
             {
                 return _isSendIsGift = false;
             }

@@ -134,7 +134,7 @@ public class UIStageBattleSquad : MonoBehaviour
     {
         GameObject goMessageObject = NGUITools.AddChild(UIRoot.list[0].gameObject, PrefabLoader.GetPrefab("Panel_MessageBox"));
 
-        goMessageObject.GetComponent<Panel_MessageBox>().SetMessage(Localization.Get("225"), GlobalDefines.MessageType.Ok, null, null);
+        goMessageObject.GetComponent<Panel_MessageBox>().SetMessage(Localization.Get("225"), GlobalDefines.MessageType.OK, null, null);
     }
 
 	public SquadInfo GetSquadInfo()

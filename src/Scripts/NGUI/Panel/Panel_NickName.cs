@@ -27,7 +27,7 @@ public class Panel_NickName : Panel_Base
 		W2C_CHANGE_NICKNAME result = response as W2C_CHANGE_NICKNAME;
 		
 		ShowWaitMessage(false, false);
-		if( result.result.ErrorCode == (short)ERROR_CODE_GAME.NONE)
+		if( result.result.ErrorCode == (short)ERROR_CODE.SUCCESS)
 		{
 			if( callbackNickOk != null)
 				callbackNickOk();
@@ -41,13 +41,13 @@ public class Panel_NickName : Panel_Base
 			string str = string.Empty;
 			switch( result.result.ErrorCode )
 			{
-			case (short)ERROR_CODE_GAME.NICKNAME_LIMITLENGTH : 		//닉넴제한글자
+			case (short)ERROR_CODE.NICKNAME_LIMITLENGTH : 		//닉넴제한글자
 				str = "757";
 				break;
-			case (short)ERROR_CODE_GAME.NICKNAME_MIX_UP: 			//닉넴 특수문자사용
+			case (short)ERROR_CODE.NICKNAME_MIX_UP: 			//닉넴 특수문자사용
 				
 				break;
-			case (short)ERROR_CODE_GAME.NICKNAME_ALREADY_USING: 	//닉넴 이미사용중
+			case (short)ERROR_CODE.NICKNAME_ALREADY_USING: 	//닉넴 이미사용중
 				str = "758";
 				break;
 			default :
@@ -58,7 +58,7 @@ public class Panel_NickName : Panel_Base
 			if( string.IsNullOrEmpty(str) == false)
 			{
 				KeyListener.GetClass().isPlaySequence = false;
-				ShowMessage(Localization.Get(str), GlobalDefines.MessageType.Ok, ()=>KeyListener.GetClass().isPlaySequence = true);
+				ShowMessage(Localization.Get(str), GlobalDefines.MessageType.OK, ()=>KeyListener.GetClass().isPlaySequence = true);
 			}
 		}
 	}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
-using TQ;
 using System.Linq;
 using System;
 
@@ -151,17 +150,17 @@ public class UIQuest : UIReuseScrollViewCell
             _tbReward.Reposition2();
 
             // state
-            if (questInfo.Status == (int)TQClientGlobal.QUEST_STATUS.COMPLETE)
+            if (questInfo.Status == (int)QUEST_STATUS.COMPLETE)
             {
                 _goQuestProgress.SetActive(false);
                 _goQuestComplete.SetActive(true);
             }
-            else if (questInfo.Status == (int)TQClientGlobal.QUEST_STATUS.PROGRESS)
+            else if (questInfo.Status == (int)QUEST_STATUS.PROGRESS)
             {
                 _goQuestComplete.SetActive(false);
                 _goQuestProgress.SetActive(true);
             }
-            else if (questInfo.Status == (int)TQClientGlobal.QUEST_STATUS.PAYMENT)
+            else if (questInfo.Status == (int)QUEST_STATUS.PAYMENT)
             {
                 _goQuestComplete.SetActive(false);
                 _goQuestProgress.SetActive(false);

@@ -1,4 +1,3 @@
-using PrileliaUtil;
 using LO_ClientNetwork;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Prilelia.Table;
 
 public class Panel_ResearchTooltip : Panel_Base 
 {

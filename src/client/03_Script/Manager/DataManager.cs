@@ -3,9 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Data;
-using Mono.Data.SqliteClient;
 using System.Xml.XPath;
-using Spine;
 using LO_ClientNetwork;
 
 public partial class DataManager : SingleTon<DataManager>
@@ -43,7 +41,7 @@ public partial class DataManager : SingleTon<DataManager>
         {
             _invenItemInfo = new List<ClientItemInfo>();
         }
-        return _invenItemInfo.FindAll(p => p.InvenCategory == (byte)INVENTYPE.INVEN_EQUIP);
+        return _invenItemInfo.FindAll(p => p.InvenCategory == (byte)GlobalDefines.INVENTYPE.INVEN_EQUIP);
     }
 
     /// <summary>
@@ -55,7 +53,7 @@ public partial class DataManager : SingleTon<DataManager>
         {
             _invenItemInfo = new List<ClientItemInfo>();
         }
-        return _invenItemInfo.FindAll(i => i.InvenCategory == (byte)INVENTYPE.INVEN_EQUIP && i.EquippedPCID <= 0 && i.IsLock == 0);
+        return _invenItemInfo.FindAll(i => i.InvenCategory == (byte)GlobalDefines.INVENTYPE.INVEN_EQUIP && i.EquippedPCID <= 0 && i.IsLock == 0);
     }
 
     public ClientItemInfo GetItem(ulong ItemSN)
@@ -88,13 +86,13 @@ public partial class DataManager : SingleTon<DataManager>
 
     public List<ClientItemInfo> GetItemConsumableGift()
     {
-        return _invenItemInfo.FindAll(c => c.ItemType == (byte)INVEN_ITEM_TYPE.CONSUMABLE
+        return _invenItemInfo.FindAll(c => c.ItemType == (byte)ITEM_TYPE.CONSUMABLE
             && GetTableItemConsumable(c.ItemKeyString).IsGiftItem == 1);
     }
 
     public List<ClientItemInfo> GetItemConsumableNotGift()
     {
-        return _invenItemInfo.FindAll(c => c.ItemType == (byte)INVEN_ITEM_TYPE.CONSUMABLE
+        return _invenItemInfo.FindAll(c => c.ItemType == (byte)ITEM_TYPE.CONSUMABLE
             && GetTableItemConsumable(c.ItemKeyString).IsGiftItem == 0);
     }
 
@@ -128,12 +126,12 @@ public partial class DataManager : SingleTon<DataManager>
 
     public int GetItemEquipStackCount()
     {
-        return _invenItemInfo.FindAll(c => c.ItemType <= (byte)INVEN_ITEM_TYPE.CHIP).Count;
+        return _invenItemInfo.FindAll(c => c.ItemType <= (byte)ITEM_TYPE.SUBEQ).Count;
     }
 
     public int GetItemEtcStackCount()
     {
-        return _invenItemInfo.FindAll(c => c.ItemType > (byte)INVEN_ITEM_TYPE.CHIP).Count;
+        return _invenItemInfo.FindAll(c => c.ItemType > (byte)ITEM_TYPE.SUBEQ).Count;
     }
 
     public bool IsMaxItemEquipInven()
@@ -230,7 +228,7 @@ public partial class DataManager : SingleTon<DataManager>
     }
     public int GetEquipMakerLockSlotCount()
     {
-        return _equipMakingIngInfoList.FindAll(p => p.Status == (byte)EQUIPMAKING_STATUS.LOCKED).Count;
+        return _equipMakingIngInfoList.FindAll(p => p.Status == (byte)GlobalDefines.eMakingStatus.LOCA_MAKING).Count;
     }
     public EquipMakingIngInfo GetEquipMakerIngInfo(byte slot)
     {
@@ -249,12 +247,12 @@ public partial class DataManager : SingleTon<DataManager>
 
     public PCMakingIngInfo GetPCMakerEmptyInfo()
     {
-        return _pcMakingIngInfoList.Find(p => p.Status == (byte)PCMAKING_STATUS.NONE);
+        return _pcMakingIngInfoList.Find(p => p.Status == (byte)GlobalDefines.eMakingStatus.READY_MAKING);
     }
 
     public int GetPCMakerLockSlotCount()
     {
-        return _pcMakingIngInfoList.FindAll(p => p.Status == (byte)PCMAKING_STATUS.LOCKED).Count;
+        return _pcMakingIngInfoList.FindAll(p => p.Status == (byte)GlobalDefines.eMakingStatus.LOCA_MAKING).Count;
     }
 
     public PCMakingIngInfo GetPCMakerIngInfo(byte slot)
@@ -269,12 +267,12 @@ public partial class DataManager : SingleTon<DataManager>
 
     public bool IsCheckPcMakerComplelte()
     {
-        return _pcMakingIngInfoList.Find(i => i.Status == (byte)PCMAKING_STATUS.COMPLETE) != null;
+        return _pcMakingIngInfoList.Find(i => i.Status == (byte)GlobalDefines.eMakingStatus.FINISH_MAKING) != null;
     }
 
     public bool IsCheckEquipMakerComplelte()
     {
-        return _equipMakingIngInfoList.Find(i => i.Status == (byte)EQUIPMAKING_STATUS.COMPLETE) != null;
+        return _equipMakingIngInfoList.Find(i => i.Status == (byte)GlobalDefines.eMakingStatus.FINISH_MAKING) != null;
     }
     #endregion 제작시설
 

@@ -7,7 +7,7 @@ namespace EventSystem
 {
     public class Handler
     {
-        private static Dictionary<EventSystem.Msg.eType, List<Listener>> _listeners = new Dictionary<EventSystem.Msg.eType, List<Listener>>();
+        private static Dictionary<EventSystem.eType, List<Listener>> _listeners = new Dictionary<EventSystem.eType, List<Listener>>();
 
         public static void RegListner(Listener listener, eType type)
         {

@@ -1,6 +1,5 @@
 using LO_ClientNetwork;
 
-using Extensions;
 
 public class ItemCellFriendData : IReuseCellData
 {

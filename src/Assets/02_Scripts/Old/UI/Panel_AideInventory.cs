@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using DG.Tweening;
 using LO_ClientNetwork;
 
 public class Panel_AideInventory : Panel_Base

@@ -1,8 +1,6 @@
 using UnityEngine;
 using LO_ClientNetwork;
-using DG.Tweening;
 
-using Extensions;
 
 public class Panel_Loading : Panel_Base
 {

@@ -105,7 +105,7 @@ public class Panel_SquadSelect : Panel_Base
 		req.StageKeyString	= SingleTon<GameManager>.Instance.MapStage.Key;
 		req.Difficulty		= 1;
 
-		req.SelectedSquadNoList = _topUIList.Where(t => t.GetSquadInfo() != null).Select(t => t.GetSquadIndex()).ToList();
+		req.SelectedSquadNoList = _topUIList.Where(t => t.GetSquadInfo() != null).Select(t => (int)t.GetSquadIndex()).ToList();
 
 		#region 03.10 스테이지 자동 진행 세팅
 		SingleTon<GameManager>.Instance.BattleSquadIndex = req.SelectedSquadNoList;

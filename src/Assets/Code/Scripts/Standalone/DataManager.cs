@@ -83,7 +83,7 @@ public partial class DataManager : SingleTon<DataManager>
         EventManager.StartListening(this, PacketID.S2C_EVENT_QUEST_LIST, HandlePakcetEventQuestList);
         EventManager.StartListening(this, PacketID.S2C_QUEST_REWARD, HandlePakcetQuestReward);
         EventManager.StartListening(this, PacketID.S2C_QUEST_REWARD_ALL, HandlePakcetQuestRewardAll);
-        EventManager.StartListening(this, PacketID.S2C_QUEST_UPDATE_NTF, HandlePakcetQuestUpdate);
+        EventManager.StartListening(this, (uint)C2W.C2W_QUEST_UPDATE, HandlePakcetQuestUpdate);
 
         EventManager.StartListening(this, PacketID.S2C_TIME_INFO, HandlePakcetServerTime);
         EventManager.StartListening(this, PacketID.S2C_GIVE_FAVORPOINT, HandlePakcetGiveFavorpoint);

@@ -177,14 +177,14 @@ public class Panel_World : Panel_Base, EventSystem.Listener {
 
     private void InitAnimNameList() {
         _animNameList.Add(GlobalDefines.eStageIndex.NONE, "S_Default");
-        _animNameList.Add(GlobalDefines.eStageIndex._2ND, "S_08");
-        _animNameList.Add(GlobalDefines.eStageIndex._3RD, "S_09");
-        _animNameList.Add(GlobalDefines.eStageIndex._4TH, "S_10");
-        _animNameList.Add(GlobalDefines.eStageIndex._5TH, "S_11");
-        _animNameList.Add(GlobalDefines.eStageIndex._6TH, "S_12");
-        _animNameList.Add(GlobalDefines.eStageIndex._7TH, "S_13");
-        _animNameList.Add(GlobalDefines.eStageIndex._8TH, "S_14");
-        _animNameList.Add(GlobalDefines.eStageIndex._9TH, "S_15");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage8, "S_08");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage9, "S_09");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage10, "S_10");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage11, "S_11");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage12, "S_12");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage13, "S_13");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage14, "S_14");
+        _animNameList.Add(GlobalDefines.eStageIndex.Stage15, "S_15");
     }
 
     public void SetTrigger(string trigger_name, bool reset = true) {
@@ -422,7 +422,7 @@ public class Panel_World : Panel_Base, EventSystem.Listener {
             Table_MapChapter beforTable = SingleTon<DataManager>.Instance.GetTableMapChapter(index, SingleTon<GameManager>.Instance.GameMode);
 
             if (beforTable != null) {
-                ShowMessage(Localization.Format("189", beforTable.ChapterName), GlobalDefines.MessageType.YESONLY);
+                ShowMessage(Localization.Format("189", beforTable.ChapterName), GlobalDefines.MessageType.OK);
             }
         }
 

@@ -4,7 +4,6 @@ using System;
 
 using LO_ClientNetwork;
 using LitJson;
-using Protocol;
 using UnityEngine.UI;
 using OneStore;
 
@@ -94,7 +93,7 @@ public class Panel_ShopBuyMsg : Panel_Base
         {
             if (_shopData.CashCurrency > SingleTon<DataManager>.Instance.Cash)
             {
-                ShowMessage(Localization.Get("732"), GlobalDefines.MessageType.YesOrNo, () =>
+                ShowMessage(Localization.Get("732"), GlobalDefines.MessageType.YESNO, () =>
                 {
                     OnBtnShopOpen();
                 }, null);
@@ -252,13 +251,13 @@ public class Panel_ShopBuyMsg : Panel_Base
     bool IsCheckSquadSlotCount()
     {
         // 개수가 초과 됐으면 
-        if (_shopData.ProductType == (int)SHOP_PRODUCT_TYPE.CHARACTER_SLOT_EXPANSION &&
+        if (_shopData.ProductType == (int)SHOP_CATEGORY.SLOT &&
             _shopData.SellItemKeyString.Equals("Consumable_SquadExt") &&
             SingleTon<DataManager>.Instance.GetAllSquadInfo().Count ==
             GlobalDefines.Const.MAX_SQUAD_LIST)
         {
 
-            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.Button);
+            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.OK);
             return true;
         }
         return false;
@@ -267,13 +266,13 @@ public class Panel_ShopBuyMsg : Panel_Base
     bool IsCheckPCMakingSlotCount()
     {
         // 개수가 초과 됐으면 
-        if (_shopData.ProductType == (int)SHOP_PRODUCT_TYPE.CHARACTER_SLOT_EXPANSION &&
+        if (_shopData.ProductType == (int)SHOP_CATEGORY.SLOT &&
             _shopData.SellItemKeyString.Equals("Consumable_PCMakingExt") &&
             SingleTon<DataManager>.Instance.GetPCMakerLockSlotCount() ==
             0)
         {
 
-            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.Button);
+            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.OK);
             return true;
         }
         return false;
@@ -282,13 +281,13 @@ public class Panel_ShopBuyMsg : Panel_Base
     bool IsCheckEquipMakingSlotCount()
     {
         // 개수가 초과 됐으면 
-        if (_shopData.ProductType == (int)SHOP_PRODUCT_TYPE.CHARACTER_SLOT_EXPANSION &&
+        if (_shopData.ProductType == (int)SHOP_CATEGORY.SLOT &&
             _shopData.SellItemKeyString.Equals("Consumable_EquipMakingExt") &&
             SingleTon<DataManager>.Instance.GetEquipMakerLockSlotCount() ==
             0)
         {
 
-            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.Button);
+            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.OK);
             return true;
         }
         return false;
@@ -297,13 +296,13 @@ public class Panel_ShopBuyMsg : Panel_Base
     bool IsCheckPCInvenSlotCount()
     {
         // 개수가 초과 됐으면 
-        if (_shopData.ProductType == (int)SHOP_PRODUCT_TYPE.CHARACTER_SLOT_EXPANSION &&
+        if (_shopData.ProductType == (int)SHOP_CATEGORY.SLOT &&
             _shopData.SellItemKeyString.Equals("Consumable_PCInvenExt") &&
             SingleTon<DataManager>.Instance.GetInvenMaxCount(GlobalDefines.INVENTYPE.INVEN_PC) ==
             SingleTon<DataManager>.Instance.GetTableGlobalValue(GLOBAL_VALUE_TYPE.PC_SLOT_MAX_COUNT).Value)
         {
 
-            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.Button);
+            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.OK);
             return true;
         }
         return false;
@@ -312,13 +311,13 @@ public class Panel_ShopBuyMsg : Panel_Base
     bool IsCheckEquipInvenSlotCount()
     {
         // 개수가 초과 됐으면 
-        if (_shopData.ProductType == (int)SHOP_PRODUCT_TYPE.CHARACTER_SLOT_EXPANSION &&
+        if (_shopData.ProductType == (int)SHOP_CATEGORY.SLOT &&
             _shopData.SellItemKeyString.Equals("Consumable_EquipInvenExt") &&
             SingleTon<DataManager>.Instance.GetInvenMaxCount(GlobalDefines.INVENTYPE.INVEN_EQUIP) ==
             SingleTon<DataManager>.Instance.GetTableGlobalValue(GLOBAL_VALUE_TYPE.INVAN_EQUIP_START_COUNT).Value)
         {
 
-            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.Button);
+            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.OK);
             return true;
         }
         return false;
@@ -326,12 +325,12 @@ public class Panel_ShopBuyMsg : Panel_Base
 
     bool IsCheckPcRestoreSlotCount()
     {
-        if (_shopData.ProductType == (int)SHOP_PRODUCT_TYPE.CHARACTER_SLOT_EXPANSION &&
+        if (_shopData.ProductType == (int)SHOP_CATEGORY.SLOT &&
             _shopData.SellItemKeyString.Equals("TestItem_11") &&
             SingleTon<DataManager>.Instance.GetPcRestoreLockSlotCount() ==
             0)
         {
-            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.Button);
+            ShowMessage(Localization.Get("791"), GlobalDefines.MessageType.OK);
             return true;
         }
         return false;

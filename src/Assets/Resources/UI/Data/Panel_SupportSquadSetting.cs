@@ -68,7 +68,7 @@ public class Panel_SupportSquadSetting : Panel_Base
                 {
                     if (Common.IsCheckSquadDoubleMember(tempFriendInfo) == true)
                     {
-                        ShowMessage(Localization.Get("102"), GlobalDefines.MessageType.Button);
+                        ShowMessage(Localization.Get("102"), GlobalDefines.MessageType.OK);
                         return false;
                     }
 

@@ -1,5 +1,4 @@
 using LO_ClientNetwork;
-using Protocol;
 using System;
 using UnityEngine;
 

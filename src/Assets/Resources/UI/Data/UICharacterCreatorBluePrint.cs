@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LO_ClientNetwork;
-using Protocol;
 using UnityEngine;
 using LitJson;
 

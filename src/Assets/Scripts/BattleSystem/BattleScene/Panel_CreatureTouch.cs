@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LO_Define;
 
 public class Panel_CreatureTouch : MonoBehaviour , EventSystem.Listener
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using GlobalDefines;
 using LitJson;
 using Random = UnityEngine.Random;
-using Pathfinding;
 
 namespace LO_ClientNetwork
 {

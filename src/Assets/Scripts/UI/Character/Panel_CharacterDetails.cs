@@ -306,7 +306,7 @@ public class Panel_CharacterDetails : Panel_Base
         _lblActionPoint.text = _SelectPCInfo.GetAttrTurnSpeed(false);
         _sliderHp.Set(_SelectPCInfo.HP / float.Parse(_SelectPCInfo.GetAttrPcHp(true)), true);
 
-	    _goFavorPoint.SetActive((Common.GetTablePC(_SelectPCInfo).ActorBodyType == (byte)ACTORBODY_TYPE.HUMANOID) == false);
+	    _goFavorPoint.SetActive((Common.GetTablePC(_SelectPCInfo).ActorBodyType == (byte)ACTOR_BODY_TYPE.HUMANOID) == false);
         _lblCharFavorPoint.text = _SelectPCInfo.ViewFavorPoint.ToString();
 
         var tempStr = Localization.Get( "469" );
@@ -368,7 +368,7 @@ public class Panel_CharacterDetails : Panel_Base
             int         lockLevel = (i + 1) * 10;
             if (modVal == 1)
             {
-                if (slotType == ITEM_TYPE.NORMAL)
+                if (slotType == ITEM_TYPE.CHIP)
                 {
                     _listEquip.Add(NGUITools.AddChild(_itemWrapperTable.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct("UICharacterEquipChipNormal")).GetComponent<UICharacterEquip>());
                 }
@@ -904,7 +904,7 @@ public class Panel_CharacterDetails : Panel_Base
         if( _SelectPCInfo != null )
         {
             ShowWaitMessage();
-            LO_ClientNetwork.C2WPacket.Send_C2W_PCLOCK_CHANGE_STATE( SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _selectPCID, (byte)ClientPcInfo.LOCK_STATE.LOCK );
+            LO_ClientNetwork.C2WPacket.Send_C2W_PCLOCK_CHANGE_STATE( SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _selectPCID, (byte)LOCK_STATE.LOCK );
         }
     }
 
@@ -913,7 +913,7 @@ public class Panel_CharacterDetails : Panel_Base
         if( _SelectPCInfo != null )
         {
             ShowWaitMessage();
-            LO_ClientNetwork.C2WPacket.Send_C2W_PCLOCK_CHANGE_STATE( SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _selectPCID, (byte)ClientPcInfo.LOCK_STATE.UNLOCK );
+            LO_ClientNetwork.C2WPacket.Send_C2W_PCLOCK_CHANGE_STATE( SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _selectPCID, (byte)LOCK_STATE.UNLOCK );
         }
     }
 

@@ -67,7 +67,7 @@ public class Panel_EachStory : Panel_Base {
 
 #		region ProcessData
 	private void Condition( Table_PCStory pcStory ) {
-		if( pcStory.DgStartTriggerType1 != (byte)DLG_START_TRIGGER_TYPE.DST_NONE ) {
+		if( pcStory.DgStartTriggerType1 != (byte)DLG_START_TRIGGER_TYPE.NONE ) {
 			GameObject addCondition = NGUITools.AddChild( _tableCondition.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct( "UIStoryCondition" ) );
 
 			UILabel lblCondition	= addCondition.transform.Find( "lblCondition" ).GetComponent<UILabel>();
@@ -80,7 +80,7 @@ public class Panel_EachStory : Panel_Base {
 			
 			lblCondition.text	= sb.ToString();
 		}
-		if( pcStory.DgStartTriggerType2 != (byte)DLG_START_TRIGGER_TYPE.DST_NONE ) {
+		if( pcStory.DgStartTriggerType2 != (byte)DLG_START_TRIGGER_TYPE.NONE ) {
 			GameObject addCondition = NGUITools.AddChild( _tableCondition.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct( "UIStoryCondition" ) );
 
 			UILabel lblCondition	= addCondition.transform.Find( "lblCondition" ).GetComponent<UILabel>();
@@ -93,7 +93,7 @@ public class Panel_EachStory : Panel_Base {
 			
 			lblCondition.text	= sb.ToString();
 		}
-		if( pcStory.DgStartTriggerType3 != (byte)DLG_START_TRIGGER_TYPE.DST_NONE ) {
+		if( pcStory.DgStartTriggerType3 != (byte)DLG_START_TRIGGER_TYPE.NONE ) {
 			GameObject addCondition = NGUITools.AddChild( _tableCondition.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct( "UIStoryCondition" ) );
 
 			UILabel lblCondition	= addCondition.transform.Find( "lblCondition" ).GetComponent<UILabel>();
@@ -113,7 +113,7 @@ public class Panel_EachStory : Panel_Base {
 #		region Buttons
 	public void OnBtnStory() {
 		if( _selectStoryList == null ) {
-			ShowMessage( Localization.Get("756"), GlobalDefines.MessageType.MT_Ok, null, null );
+			ShowMessage( Localization.Get("756"), GlobalDefines.MessageType.OK, null, null );
 			return;
 		}
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using NLIB.PACKET;
 
 public class Panel_ItemWarehouse : Panel_Base {
 	#region Enum

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Boomlagoon.JSON;
 using GlobalDefines;
 using LO_ClientNetwork;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using GlobalDefines;
 using LO_ClientNetwork;
 using UnityEngine;

@@ -153,7 +153,7 @@ public class Panel_ItemInventory : Panel_Base
 						{
 							if(clientItem.EnchantLevel > 0 && !itemCell.IsSelect)
 							{
-								ShowMessageBox(Localization.Get("224"), Localization.Get("223"), Localization.Get("42"), GlobalDefines.MessageType.Two,
+								ShowMessageBox(Localization.Get("224"), Localization.Get("223"), Localization.Get("42"), GlobalDefines.MessageType.YESNO,
 									() =>
 									{
 										ItemSelect(uiItem, uiItem.CellData);
@@ -480,7 +480,7 @@ public class Panel_ItemInventory : Panel_Base
 			{
 				ShowMessageBox(Localization.Get("294"),	// 알림
 					Localization.Get("293"),	// S급 이상 or 강화된 아이템 지우려면 한번 더 클릭
-					GlobalDefines.MessageType.Two,
+					GlobalDefines.MessageType.YESNO,
 					() =>
 					{
 						if(null != callbackDisassemble)

@@ -88,7 +88,7 @@ public class Panel_DialogNovel : Panel_Base, EventSystem.Listener
             if (!string.IsNullOrEmpty(textID))
             {
                 KeyListener.GetClass().isPlaySequence = false;
-                ShowMessage(Localization.Get(textID), GlobalDefines.MessageType.MT_CONFIRM, () =>
+                ShowMessage(Localization.Get(textID), GlobalDefines.MessageType.OK, () =>
                 {
                     KeyListener.GetClass().isPlaySequence = true;
                 });

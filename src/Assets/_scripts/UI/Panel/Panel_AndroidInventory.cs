@@ -51,13 +51,13 @@ public class Panel_AndroidInventory : Panel_Base, EventSystem.Listener
 							if (SingleTon<DataManager>.Instance.IsExploration(cell.GetPCID())
 								&& SingleTon<GameManager>.Instance.CurrentSceneType != GlobalDefines.eSceneType.LODGING)
 							{
-								ShowMessage(Localization.Get("652"), GlobalDefines.MessageType.TYPE_OK);
+								ShowMessage(Localization.Get("652"), GlobalDefines.MessageType.OK);
 								return;
 							}
 							else if(SingleTon<DataManager>.Instance.IsMasterSquadOnlyOneMember(cell.GetPCID())
 								&& SingleTon<GameManager>.Instance.CurrentSceneType == GlobalDefines.eSceneType.SQUADFORM)
                             {
-								ShowMessage(Localization.Get("811"), GlobalDefines.MessageType.TYPE_OK);
+								ShowMessage(Localization.Get("811"), GlobalDefines.MessageType.OK);
 								return;
 							}
 
@@ -137,7 +137,7 @@ public class Panel_AndroidInventory : Panel_Base, EventSystem.Listener
 	{
 		W2C_SET_PC_TO_SQUAD packet = obj as W2C_SET_PC_TO_SQUAD;
 		ShowWaitMessage(false, false);
-		if (packet.result.ErrorCode == NetErrorCode.NEC_SUCCESS_OK)
+		if (packet.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
 		{
 			SingleTon<TutorialManager>.Instance.CheckEndTutorial(TUTORIAL_GUIDE_TYPE.SQUAD_EDIT);
 			SingleTon<TutorialManager>.Instance.CheckStartTutorial(TUTORIAL_GUIDE_TYPE.SQUAD_EDIT);
@@ -153,7 +153,7 @@ public class Panel_AndroidInventory : Panel_Base, EventSystem.Listener
 	{
 		W2C_UNSET_PC_TO_SQUAD packet = obj as W2C_UNSET_PC_TO_SQUAD;
 		ShowWaitMessage(false, false);
-		if (packet.result.ErrorCode == NetErrorCode.NEC_SUCCESS_OK)
+		if (packet.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
 		{
 			SingleTon<GameManager>.Instance.SelectPCSlot = 255;
 			KeyListener.GetClass().Call_BackBtnAction();
@@ -200,7 +200,7 @@ public class Panel_AndroidInventory : Panel_Base, EventSystem.Listener
 				PCInfo cp = SingleTon<DataManager>.Instance.GetMyPCClient(p.PCId);
 				if(cp.Index == _SelectPCInfo.Index || IsOtherSquadDoubleMemeber())
 				{
-					ShowMessage( Localization.Get("102"), GlobalDefines.MessageType.TYPE_OK);
+					ShowMessage( Localization.Get("102"), GlobalDefines.MessageType.OK);
 					return;
 				}
 			}
@@ -323,7 +323,7 @@ public class Panel_AndroidInventory : Panel_Base, EventSystem.Listener
 						if (SingleTon<DataManager>.Instance.IsMasterSquadOnlyOneMember(pc.PCId)
 						&& SingleTon<GameManager>.Instance.CurrentSceneType == GlobalDefines.eSceneType.SQUADFORM)
 		                {
-							ShowMessage(Localization.Get("811"), GlobalDefines.MessageType.TYPE_OK);
+							ShowMessage(Localization.Get("811"), GlobalDefines.MessageType.OK);
 							return;
 						}
 						_SelectPCInfo = pc;

@@ -77,13 +77,13 @@ public class UICreatureInfo : MonoBehaviour, EventSystem.Listener
     void HandlerPakcetFastPcRestore(IPacketHandler obj)
     {
         S2C_FAST_PCRESTORE pkt = obj as S2C_FAST_PCRESTORE;
-        if (pkt.nErrCode == (int)LO_ClientNetwork.eERRORCODE.SUCCESS)
+        if (pkt.nErrCode == (int)ERROR_CODE.SUCCESS)
         {
             Character character = _creature as Character;
 
             if (character != null && character.PC.PCId == pkt.pcInfo.PCId)
             {
-                character.SetHp((long)pkt.pcInfo.HP);
+                character.SetHp(pkt.pcInfo.HP);
                 UpdateInfo();
             }
         }

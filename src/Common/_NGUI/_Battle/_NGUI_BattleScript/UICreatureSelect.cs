@@ -143,7 +143,7 @@ public class UICreatureSelect : MonoBehaviour
     void HandlerPakcetFastPcRestore(IPacketHandler obj)
     {
         S2C_FAST_PCRESTORE pkt = obj as S2C_FAST_PCRESTORE;
-        if (pkt.nErrCode == (int)LO_ClientNetwork.eERRORCODE.SUCCESS)
+        if (pkt.nErrCode == (int)ERROR_CODE.SUCCESS)
         {
             if (creature.GetCurrentHP() == creature.GetMaxHP())
             {

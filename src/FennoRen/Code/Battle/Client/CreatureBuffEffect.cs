@@ -1,4 +1,5 @@
 using EventSystem;
+using Msg = EventSystem.Msg;
 using LO_ClientNetwork;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

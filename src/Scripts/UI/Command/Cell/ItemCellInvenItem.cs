@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Common_Enum;
 
 public class ItemCellInvenItem : IReuseCellData
 {

@@ -93,9 +93,9 @@ public class Panel_Profile : Panel_Base
         }
 
         Refresh();
-        EventManager.StartListening<WebResponseState>(this, EventUserType.TELL_W2C_SET_PROFILE_TEXT, HandlePacketSetProFileText);
-        EventManager.StartListening<WebResponseState>(this, EventUserType.TELL_W2C_SET_MASTER_PC, PacketHandlerSetMasterPc);
-        EventManager.StartListening<WebResponseState>(this, EventUserType.TELL_W2C_SET_MASTER_SQUAD, PacketHandleSetMasterSquad);
+        EventManager.StartListening(this, EventUserType.TELL_W2C_SET_PROFILE_TEXT, HandlePacketSetProFileText);
+        EventManager.StartListening(this, EventUserType.TELL_W2C_SET_MASTER_PC, PacketHandlerSetMasterPc);
+        EventManager.StartListening(this, EventUserType.TELL_W2C_SET_MASTER_SQUAD, PacketHandleSetMasterSquad);
     }
 
     protected override void OnDestroy()
@@ -118,7 +118,7 @@ public class Panel_Profile : Panel_Base
 
         ShowWaitMessage(false);
 
-        if (kPacket.result.ErrorCode == (int)ErrorCode.SUCCESS)
+        if (kPacket.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
         {
             SetSupportSquad();
         }
@@ -128,7 +128,7 @@ public class Panel_Profile : Panel_Base
     void PacketHandlerSetMasterPc(WebResponseState obj)
     {
         W2C_SET_MASTER_PC kPacket = obj as W2C_SET_MASTER_PC;
-        if (kPacket.result.ErrorCode == (int)ErrorCode.SUCCESS)
+        if (kPacket.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
         {
             ClientPcInfo master = SingleTon<DataManager>.Instance.GetMater();
             _texMasterIcon.mainTexture = SingleTon<ResourceManager>.Instance.LoadPcInvenTexture(master.CurrentSkin.PCInvenIconID);
@@ -139,7 +139,7 @@ public class Panel_Profile : Panel_Base
     {
         W2C_SET_PROFILE_TEXT kPacket = obj as W2C_SET_PROFILE_TEXT;
         ShowWaitMessage(false);
-        if (kPacket.result.ErrorCode == (int)ErrorCode.SUCCESS)
+        if (kPacket.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
         {
             _inputIntroduction.defaultText  = _userInfo.ProfileText;
             _inputIntroduction.value        = _userInfo.ProfileText;
@@ -303,8 +303,8 @@ public class Panel_Profile : Panel_Base
 
         List<ClientQuestInfo> clearQuestList = SingleTon<DataManager>.Instance.GetQuest(QUEST_TYPE.ACHIEVEMENT);
 
-        int clearCount = clearQuestList.FindAll(q => q.Status == (byte)LO_ClientNetwork.QUEST_STATUS.PERFECT_CLEAR
-                                                  || q.Status == (byte)LO_ClientNetwork.QUEST_STATUS.CLEAR).Count;
+        int clearCount = clearQuestList.FindAll(q => q.Status == (byte)QUEST_STATUS.PAYMENT
+                                                  || q.Status == (byte)QUEST_STATUS.COMPLETE).Count;
 
         int questCount = quest_list.Count;
 

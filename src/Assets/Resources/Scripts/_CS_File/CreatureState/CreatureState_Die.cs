@@ -28,7 +28,7 @@ public class CreatureState_Die : FSMState<GlobalDefines.eFSM_Creature_State>
 			
 			if (MonoSingleton<BattleManager>.Instance.FavorPoint.Find(f => f.ActorID == owner.GetAid()) != null)
 			{
-				if(Common.GetTablePC(owner.GetPcInfo()).ActorBodyType != (int)GlobalDefines.ePC_BodyType.FRIEND)
+				if(Common.GetTablePC(owner.GetPcInfo()).ActorBodyType != (int)ACTOR_BODY_TYPE.HUMANOID)
 				{
 					Transform trans = _creature.GetSpecialTransform(GlobalDefines.eCreatureSpecialPositionType._Breast);
 					GameObject FavorDown = SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct("UIBattleFavorDown");	

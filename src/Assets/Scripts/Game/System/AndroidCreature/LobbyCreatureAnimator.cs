@@ -3,6 +3,7 @@ using GlobalDefines;
 using LO_ClientNetwork;
 using System.Collections.Generic;
 using EventSystem;
+using Msg = EventSystem.Msg;
 using System.Linq;
 using System.Collections;
 

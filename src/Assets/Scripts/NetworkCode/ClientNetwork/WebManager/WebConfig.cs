@@ -11,13 +11,13 @@ namespace LO_ClientNetwork
         public static readonly int MAX_RESPONSE_TIMEOUT = 20 * _1SEC;
         public static readonly int MAX_RETRY_COUNT = 3;
 
-        public static readonly string GATESERVER_IP = "http://gate-list.example";
+        public static readonly string GATESERVER_IP = System.Environment.GetEnvironmentVariable("GATESERVER_IP") ?? "http://127.0.0.1";
 
-        public static readonly int GATESERVERLIST_PORT = 80;
+        public static readonly int GATESERVERLIST_PORT = int.Parse(System.Environment.GetEnvironmentVariable("GATESERVER_PORT") ?? "5580");
 
-        public static readonly string GATESERVERLIST_IP = "http://gate-list.example";
+        public static readonly string GATESERVERLIST_IP = GATESERVER_IP;
 
-        public static readonly int GATESERVER_PORT = 80;
+        public static readonly int GATESERVER_PORT = GATESERVERLIST_PORT;
 
         public static readonly string RANKSERVER_IP = "http://localhost";
         public static readonly int RANKSERVER_PORT = 8000;

@@ -29,7 +29,7 @@ public class UIResearchCondition : MonoBehaviour
             _lblTitle.text = "[c][ffffff7D]" + quest.QuestDesc + Common.COLOR_END;
 
         _lblState.text = new StringBuilder().Append(startintamt).Append(value).Append(Common.COLOR_END).Append(start).Append(" / ").Append(quest.QuestCompleteValue).Append(Common.COLOR_END).ToString();
-        return info != null && info.Status == (int)QUEST_STATUS.ISSUED;
+        return info != null && info.Status == (int)QUEST_STATUS.COMPLETE;
     }
 
     public void SetResearchUnLockCondition(string unlockCondition)

@@ -34,10 +34,10 @@ public class UIResearchLabArticle : MonoBehaviour
 
     void OnEnable()
     {
-        EventManager.StartListening<WebResponseState>(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_BEGIN, HandlePakcetResearchBegin);
-        EventManager.StartListening<WebResponseState>(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_CANCEL, HandlePakcetResearchCancel);
-        EventManager.StartListening<WebResponseState>(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_UPDATE, HandlePakcetResearchUpdate);
-        EventManager.StartListening<WebResponseState>(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_USEITEM, HandlePakcetResearchUseItem);
+        EventManager.StartListening(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_BEGIN, HandlePakcetResearchBegin);
+        EventManager.StartListening(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_CANCEL, HandlePakcetResearchCancel);
+        EventManager.StartListening(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_UPDATE, HandlePakcetResearchUpdate);
+        EventManager.StartListening(this, (uint)GlobalEVENT.RESPONSE_RESEARCH_USEITEM, HandlePakcetResearchUseItem);
     }
 
     void OnDisable()

@@ -44,14 +44,14 @@ public class Panel_FriendChat : Panel_Base {
     }
     void HandlePakcetFriendRoomLeaveNoti(IPacketHandler obj)
     {
-        ShowMessage(Localization.Get("398"), GlobalDefines.MessageType.OK_Only, () => {
+        ShowMessage(Localization.Get("398"), GlobalDefines.MessageType.OK, () => {
             KeyListener.GetClass().DeletePopupObjRight();
         }, null);
     }
     void HandlePakcetFriendRoomLeave(IPacketHandler obj)
     {
         ShowWaitMessage(false, false);
-        ShowMessage(Localization.Get("399"), GlobalDefines.MessageType.OK_Only, () =>
+        ShowMessage(Localization.Get("399"), GlobalDefines.MessageType.OK, () =>
         {
             KeyListener.GetClass().DeletePopupObjRight();
         }, null);

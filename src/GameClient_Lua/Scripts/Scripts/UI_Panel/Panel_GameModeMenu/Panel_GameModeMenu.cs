@@ -1,4 +1,5 @@
 using EventSystem;
+using Msg = EventSystem.Msg;
 using LO_ClientNetwork;
 using System;
 using System.Collections.Generic;
@@ -117,7 +118,7 @@ public class Panel_GameModeMenu : Panel_Base, EventSystem.Listener {
 	{
 		if (SingleTon<DataManager>.Instance.GetPcStroyMapStage().Count == 0)
 		{
-			base.ShowMessage(Localization.Get("477"), GlobalDefines.MessageType.OK_Only, null, null);
+			base.ShowMessage(Localization.Get("477"), GlobalDefines.MessageType.OK, null, null);
 			return;
 		}
 		Table_MapChapter tableMapChapter = SingleTon<DataManager>.Instance.GetTableMapChapter(1, GAME_MODE.PCSTORY);
@@ -150,7 +151,7 @@ public class Panel_GameModeMenu : Panel_Base, EventSystem.Listener {
 		{
 			SingleTon<DataManager>.Instance.GetTableResearch(RESEARCH_RESULT.DAILY_STAGE).Research_Name
 		});
-		base.ShowMessageBox(contents, string.Empty, Localization.Get("512"), GlobalDefines.MessageType.OK_NO, delegate
+		base.ShowMessageBox(contents, string.Empty, Localization.Get("512"), GlobalDefines.MessageType.YESNO, delegate
 		{
 			Panel_ResearchLab component = NGUITools.AddChildRoot(SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_ResearchLab")).GetComponent<Panel_ResearchLab>();
 			component.SetResearchDefault(RESEARCH_RESULT.DAILY_STAGE);

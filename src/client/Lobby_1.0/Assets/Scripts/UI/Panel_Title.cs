@@ -120,7 +120,7 @@ public class Panel_Title : Panel_Base
         rm.StartLoadBundles(_barPatch, (broken, count, totalSize) => {
             if (broken == true)
             {
-                ShowMessage(Localization.Get(Defines.StringIndex_11), GlobalDefines.MessageType.OneButton, eventQuit);
+                ShowMessage(Localization.Get(Defines.StringIndex_11), GlobalDefines.MessageType.OK, eventQuit);
             }
             else
             {
@@ -136,7 +136,7 @@ public class Panel_Title : Panel_Base
                     {
                         addSize = Math.Ceiling(totalSize) + " KB";
                     }
-                    ShowMessage(Localization.Format(Defines.StringIndex_12, addSize), GlobalDefines.MessageType.TwoButton, eventLTE_OK, eventQuit);
+                    ShowMessage(Localization.Format(Defines.StringIndex_12, addSize), GlobalDefines.MessageType.YESNO, eventLTE_OK, eventQuit);
                 }
                 else
                 {
@@ -226,7 +226,7 @@ public class Panel_Title : Panel_Base
             sb.Append(" ");
             sb.Append(Localization.Get(Defines.StringIndex_807));
 
-            ShowMessage(sb.ToString(), GlobalDefines.MessageType.OneButton, () =>
+            ShowMessage(sb.ToString(), GlobalDefines.MessageType.OK, () =>
             {
                 Application.Quit();
             });
@@ -236,12 +236,12 @@ public class Panel_Title : Panel_Base
         else if (result.ErrorCode == (byte)ERROR_CODE.ADULT_NOT)
         {
             ShowWaitMessage(false, false);
-            ShowMessage(Localization.Get(Defines.StringIndex_814), GlobalDefines.MessageType.OneButton);
+            ShowMessage(Localization.Get(Defines.StringIndex_814), GlobalDefines.MessageType.OK);
             yield break;
         }
         else if (result.ErrorCode == (byte)ERROR_CODE.USER_STATUS_WITHDRAW)
         {
-            ShowMessage(Localization.Get(Defines.StringIndex_847), GlobalDefines.MessageType.OneButton, () =>
+            ShowMessage(Localization.Get(Defines.StringIndex_847), GlobalDefines.MessageType.OK, () =>
             {
                 SingleTon<DataManager>.Instance.InitAccount();
                 _goLogin.SetActive(true);
@@ -307,7 +307,7 @@ public class Panel_Title : Panel_Base
         else if (result.ErrorCode == (byte)ERROR_CODE.APP_VERSION_ERROR)
         {
             ShowWaitMessage(false, false);
-            ShowMessage(Localization.Get(Defines.StringIndex_810), GlobalDefines.MessageType.OneButton, () =>
+            ShowMessage(Localization.Get(Defines.StringIndex_810), GlobalDefines.MessageType.OK, () =>
             {
                 Common.GoMarket();
             });
@@ -352,7 +352,7 @@ public class Panel_Title : Panel_Base
         {
             ShowWaitMessage(false, false);
             var panelMsg = ShowMessage(Localization.Get(Defines.StringIndex_19), string.Empty, Localization.Get(Defines.StringIndex_836), string.Empty,
-                            string.Empty, GlobalDefines.MessageType.OneButton, () =>
+                            string.Empty, GlobalDefines.MessageType.OK, () =>
             {
                 Application.Quit();
             });
@@ -362,7 +362,7 @@ public class Panel_Title : Panel_Base
         else if (serverList.ErrorCode == (byte)ERROR_CODE.APP_VERSION_ERROR)
         {
             ShowWaitMessage(false, false);
-            ShowMessage(Localization.Get(Defines.StringIndex_810), GlobalDefines.MessageType.OneButton, () =>
+            ShowMessage(Localization.Get(Defines.StringIndex_810), GlobalDefines.MessageType.OK, () =>
             {
                 Common.GoMarket();
                 Application.Quit();
@@ -383,7 +383,7 @@ public class Panel_Title : Panel_Base
             }
 
             _panelMsgWaiting = ShowMessageBoxSubMsg(Localization.Get(Defines.StringIndex_828), Localization.Get(Defines.StringIndex_840), Localization.Get(Defines.StringIndex_168),
-                                            Localization.Format(Defines.StringIndex_831, serverList.WaitingPeopleCount), GlobalDefines.MessageType.OneButton, () =>
+                                            Localization.Format(Defines.StringIndex_831, serverList.WaitingPeopleCount), GlobalDefines.MessageType.OK, () =>
                                             {
                                                 Application.Quit();
                                             }, null);
@@ -437,7 +437,7 @@ public class Panel_Title : Panel_Base
             }
 
             _panelMsgWaiting = ShowMessageBoxSubMsg(Localization.Get(Defines.StringIndex_828), Localization.Get(Defines.StringIndex_840), Localization.Get(Defines.StringIndex_168),
-                                            Localization.Format(Defines.StringIndex_831, packet.result.WaitingPeopleCount), GlobalDefines.MessageType.OneButton, () =>
+                                            Localization.Format(Defines.StringIndex_831, packet.result.WaitingPeopleCount), GlobalDefines.MessageType.OK, () =>
                                             {
                                                 Application.Quit();
                                             }, null);
@@ -476,7 +476,7 @@ public class Panel_Title : Panel_Base
         rm.StartLoadBundles(_barPatch, (broken, count, totalSize) => {
             if (broken == true)
             {
-                ShowMessage(Localization.Get(Defines.StringIndex_11), GlobalDefines.MessageType.OneButton, eventQuit);
+                ShowMessage(Localization.Get(Defines.StringIndex_11), GlobalDefines.MessageType.OK, eventQuit);
             }
             else
             {
@@ -492,7 +492,7 @@ public class Panel_Title : Panel_Base
                     {
                         addSize = Math.Ceiling(totalSize) + " KB";
                     }
-                    ShowMessage(Localization.Format(Defines.StringIndex_12, addSize), GlobalDefines.MessageType.TwoButton, eventLTE_OK, eventQuit);
+                    ShowMessage(Localization.Format(Defines.StringIndex_12, addSize), GlobalDefines.MessageType.YESNO, eventLTE_OK, eventQuit);
                 }
                 else
                 {
@@ -583,7 +583,7 @@ public class Panel_Title : Panel_Base
             }
             else
             {
-                ShowMessage(Localization.Get(Defines.StringIndex_848), GlobalDefines.MessageType.OneButton, () =>
+                ShowMessage(Localization.Get(Defines.StringIndex_848), GlobalDefines.MessageType.OK, () =>
                 {
                     SingleTon<DataManager>.Instance.InitAccount();
                     _goLogin.SetActive(true);

@@ -91,17 +91,17 @@ public class FormationCharacterPick : PickableObject, IBeginDragHandler,
                 _uiSelect = NGUITools.AddChildRoot(SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct("UISquadInfoCreatureSelect")).GetComponent<UISquadInfoCreatureSelect>();
                 _uiSelect.SetCreatureSelect(_formationCharacter, GetPickList(), (GlobalDefines.SQUADINFOMENU c) =>
                 {
-                    if (c == GlobalDefines.SQUADINFOMENU.SQUADPC_CANCEL)
+                    if (c == GlobalDefines.SQUADINFOMENU.SQUADPC_REMOVE)
                     { 
                         if (SingleTon<DataManager>.Instance.IsExploration(_formationCharacter.ClientPcInfo.PCId))
                         {
-                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.MT_OK);
+                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.OK);
                             return;
                         }
 
                         if (SingleTon<DataManager>.Instance.IsMasterSquadOnlyOneMember(_formationCharacter.ClientPcInfo.PCId))
                         {
-                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("811"), string.Empty, GlobalDefines.MessageType.MT_OK);
+                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("811"), string.Empty, GlobalDefines.MessageType.OK);
                             return;
                         }
 
@@ -148,7 +148,7 @@ public class FormationCharacterPick : PickableObject, IBeginDragHandler,
                     {
                         if (SingleTon<DataManager>.Instance.IsExploration(_formationCharacter.ClientPcInfo.PCId))
                         {
-                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.MT_OK);
+                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.OK);
                             return;
                         }
 
@@ -158,7 +158,7 @@ public class FormationCharacterPick : PickableObject, IBeginDragHandler,
                     {
                         if (SingleTon<DataManager>.Instance.IsExploration(_formationCharacter.ClientPcInfo.PCId))
                         {
-                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.MT_OK);
+                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.OK);
                             return;
                         }
 
@@ -168,7 +168,7 @@ public class FormationCharacterPick : PickableObject, IBeginDragHandler,
                     {
                         if (SingleTon<DataManager>.Instance.IsExploration(_formationCharacter.ClientPcInfo.PCId))
                         {
-                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.MT_OK);
+                            MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.OK);
                             return;
                         }
 
@@ -370,7 +370,7 @@ public class FormationCharacterPick : PickableObject, IBeginDragHandler,
 
                 if (SingleTon<DataManager>.Instance.IsExploration(_formationCharacter.ClientPcInfo.PCId))
                 {
-                    MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.MT_OK);
+                    MonoSingleton<SceneBase>.Instance.ShowMessage(Localization.Get("652"), string.Empty, GlobalDefines.MessageType.OK);
                     transform.position = _startPosition;
                     return;
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using LO_ClientNetwork;
-using Protocol;
 
 public class Panel_PcWarehouse : Panel_Base
 {

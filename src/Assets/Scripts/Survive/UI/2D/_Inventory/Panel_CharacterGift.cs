@@ -57,7 +57,7 @@ public class Panel_CharacterGift : Panel_Base
         }
 
         _reGrid.UpdateAllCellData();
-        SingleTon<DataManager>.Instance.AlramNotice[(int)E_NOTICE_TYPE.MyRoomContents_CharacterGift] = false;
+        SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_GIFT] = false;
     }
 
     protected override void OnDestroy()

@@ -549,7 +549,7 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
         
         // 외부 소환수 뒷배경 사라지는 부분 해결
         // 현 로직상 타겟 라인에 캐릭터가 등록 되어 있고 아군 소환수가 선두(라인 0번)에 있는 경우에 예외 처리로 추가
-        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SummonCategory.Summon)
+        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SUMMON_TYPE.SUMMON)
         {
             // list내에 lineCreature가 없고 list내에 소환수가 있는 경우
             // 선두에 소환수가 있기 때문에 무조건 0번으로 잡아줌
@@ -656,7 +656,7 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
 
         // 외부 소환수 뒷배경 사라지는 부분 해결
         // 현 로직상 타겟 라인에 캐릭터가 등록 되어 있고 아군 소환수가 선두(라인 0번)에 있는 경우에 예외 처리로 추가
-        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SummonCategory.Summon)
+        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SUMMON_TYPE.SUMMON)
         {
             // list내에 lineCreature가 없고 list내에 소환수가 있는 경우
             // 선두에 소환수가 있기 때문에 무조건 0번으로 잡아줌
@@ -759,7 +759,7 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
 
         // 외부 소환수 뒷배경 사라지는 부분 해결
         // 현 로직상 타겟 라인에 캐릭터가 등록 되어 있고 아군 소환수가 선두(라인 0번)에 있는 경우에 예외 처리로 추가
-        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SummonCategory.Summon)
+        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SUMMON_TYPE.SUMMON)
         {
             // list내에 lineCreature가 없고 list내에 소환수가 있는 경우
             // 선두에 소환수가 있기 때문에 무조건 0번으로 잡아줌
@@ -851,7 +851,7 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
 
         // 외부 소환수 뒷배경 사라지는 부분 해결
         // 현 로직상 타겟 라인에 캐릭터가 등록 되어 있고 아군 소환수가 선두(라인 0번)에 있는 경우에 예외 처리로 추가
-        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SummonCategory.Summon)
+        if (lineIsPc == null && lineData.ListLineSummon.Count >= 1 && lineData.ListLineSummon[0].TableSummon.SummonType == (int)SUMMON_TYPE.SUMMON)
         {
             // list내에 lineCreature가 없고 list내에 소환수가 있는 경우
             // 선두에 소환수가 있기 때문에 무조건 0번으로 잡아줌

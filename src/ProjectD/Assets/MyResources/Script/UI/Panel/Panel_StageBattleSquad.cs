@@ -381,11 +381,11 @@ public class Panel_StageBattleSquad : Panel_Base, EventSystem.Listener
                                     }
                                     else if (itemInfo == null)
                                     {
-                                        ShowMessage(Localization.Format("813", new object[] { instItem.ItemName }), GlobalDefines.MessageType.Normal, null, null);
+                                        ShowMessage(Localization.Format("813", new object[] { instItem.ItemName }), GlobalDefines.MessageType.OK, null, null);
                                     }
                                     else
                                     {
-                                        Panel_MessageBox ui = ShowMessage(Localization.Format("733", new object[] { }), GlobalDefines.MessageType.Normal, null, null);
+                                        Panel_MessageBox ui = ShowMessage(Localization.Format("733", new object[] { }), GlobalDefines.MessageType.OK, null, null);
 
                                         if (nutrientNeed > SingleTon<DataManager>.Instance.Nutrient)
                                         {

@@ -543,10 +543,10 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		{
 			if (_listSelectPC.Count == 0)
 			{
-				ShowMessage(Localization.Get("301"), GlobalDefines.MessageType.BASIC_BUTTON);
+				ShowMessage(Localization.Get("301"), GlobalDefines.MessageType.OK);
 				return;
 			}
-			ShowMessageBox(Localization.Get("290"), Localization.Get("289"), GlobalDefines.MessageType.OPTION_BUTTON, () =>
+			ShowMessageBox(Localization.Get("290"), Localization.Get("289"), GlobalDefines.MessageType.YESNO, () =>
 			{
 				ShowWaitMessage(true);
 				C2WPacket.Send_C2W_DISASSEMBLE_PC(SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _listSelectPC.Select(s => (PCInfo)s).ToList());
@@ -556,10 +556,10 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		{
 			if (_listSelectItem.Count == 0)
 			{
-				ShowMessage(Localization.Get("302"), GlobalDefines.MessageType.BASIC_BUTTON);
+				ShowMessage(Localization.Get("302"), GlobalDefines.MessageType.OK);
 				return;
 			}
-			ShowMessageBox(Localization.Get("296"), Localization.Get("295"), GlobalDefines.MessageType.OPTION_BUTTON, () =>
+			ShowMessageBox(Localization.Get("296"), Localization.Get("295"), GlobalDefines.MessageType.YESNO, () =>
 			{
 				ShowWaitMessage(true);
 				C2WPacket.Send_C2W_DISASSEMBLE_ITEM(SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _listSelectItem.OfType<LO_ClientNetwork.ItemInfo>().ToList());
@@ -615,12 +615,12 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 	public void OnBtnEnchantDecision()
 	{
 		if (TargetItem == null) {
-			ShowMessage(Localization.Get("163"), GlobalDefines.MessageType.BASIC_BUTTON);
+			ShowMessage(Localization.Get("163"), GlobalDefines.MessageType.OK);
 			return;
 		}
 
 		if (NeedItem.Count == 0) {
-			ShowMessage(Localization.Get("164"), GlobalDefines.MessageType.BASIC_BUTTON);
+			ShowMessage(Localization.Get("164"), GlobalDefines.MessageType.OK);
 			return;
 		}
 
@@ -918,12 +918,12 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		
 			if (TargetItem == null)
 			{
-				ShowMessage(Localization.Get("156"), GlobalDefines.MessageType.BASIC_BUTTON);
+				ShowMessage(Localization.Get("156"), GlobalDefines.MessageType.OK);
 			}
 			
 			else if (TargetItem.EnchantLevel == 10)
 			{
-				ShowMessage(Localization.Get("849"), GlobalDefines.MessageType.BASIC_BUTTON);
+				ShowMessage(Localization.Get("849"), GlobalDefines.MessageType.OK);
 			}
 			else
 			{
@@ -1045,7 +1045,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 
 	void callbackLock(UIEquipMake ui)
 	{
-		ShowMessageBox(Localization.Get("252"), Localization.Get("251"), Localization.Get("169"), GlobalDefines.MessageType.OPTION_BUTTON, () => {
+		ShowMessageBox(Localization.Get("252"), Localization.Get("251"), Localization.Get("169"), GlobalDefines.MessageType.YESNO, () => {
 			Common.ShowShop(SHOP_CATEGORY.SLOT, () =>
 			{
 				//callback OnRefreshEquipMaking
@@ -1449,7 +1449,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		{
 			if (_targetUnitEnchant == null)
 			{
-				ShowMessageBox(Localization.Get("227"), Localization.Get("226"), string.Empty, GlobalDefines.MessageType.BASIC_BUTTON);
+				ShowMessageBox(Localization.Get("227"), Localization.Get("226"), string.Empty, GlobalDefines.MessageType.OK);
 				return;
 			}
 
@@ -1507,12 +1507,12 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 	{
 		if (_targetUnitEnchant == null)
 		{
-			ShowMessageBox(Localization.Get("227"), Localization.Get("226"), string.Empty, GlobalDefines.MessageType.BASIC_BUTTON);
+			ShowMessageBox(Localization.Get("227"), Localization.Get("226"), string.Empty, GlobalDefines.MessageType.OK);
 			return;
 		}
 		if (_NeedMaterialPc.Count == 0)
 		{
-			ShowMessageBox(Localization.Get("229"), Localization.Get("228"), string.Empty, GlobalDefines.MessageType.BASIC_BUTTON);
+			ShowMessageBox(Localization.Get("229"), Localization.Get("228"), string.Empty, GlobalDefines.MessageType.OK);
 			return;
 		}
 
@@ -1525,7 +1525,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 	{
 		if (_targetUnitEnchant == null)
 		{
-			ShowMessageBox(Localization.Get("227"), Localization.Get("226"), string.Empty, GlobalDefines.MessageType.BASIC_BUTTON);
+			ShowMessageBox(Localization.Get("227"), Localization.Get("226"), string.Empty, GlobalDefines.MessageType.OK);
 			return;
 		}
 		Table_ItemConsumable table = SingleTon<DataManager>.Instance.GetTableItemConsumable(ITEM_SUB_TYPE.PC_ENCHANT_INIT);
@@ -1673,7 +1673,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 
 	void callbackLock(UIUnitMake ui)
 	{
-		ShowMessageBox(Localization.Get("252"), Localization.Get("251"), Localization.Get("169"), GlobalDefines.MessageType.OPTION_BUTTON, () => {
+		ShowMessageBox(Localization.Get("252"), Localization.Get("251"), Localization.Get("169"), GlobalDefines.MessageType.YESNO, () => {
 			Common.ShowShop(SHOP_CATEGORY.SLOT, () => 
 			{
 				//callback OnRefreshUnitMaking
@@ -1872,7 +1872,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		{
 			if (slotInfo.PcResotre.SlotState == (byte)RESTORE_STATE.LOCK)
 			{
-				ShowMessageBox(Localization.Get("252"), Localization.Get("251"), Localization.Get("169"), GlobalDefines.MessageType.OPTION_BUTTON, () => {
+				ShowMessageBox(Localization.Get("252"), Localization.Get("251"), Localization.Get("169"), GlobalDefines.MessageType.YESNO, () => {
 					Common.ShowShop(SHOP_CATEGORY.SLOT, () =>
 					{
 					OnRefreshUnitRecovery();
@@ -1884,7 +1884,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 				List<ClientPcInfo> NeedRecoveryInfo = SingleTon<DataManager>.Instance.GetPCNeedRecovery();
 				if (NeedRecoveryInfo.Count == 0)
 				{
-					ShowMessageBox(Localization.Get("250"), Localization.Get("249"), GlobalDefines.MessageType.BASIC_BUTTON);
+					ShowMessageBox(Localization.Get("250"), Localization.Get("249"), GlobalDefines.MessageType.OK);
 				}
 				else
 				{
@@ -1900,7 +1900,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		W2C_PCRESTORE_CHECKSUCCESS res = obj as W2C_PCRESTORE_CHECKSUCCESS;
 		ShowWaitMessage(false);
 
-		if (res.result.ErrorCode == 0 || res.result.ErrorCode == (int)ERROR_RESPONSE.ERROR_RESPONSE_DUPLICATE_PC || res.result.ErrorCode == (int)ERROR_RESPONSE.ERROR_RESPONSE_EQUIP_MODULE)
+		if (res.result.ErrorCode == 0 || res.result.ErrorCode == (int)ERROR_CODE.DUPLICATE_PC || res.result.ErrorCode == (int)ERROR_CODE.EQUIP_MODULE)
 		{
 			RefreshHospital(res.result.SlotNo);
 		}

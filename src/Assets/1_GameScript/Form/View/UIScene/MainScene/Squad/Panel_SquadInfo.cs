@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LO_ClientNetwork;
-using PathfindingLib.Utilities;
 using UnityEngine;
 
 public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
@@ -182,12 +181,12 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
             UIEventListener.Get(v.gameObject).onTooltip += this.onTooltip;
         }
 
-        EventManager.StartListening(this, (uint)C2WPacket.ID.SET_PC_TO_SQUAD, HandlePacketSetPcToSquad);
-        EventManager.StartListening(this, (uint)C2WPacket.ID.SET_LEADER, HandlePacketSetLeader);
-        EventManager.StartListening(this, (uint)C2WPacket.ID.UNSET_PC_TO_SQUAD, HandlePacketUnsetPcToSquad);
-        EventManager.StartListening(this, (uint)C2WPacket.ID.PCRESTORE_ADD, HandlePacketUnitRestoreAdd);
-        EventManager.StartListening(this, (uint)C2WPacket.ID.PCRESTORE_CHECKSUCCESS, HandlePacketUnitRestoreCheckSuccess);
-        EventManager.StartListening(this, (uint)C2WPacket.ID.PCRESTORE_USEITEM, HandlePacketUnitRestoreUseItem);
+        EventManager.StartListening(this, (uint)C2W.C2W_SET_PC_TO_SQUAD, HandlePacketSetPcToSquad);
+        EventManager.StartListening(this, (uint)C2W.C2W_SET_LEADER, HandlePacketSetLeader);
+        EventManager.StartListening(this, (uint)C2W.C2W_UNSET_PC_TO_SQUAD, HandlePacketUnsetPcToSquad);
+        EventManager.StartListening(this, (uint)C2W.C2W_PCRESTORE_ADD, HandlePacketUnitRestoreAdd);
+        EventManager.StartListening(this, (uint)C2W.C2W_PCRESTORE_CHECKSUCCESS, HandlePacketUnitRestoreCheckSuccess);
+        EventManager.StartListening(this, (uint)C2W.C2W_PCRESTORE_USEITEM, HandlePacketUnitRestoreUseItem);
 
 
         EventManager.BattleStartListening(this, (uint)W2C.LOGIN_SUCCESS, HandlePacketLoginSuccess);
@@ -285,10 +284,10 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
     private void CalcRequireResource()
     {
         SquadInfo squad = SingleTon<DataManager>.Instance.GetCurrentSquad();
-        int metal;
-        int nutrient;
-        int power;
-        Common.GetRequireResource(squad, out metal, out nutrient, out power);
+        int metal = 0;
+        int nutrient = 0;
+        int power = 0;
+        Common.GetRequireResource(squad, ref metal, ref nutrient, ref power);
 
         _lblRequireResourceMetal.text = Mathf.Abs(metal).ToString();
         _lblRequireResourceNutrient.text = Mathf.Abs(nutrient).ToString();
@@ -552,17 +551,17 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
             if (pc.PCId > 0)
             {
                 var tablePc = SingleTon<DataManager>.Instance.GetTablePC(pc.PCId);
-                if (tablePc.RoleType == (byte)ROLE_TYPE.POWER)
+                if (tablePc.RoleType == (byte)ROLE_TYPE.NUKER)
                 {
                     nukerCount++;
                     _btnNukerAlram.isEnabled = false;
                 }
-                else if (tablePc.RoleType == (byte)ROLE_TYPE.ENDURE)
+                else if (tablePc.RoleType == (byte)ROLE_TYPE.TANKER)
                 {
                     tankerCount++;
                     _btnTankerAlram.isEnabled = false;
                 }
-                else if (tablePc.RoleType == (byte)ROLE_TYPE.MOIST)
+                else if (tablePc.RoleType == (byte)ROLE_TYPE.SUPPORTER)
                 {
                     supporterCount++;
                     _btnSupporterAlram.isEnabled = false;
@@ -839,10 +838,10 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
         _lblCriRate.text = _SelectPCInfo.GetAttrPcCri(false);
         _lblActionPoint.text = _SelectPCInfo.GetAttrTurnSpeed(false);
 
-        int metal;
-        int nutrient;
-        int power;
-        Common.GetRequireResource(_SelectPCInfo, out metal, out nutrient, out power);
+        int metal = 0;
+        int nutrient = 0;
+        int power = 0;
+        Common.GetRequireResource(_SelectPCInfo, ref metal, ref nutrient, ref power);
 
         _lblPcRequireResourceMetal.text = Common.ConvertCommaNumber(Mathf.Abs(metal));
         _lblPcRequireResourceNutrient.text = Common.ConvertCommaNumber(Mathf.Abs(nutrient));
@@ -989,12 +988,12 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
 
 
         Table_Grid grid = SingleTon<DataManager>.Instance.GetTableGrid(tablePracticeSkill.GridIndex);
-        if (skill.TargetType == (byte)SKILL_TARGET_TYPE.SELF ||
-            skill.TargetType == (byte)SKILL_TARGET_TYPE.ALLY ||
-            skill.TargetType == (byte)SKILL_TARGET_TYPE.AREA_ALL)
+        if (skill.TargetType == (byte)TARGET_TYPE.SELF ||
+            skill.TargetType == (byte)TARGET_TYPE.OUR ||
+            skill.TargetType == (byte)TARGET_TYPE.OUR_GRID)
         {
             //버프
-            if (skill.TargetType == (byte)SKILL_TARGET_TYPE.SELF || skill.SkillType == (byte)SKILL_TYPE.PASSIVE)
+            if (skill.TargetType == (byte)TARGET_TYPE.SELF || skill.SkillType == (byte)SKILL_TYPE.PASSIVE)
             {
                 if (buffEffect.BuffEffectType1 == 75)
                     MonoSingleton<FormationSet>.Instance.ShowBuffColSplash(_SelectCharacter.FormationLineSpot, skill);
@@ -1016,7 +1015,7 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
                         tableSummon = SingleTon<DataManager>.Instance.GetTableSummon(tablePracticeSkill.SummonKeyString);
                     }
 
-                    if (tablePracticeSkill.IsSummonSkill == (byte)SKILL_IsSummon.NONE || (tableSummon != null && tableSummon.SummonType != (byte)SUMMON_Type.SUMMON_TYPE_ASSIST))
+                    if (tablePracticeSkill.IsSummonSkill == (byte)SKILL_IsSummon.NONE || (tableSummon != null && tableSummon.SummonType != (byte)SUMMON_TYPE.ASSIST))
                     {
                         //스킬이 일반 스킬 :: 나빼고 아무 생존유저 뽑아서 뿌려줌
                         //목표지점은 뿌려지고 소환수가 나올 그 지역 뿌려줌.
@@ -1088,7 +1087,7 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
                 }
             }
         }
-        else if (skill.TargetType == (byte)SKILL_TARGET_TYPE.ENEMY || skill.TargetType == (byte)SKILL_TARGET_TYPE.ENEMY_ROW)
+        else if (skill.TargetType == (byte)TARGET_TYPE.ENEMY || skill.TargetType == (byte)TARGET_TYPE.ENEMY_GRID)
         {
             if (_SelectCharacter != null)
             {
@@ -1096,7 +1095,7 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
                 MonoSingleton<FormationSet>.Instance.ShowAttackRange(_SelectCharacter.Coll, tablePracticeSkill.Distance);
             }
         }
-        else if (skill.TargetType == (byte)SKILL_TARGET_TYPE.SUMMON)
+        else if (skill.TargetType == (byte)TARGET_TYPE.SUMMON)
         {
             MonoSingleton<FormationSet>.Instance.ShowSystem();
         }
@@ -1139,7 +1138,7 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
             return;
         }
 
-        ShowMessage(Localization.Format("345", Common.GetPCName(_SelectPCInfo)), GlobalDefines.MessageType.YesNo, () =>
+        ShowMessage(Localization.Format("345", Common.GetPCName(_SelectPCInfo)), GlobalDefines.MessageType.YESNO, () =>
         {
             ShowWaitMessage(true);
 
@@ -1416,7 +1415,7 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
         W2C_SET_LEADER receivePacket = obj as W2C_SET_LEADER;
         ShowWaitMessage(false);
 
-        if (receivePacket.result.ErrorCode == (int)ERROR_CODE.NONE)
+        if (receivePacket.result.ErrorCode == (int)ERROR_CODE.SUCCESS)
         {
             List<SquadInfo> listSquad = SingleTon<DataManager>.Instance.GetAllSquadInfo();
             SquadInfo nowSquadInfo = SingleTon<DataManager>.Instance.GetCurrentSquad();

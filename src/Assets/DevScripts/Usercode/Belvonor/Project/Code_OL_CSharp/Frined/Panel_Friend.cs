@@ -192,7 +192,7 @@ public class Panel_Friend : Panel_Base
 		{
 			this.callbackOnBack();
 		}
-		SingleTon<DataManager>.Instance.AlramNotice[AlarmNotice.FRIENDREQ] = false;
+		SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_FRIEND] = false;
 	}
 
 	public override void OnEscBack(Action callbackEscBack)
@@ -202,7 +202,7 @@ public class Panel_Friend : Panel_Base
 		{
 			this.callbackOnBack();
 		}
-		SingleTon<DataManager>.Instance.AlramNotice[AlarmNotice.FRIENDREQ] = false;
+		SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_FRIEND] = false;
 	}
 
 	private void Awake()
@@ -232,7 +232,7 @@ public class Panel_Friend : Panel_Base
 		EventManager.StartListening(this, EventKey.NET_RESPONSE_FRIEND_INVITE, new Action<WebResponseState>(this.PacketHandleFriendInvite));
 		EventManager.ChatStartListening(this, EventKey.NET_RESPONSE_FRIEND_CREATEROOM, new Action<IPacketHandler>(this.HandlePakcetFriendCreateRoom));
 		this._gridReFriendList.onCustomSort = new Comparison<IReuseCellData>(this.LevelSorting);
-		SingleTon<DataManager>.Instance.AlramNotice[AlarmNotice.FRIENDREQ] = false;
+		SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_FRIEND] = false;
 		this.ShowWaitMessage(true);
 		C2WPacket.Send_C2W_FRIEND_LIST(SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, 1, 0UL, 50);
 	}
@@ -463,7 +463,7 @@ public class Panel_Friend : Panel_Base
 		this._golblNoRecv.SetActive(true);
 		this._btnAllAccept.ButtonChoice(false);
 		this._btnAllDeny.ButtonChoice(false);
-		SingleTon<DataManager>.Instance.AlramNotice[AlarmNotice.FRIENDREQ] = false;
+		SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_FRIEND] = false;
 		this.ShowWaitMessage(true);
 		C2WPacket.Send_C2W_FRIEND_RECVLIST(SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, 1, 0UL, 50);
 	}

@@ -81,7 +81,7 @@ public class Panel_Equipment_parts_Creator : Panel_Base
         Common.AddonClickEvent(this, _btn1digits[0], "OnBtn1Digits", true, typeof(bool));
         Common.AddonClickEvent(this, _btn1digits[1], "OnBtn1Digits", false, typeof(bool));
 
-        EventManager.StartListening(this, eType.MSG_EQUIPMAKING_CREATE, HandlerPacketEquipMakingCreate);
+        EventManager.StartListening(this, (uint)LO_ClientNetwork.C2W.C2W_EQUIPMAKING_CREATE, HandlerPacketEquipMakingCreate);
 
 
         OnBtnMakingMetal();

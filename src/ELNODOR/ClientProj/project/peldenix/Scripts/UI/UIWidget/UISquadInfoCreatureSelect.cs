@@ -203,7 +203,7 @@ public class UISquadInfoCreatureSelect : MonoBehaviour
 
 		if (callbackOK != null)
 		{
-			callbackOK(GlobalDefines.SQUADINFOMENU.POS);
+			callbackOK(GlobalDefines.SQUADINFOMENU.SQUADPC_POSMOVE);
 			callbackOK = null;
 		}
 
@@ -219,7 +219,7 @@ public class UISquadInfoCreatureSelect : MonoBehaviour
 
 		if (callbackOK != null)
 		{
-			callbackOK(GlobalDefines.SQUADINFOMENU.REMOVE);
+			callbackOK(GlobalDefines.SQUADINFOMENU.SQUADPC_REMOVE);
 			callbackOK = null;
 		}
 
@@ -230,7 +230,7 @@ public class UISquadInfoCreatureSelect : MonoBehaviour
 	{
 		if (callbackOK != null)
 		{
-			callbackOK(GlobalDefines.SQUADINFOMENU.PCSELECT1);
+			callbackOK(GlobalDefines.SQUADINFOMENU.SQUADPC_SELECT1);
 			callbackOK = null;
 		}
 
@@ -241,7 +241,7 @@ public class UISquadInfoCreatureSelect : MonoBehaviour
 	{
 		if (callbackOK != null)
 		{
-			callbackOK(GlobalDefines.SQUADINFOMENU.RECOVERY);
+			callbackOK(GlobalDefines.SQUADINFOMENU.SQUADPC_RECOVERY);
 			callbackOK = null;
 		}
 
@@ -252,7 +252,7 @@ public class UISquadInfoCreatureSelect : MonoBehaviour
 	{
 		if (callbackOK != null)
 		{
-			callbackOK(GlobalDefines.SQUADINFOMENU.RECOVERYFINISH);
+			callbackOK(GlobalDefines.SQUADINFOMENU.SQUADPC_RECOVERYFINISH);
 			callbackOK = null;
 		}
 
@@ -263,7 +263,7 @@ public class UISquadInfoCreatureSelect : MonoBehaviour
 	{
 		if (callbackOK != null)
 		{
-			callbackOK(GlobalDefines.SQUADINFOMENU.RECOVERYFINISHITEM);
+			callbackOK(GlobalDefines.SQUADINFOMENU.SQUADPC_RECOVERYFINISHITEM);
 			callbackOK = null;
 		}
 
@@ -274,7 +274,7 @@ public class UISquadInfoCreatureSelect : MonoBehaviour
 	{
 		if (callbackOK != null)
 		{
-			callbackOK(GlobalDefines.SQUADINFOMENU.PCSELECT2);
+			callbackOK(GlobalDefines.SQUADINFOMENU.SQUADPC_SELECT2);
 			callbackOK = null;
 		}
 

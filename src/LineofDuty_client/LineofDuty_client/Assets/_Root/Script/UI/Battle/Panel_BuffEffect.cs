@@ -3,7 +3,6 @@ using System.Collections;
 using LO_ClientNetwork;
 using System;
 using System.Collections.Generic;
-using TaldaliaSecretProtocol;
 using GlobalDefines;
 
 public class Panel_BuffEffect : Panel_Base, EventSystem.Listener

@@ -1,5 +1,4 @@
 using Com.LuisPedroFonseca.ProCamera2D;
-using Lobby;
 using LO_ClientNetwork;
 using System;
 using UnityEngine;
@@ -107,7 +106,7 @@ public class Panel_Lodgin : Panel_Base, EventSystem.Listener
         EventSystem.Handler.RegListner(this, EventSystem.eType.CharacterGiftSkillExp);
         EventSystem.Handler.RegListner(this, EventSystem.eType.CharacterGiftFavor);
 
-        if (SingleTon<DataManager>.Instance.AlramNotice[(int)OTHER_NOTICE.GIFT])
+        if (SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_NEW_GIFT])
         {
             if (_goGiftNotice != null)
                 _goGiftNotice.SetActive(true);
@@ -160,7 +159,7 @@ public class Panel_Lodgin : Panel_Base, EventSystem.Listener
 
         sendPacket.StageKeyString = SingleTon<GameManager>.Instance.MapStage.Key;
         sendPacket.Difficulty = 1;
-        MySquadInfo squad = SingleTon<DataManager>.Instance.GetMySquadInfo();
+        SquadInfo squad = SingleTon<DataManager>.Instance.GetMySquadInfo();
         sendPacket.SelectedSquadNoList.Add((Int32)squad.SquadIndex);
 
         SingleTon<GameManager>.Instance.BattleSquadIndex = sendPacket.SelectedSquadNoList;
@@ -378,7 +377,7 @@ public class Panel_Lodgin : Panel_Base, EventSystem.Listener
                     _lblSendAmount.text = _sendGiftAmount.ToString();
                     _sprSendIcon.spriteName = TableItemGift.ImgName;
 
-                    if (TableItemGift.ItemSubType == (byte)SUBTYPE_CONSUMABLE.EMOTICON)
+                    if (TableItemGift.ItemSubType == (byte)ITEM_SUB_TYPE.EMOTICON)
                     {
                         _goSendGiftAmountWrapper.SetActive(false);
                     }

@@ -1,4 +1,3 @@
-using Lobby;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

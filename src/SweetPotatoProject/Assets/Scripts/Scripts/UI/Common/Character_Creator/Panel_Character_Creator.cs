@@ -193,7 +193,7 @@ public class Panel_Character_Creator : Panel_Base, EventSystem.Listener
 
 		_goModule.SetActive(false);
 
-		LO_ClientNetwork.ResearchInfo resultCharInfo = SingleTon<DataManager>.Instance.GetResourceSearchInfo(GlobalDefines.RESEARCH_RESULT.ADVANCED_CHARMAKING);
+		LO_ClientNetwork.ResearchInfo resultCharInfo = SingleTon<DataManager>.Instance.GetResourceSearchInfo(RESEARCH_RESULT.ADVANCED_CHARMAKING);
 		if (resultCharInfo != null)
 		{
 			_goSpecialMakeLock.SetActive(false);
@@ -203,7 +203,7 @@ public class Panel_Character_Creator : Panel_Base, EventSystem.Listener
 			_goSpecialMakeLock.SetActive(true);
 		}
 
-		LO_ClientNetwork.ResearchInfo resultInfo = SingleTon<DataManager>.Instance.GetResourceSearchInfo(GlobalDefines.RESEARCH_RESULT.ROBOT_RESEARCH);
+		LO_ClientNetwork.ResearchInfo resultInfo = SingleTon<DataManager>.Instance.GetResourceSearchInfo(RESEARCH_RESULT.ROBOT_RESEARCH);
 		if (resultInfo != null)
 		{
 			_goRobotMakeLock.SetActive(false);
@@ -1101,7 +1101,7 @@ public class Panel_Character_Creator : Panel_Base, EventSystem.Listener
 		ShowMessageBox(Localization.Get("528"), string.Empty, Localization.Get("512"), GlobalDefines.MessageType.YESNO, () =>
 		{
 			Panel_ResearchLab researchLab = NGUITools.AddChildRoot(SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_ResearchLab").gameObject).GetComponent<Panel_ResearchLab>();
-			researchLab.SetResearchDefault(GlobalDefines.RESEARCH_RESULT.ADVANCED_CHARMAKING);
+			researchLab.SetResearchDefault(RESEARCH_RESULT.ADVANCED_CHARMAKING);
 		});
 	}
 	#endregion
@@ -1112,7 +1112,7 @@ public class Panel_Character_Creator : Panel_Base, EventSystem.Listener
 		ShowMessageBox(Localization.Get("527"), string.Empty, Localization.Get("512"), GlobalDefines.MessageType.YESNO, () =>
 		{
 			Panel_ResearchLab researchLab = NGUITools.AddChildRoot(SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_ResearchLab").gameObject).GetComponent<Panel_ResearchLab>();
-			researchLab.SetResearchDefault(GlobalDefines.RESEARCH_RESULT.ROBOT_RESEARCH);
+			researchLab.SetResearchDefault(RESEARCH_RESULT.ROBOT_RESEARCH);
 		});
 	}
 	#endregion

@@ -202,7 +202,7 @@ public class Panel_BattleCharacterDetail : Panel_Base {
 
             foreach(PCEquipSlotInfo iter in c.PC.PCEquipSlotList)
             {
-                if(iter.EquippedItemInfo.ItemType != (int)ITEM_TYPE.PC)
+                if(iter.EquippedItemInfo.ItemType != (int)ITEM_TYPE.PCITEM)
                 {
                     Table_ItemEquip tableItemEquip = SingleTon<DataManager>.Instance.GetTableItemEquip(iter.EquippedItemInfo.ItemKeyString);
                     EquippedItemMok itemMok = new EquippedItemMok(tableItemEquip, iter.EquippedItemInfo.EnchantLevel);
@@ -293,18 +293,18 @@ public class Panel_BattleCharacterDetail : Panel_Base {
     private void UpdateStatus(float[,] attrValue)
     {
         // 몬스터인경우 공격력 방어력은 취약도, 내성에 제한은 있어도 실제값을 제공하므로 실제값 표시 (그전에는 max min 을 표시해서 능력치가 안정해진값처럼 제공)
-        _lblAttack.text = ((int)attrValue[(int)eAttrOutputType.BASIC, (int)eElementalIndex.ATK]).ToString();
-        _lblDef.text = ((int)attrValue[(int)eAttrOutputType.BASIC, (int)eElementalIndex.GUARD]).ToString();
+        _lblAttack.text = ((int)attrValue[(int)VALUE_TYPE.ABS, (int)ACTOR_ATTR_TYPE.ATK]).ToString();
+        _lblDef.text = ((int)attrValue[(int)VALUE_TYPE.ABS, (int)ACTOR_ATTR_TYPE.DEF]).ToString();
 
         // 히트율의 경우 실제 계산되는 상태는 확률값이므로 1.0 기준 100% 가 된다.
-        float realValue = attrValue[(int)eAttrOutputType.PERCENTAGE, (int)eElementalIndex.HIT] * 100f;
+        float realValue = attrValue[(int)VALUE_TYPE.RATE, (int)ACTOR_ATTR_TYPE.APPLY] * 100f;
         _lblHitRate.text = string.Format("{0:0.##}", realValue) + "%";
 
         // 회피는 수치의 유리함이 있지만 실제 회피 보정상태이므로 1.0 기준 100% 가 된다.
-        realValue = attrValue[(int)eAttrOutputType.PERCENTAGE, (int)eElementalIndex.AVOIDANCE] * 100f;
+        realValue = attrValue[(int)VALUE_TYPE.RATE, (int)ACTOR_ATTR_TYPE.EVADE] * 100f;
         _lblAvoidRate.text = string.Format("{0:0.##}", realValue) + "%";
 
-        realValue = attrValue[(int)eAttrOutputType.PERCENTAGE, (int)eElementalIndex.CRITIAL_DAMAGE] * 100f;
+        realValue = attrValue[(int)VALUE_TYPE.RATE, (int)ACTOR_ATTR_TYPE.CRI] * 100f;
 
         // 몬스터정보와 정보보기 제한
         if(_target.CreatureType == GlobalDefines.eCreatureType.MONSTER){
@@ -321,7 +321,7 @@ public class Panel_BattleCharacterDetail : Panel_Base {
         }
 
         // 활력은 능력치 그 자체
-        _lblActionPoint.text = attrValue[(int)eAttrOutputType.BASIC, (int)eElementalIndex.VITALITY].ToString();
+        _lblActionPoint.text = attrValue[(int)VALUE_TYPE.ABS, (int)ACTOR_ATTR_TYPE.TURNSPEED].ToString();
     }
 
     // 클릭한 캐릭터의 스킬 정보 받기
@@ -344,7 +344,7 @@ public class Panel_BattleCharacterDetail : Panel_Base {
             Common.ShowSplash(_listSkillRanage, grid);
             _lblSkillDist.text = tableSkillLevel.Distance.ToString();
 
-            Table_BuffEffect_Client buffEffect = SingleTon<DataManager>.Instance.GetTableBuffEffect(tableSkillLevel.BuffEffectIndex[(int)eSkillKindType.ATTACK_A]);
+            Table_BuffEffect_Client buffEffect = SingleTon<DataManager>.Instance.GetTableBuffEffect(tableSkillLevel.BuffEffectIndex[0]);
             List<Table_BuffEffect_Client.BuffDesc> listBuffDesc = buffEffect.GetListBuffDesc();
 
             int naturalLevel = tableSkillLevel.SkillLevel;
@@ -370,7 +370,7 @@ public class Panel_BattleCharacterDetail : Panel_Base {
             Common.ShowSplash(_listSkillRanage, grid);
             _lblSkillDist.text = tableSkillLevel.Distance.ToString();
 
-            Table_BuffEffect_Client buffEffect = SingleTon<DataManager>.Instance.GetTableBuffEffect(tableSkillLevel.BuffEffectIndex[(int)eSkillKindType.ATTACK_A]);
+            Table_BuffEffect_Client buffEffect = SingleTon<DataManager>.Instance.GetTableBuffEffect(tableSkillLevel.BuffEffectIndex[0]);
 
             List<Table_BuffEffect_Client.BuffDesc> listBuffDesc = buffEffect.GetListBuffDesc();
             int naturalLevel = tableSkillLevel.SkillLevel;
@@ -416,7 +416,7 @@ public class Panel_BattleCharacterDetail : Panel_Base {
                 }
             }
 
-            Table_BuffEffect_Client buffEffect = SingleTon<DataManager>.Instance.GetTableBuffEffect(tableSkillLevel.BuffEffectIndex[(int)eSkillKindType.ATTACK_A]);
+            Table_BuffEffect_Client buffEffect = SingleTon<DataManager>.Instance.GetTableBuffEffect(tableSkillLevel.BuffEffectIndex[0]);
             List<Table_BuffEffect_Client.BuffDesc> listBuffDesc = buffEffect.GetListBuffDesc();
             _goHaveEffect.SetActive(true);
         }

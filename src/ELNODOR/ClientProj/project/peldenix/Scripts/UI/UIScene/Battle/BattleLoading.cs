@@ -1,6 +1,4 @@
 using UnityEngine;
-using TileMap;
-using WarGrid;
 
 public class BattleLoading : MonoBehaviour {
 

@@ -1,0 +1,57 @@
+// The start: loads the first scene, runs the stand-in engine's frame loop and reads commands (tree, send, wait, quit) from standard input.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+using UnityStandIn;
+
+static class Program
+{
+    const float Frame = 1f / 60f;
+    static readonly BlockingCollection<string> input = new BlockingCollection<string>();
+
+    static int Main(string[] args)
+    {
+        if (args.Length > 0 && args[0] == "--make-data")
+        {
+            if (args.Length < 3) { Console.Error.WriteLine("usage: Host --make-data <json> <out>"); return 2; }
+            MakeData.Run(args[1], args[2]);
+            return 0;
+        }
+
+        Engine.SceneBuilder = SceneBuilder.Build;
+        Engine.SceneChanged += s => Console.WriteLine($"[scene] {s}");
+        new Thread(ReadInput) { IsBackground = true }.Start();
+
+        Engine.LoadScene(args.Length > 0 ? args[0] : "Scene_Logo");
+        while (!Engine.QuitRequested)
+        {
+            if (input.TryTake(out var line))
+            {
+                if (!Commands.Run(line)) break;
+                continue;
+            }
+            if (input.IsCompleted) break;
+            Engine.Step(Frame);
+            Thread.Sleep(15);
+        }
+        Console.WriteLine("[host] quit");
+        return 0;
+    }
+
+    static void ReadInput()
+    {
+        string line;
+        while ((line = Console.ReadLine()) != null) input.Add(line);
+        input.CompleteAdding();
+    }
+
+    public static void Wait(float seconds)
+    {
+        int frames = (int)Math.Ceiling(seconds / Frame - 1e-4);
+        for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Step(Frame);
+    }
+
+    public static float ParseSeconds(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+}

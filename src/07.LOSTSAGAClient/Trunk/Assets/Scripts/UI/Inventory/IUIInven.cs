@@ -1,0 +1,4 @@
+// what the inventory cells (PC, item) have in common
+public interface IUIInven
+{
+}

@@ -1,0 +1,5 @@
+public enum Category
+{
+    All,
+    People,
+}

@@ -1,0 +1,4 @@
+public enum EnchantPostion
+{
+	Master = 1,
+}

@@ -1,0 +1,5 @@
+public enum APPEAR_EFFECT
+{
+	NONE = 0,
+	__MAX__,
+}

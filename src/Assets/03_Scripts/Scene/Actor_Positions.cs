@@ -1,0 +1,6 @@
+public enum Actor_Positions
+{
+    LEFT,
+    RIGHT,
+    CENTER,
+}

@@ -1,0 +1,6 @@
+public enum DIALOG_SPEAKER
+{
+	LEFT = 1,
+	RIGHT = 2,
+	CENTER = 3,
+}

@@ -1,0 +1,5 @@
+public enum SCREEN_EFFECT
+{
+	NONE = 0,
+	__MAX__,
+}

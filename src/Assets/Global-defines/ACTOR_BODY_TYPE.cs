@@ -1,0 +1,6 @@
+public enum ACTOR_BODY_TYPE
+{
+	ANDROID = 0,
+	ROBOT = 1,
+	HUMANOID = 2,
+}

@@ -1,0 +1,6 @@
+public enum BUFFEFFECT_TYPE
+{
+	STAT_RANGE_VALUE = 1,
+	STAGE_SNARE = 2,
+	STAGE_SEAL_SKILL = 3,
+}

@@ -1,0 +1,8 @@
+namespace GlobalDefines
+{
+	public enum CharacterDetailOpeType : byte
+	{
+		MYPC = 0,
+		FRIEND = 1,
+	}
+}

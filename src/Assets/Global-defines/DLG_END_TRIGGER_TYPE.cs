@@ -1,0 +1,6 @@
+public enum DLG_END_TRIGGER_TYPE
+{
+	STAGECLEAR = 1,
+	GETPC = 2,
+	GETITEM = 3,
+}

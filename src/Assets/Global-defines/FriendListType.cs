@@ -1,0 +1,7 @@
+namespace GlobalDefines
+{
+	public enum FriendListType : byte
+	{
+		Search = 1,
+	}
+}

@@ -1,0 +1,5 @@
+public enum ITEM_UPATE_TYPE
+{
+	CHANGE_STACK_COUNT = 1,
+	GET_NEW_ITEM = 2,
+}

@@ -1,0 +1,5 @@
+public enum LOCK_STATE
+{
+	UNLOCK = 0,
+	LOCK = 1,
+}

@@ -1,0 +1,4 @@
+public enum NOTICE_TYPE
+{
+	SHUTDOWN = 1,
+}

@@ -1,0 +1,5 @@
+public enum NUM_OUTPUTTYPE
+{
+	NUMBER = 0,
+	PERCENT = 1,
+}

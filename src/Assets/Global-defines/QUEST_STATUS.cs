@@ -1,0 +1,6 @@
+public enum QUEST_STATUS
+{
+	PROGRESS = 0,
+	COMPLETE = 1,
+	PAYMENT = 2,
+}

@@ -1,0 +1,9 @@
+public enum QUEST_TYPE
+{
+	DAY = 0,
+	WEEK = 1,
+	MONTH = 2,
+	ACHIEVEMENT = 3,
+	RESEARCH = 4,
+	QUEST_TYPE_ALLDAY = 5,
+}

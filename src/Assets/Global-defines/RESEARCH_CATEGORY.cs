@@ -1,0 +1,5 @@
+public enum RESEARCH_CATEGORY
+{
+	FACILITY = 0,
+	ROBOT_TECH = 1,
+}

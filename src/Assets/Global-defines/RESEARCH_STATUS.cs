@@ -1,0 +1,5 @@
+public enum RESEARCH_STATUS
+{
+	ING = 0,
+	COMPLETE = 1,
+}

@@ -1,0 +1,5 @@
+public enum RESTORE_STATE
+{
+	LOCK = 0,
+	UNLOCK = 1,
+}

@@ -1,0 +1,4 @@
+public enum SHOP_ITEM_TYPE
+{
+	DURATION = 1,
+}

@@ -1,0 +1,5 @@
+public enum SKILL_IsSummon
+{
+	NONE = 0,
+	SUMMON = 1,
+}

@@ -1,0 +1,5 @@
+public enum SKILL_TYPE
+{
+	PASSIVE = 1,
+	PRACTICE = 2,
+}

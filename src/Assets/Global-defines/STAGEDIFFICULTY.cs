@@ -1,0 +1,7 @@
+namespace GlobalDefines
+{
+	public enum STAGEDIFFICULTY : byte
+	{
+		EASY = 0,
+	}
+}

@@ -1,0 +1,8 @@
+public enum SUMMON_TYPE
+{
+	SUMMON = 1,
+	ASSIST = 2,
+	AUTOPILOT = 3,
+	SMALLVEHICLE = 4,
+	ROCK = 5,
+}

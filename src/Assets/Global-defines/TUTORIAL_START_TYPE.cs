@@ -1,0 +1,7 @@
+public enum TUTORIAL_START_TYPE
+{
+	LOBBY_MAIN = 0,
+	STAGE_BATTLE = 1,
+	SQUAD_EDIT = 2,
+	WORK_BENCH = 3,
+}

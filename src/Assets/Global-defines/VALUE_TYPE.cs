@@ -1,0 +1,5 @@
+public enum VALUE_TYPE
+{
+	ABS = 0,
+	RATE = 1,
+}

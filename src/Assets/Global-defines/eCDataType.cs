@@ -1,0 +1,7 @@
+namespace GlobalDefines
+{
+	public enum eCDataType : byte
+	{
+		COUNTER = 2,
+	}
+}

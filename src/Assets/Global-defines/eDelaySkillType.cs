@@ -1,0 +1,7 @@
+namespace GlobalDefines
+{
+	public enum eDelaySkillType : byte
+	{
+		PRESS = 1,
+	}
+}

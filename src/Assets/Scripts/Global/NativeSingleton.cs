@@ -1,0 +1,3 @@
+public class NativeSingleton<T> where T : class
+{
+}

@@ -1,0 +1,10 @@
+namespace LO_ClientNetwork
+{
+    public enum W2C
+    {
+        W2C_GET_BATTLE_SERVER = (int)C2W.C2W_GET_BATTLE_SERVER,
+        W2C_FRIEND_CHATSERVER_INFO = (int)C2W.C2W_FRIEND_CHATSERVER_INFO,
+        W2C_ACCOUNT_LINK = (int)C2W.C2W_ACCOUNT_LINK,
+        LOGIN_SUCCESS = (int)S2C.S2C_BATTLE_LOGIN_SUCCESS,
+    }
+}

@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class ChangeNickNameResult : DefaultResult
+    {
+        public string NickName;
+    }
+}

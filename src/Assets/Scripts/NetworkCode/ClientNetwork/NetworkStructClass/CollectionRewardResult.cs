@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class CollectionRewardResult : DefaultResult
+    {
+        public WebGiveRewardInfo RewardInfo;
+        public string TroopKeyString;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class DisassemblePCResult : DefaultResult
+    {
+        public List<ulong> RemovePCIDList;
+        public WebGiveRewardInfo RewardInfo;
+    }
+}

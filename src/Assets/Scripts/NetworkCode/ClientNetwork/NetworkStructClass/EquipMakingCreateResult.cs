@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class EquipMakingCreateResult : DefaultResult
+    {
+        public EquipMakingIngInfo IngInfo;
+        public WebGiveRewardInfo RewardInfo;
+    }
+}

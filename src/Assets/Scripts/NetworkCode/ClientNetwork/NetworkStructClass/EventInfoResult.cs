@@ -1,0 +1,6 @@
+namespace LO_ClientNetwork
+{
+    public class EventInfoResult : DefaultResult
+    {
+    }
+}

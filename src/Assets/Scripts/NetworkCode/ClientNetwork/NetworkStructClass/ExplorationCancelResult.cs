@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class ExplorationCancelResult : DefaultResult
+    {
+        public byte SquadIndex;
+        public string StageKeyString;
+    }
+}

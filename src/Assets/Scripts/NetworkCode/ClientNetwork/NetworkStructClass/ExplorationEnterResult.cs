@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class ExplorationEnterResult : DefaultResult
+    {
+        public ExplorationInfo EnterInfo;
+    }
+}

@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class FavorRewardInfo
+    {
+        public ulong PCID;
+        public uint GiveFavorPoint;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class FreesetListResult : DefaultResult
+    {
+        public List<SquadInfo> FreeSetList;
+    }
+}

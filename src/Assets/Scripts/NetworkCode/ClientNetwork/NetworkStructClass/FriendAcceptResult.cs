@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class FriendAcceptResult : DefaultResult
+    {
+        public FriendInfo AcceptFriendInfo;
+    }
+}

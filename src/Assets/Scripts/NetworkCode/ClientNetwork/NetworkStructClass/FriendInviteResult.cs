@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class FriendInviteResult : DefaultResult
+    {
+        public FriendInfo InviteInfo;
+    }
+}

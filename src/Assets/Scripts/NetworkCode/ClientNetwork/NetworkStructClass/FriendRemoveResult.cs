@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class FriendRemoveResult : DefaultResult
+    {
+        public ulong RemoveFriendWID;
+    }
+}

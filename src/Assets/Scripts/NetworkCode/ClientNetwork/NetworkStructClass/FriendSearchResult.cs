@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class FriendSearchResult : DefaultResult
+    {
+        public FriendInfo Info;
+    }
+}

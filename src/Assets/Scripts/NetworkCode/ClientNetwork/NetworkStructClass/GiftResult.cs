@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class GiftResult : DefaultResult
+    {
+        public WebGiveRewardInfo RewardInfo;
+        public ulong TargetPCID;
+    }
+}

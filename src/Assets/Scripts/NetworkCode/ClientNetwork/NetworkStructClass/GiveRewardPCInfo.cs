@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class GiveRewardPCInfo
+    {
+        public byte Grade;
+        public string PCKeyString;
+    }
+}

@@ -1,0 +1,9 @@
+namespace LO_ClientNetwork
+{
+    public class GridPosInfo
+    {
+        public ulong Aid;
+        public int GridPosIndex;
+        public int TeamId;
+    }
+}

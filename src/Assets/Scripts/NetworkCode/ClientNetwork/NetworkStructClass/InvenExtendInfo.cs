@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class InvenExtendInfo
+    {
+        public uint AfterSlotCount;
+        public int InvenType;
+    }
+}

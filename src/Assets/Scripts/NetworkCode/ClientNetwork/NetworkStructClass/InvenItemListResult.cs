@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class InvenItemListResult : DefaultResult
+    {
+        public List<ItemInfo> Result;
+        public List<InvenMaxSlotInfo> SlotInfo;
+    }
+}

@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class InvenMaxSlotInfo
+    {
+        public int Count;
+        public byte InvenCategory;
+    }
+}

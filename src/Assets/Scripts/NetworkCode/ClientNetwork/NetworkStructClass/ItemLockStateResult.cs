@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class ItemLockStateResult : DefaultResult
+    {
+        public ulong ItemSN;
+        public byte State;
+    }
+}

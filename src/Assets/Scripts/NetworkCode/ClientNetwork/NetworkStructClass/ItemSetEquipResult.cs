@@ -1,0 +1,9 @@
+namespace LO_ClientNetwork
+{
+    public class ItemSetEquipResult : DefaultResult
+    {
+        public ulong ItemSN;
+        public byte TargetEquipSlotNo;
+        public ulong TargetPCID;
+    }
+}

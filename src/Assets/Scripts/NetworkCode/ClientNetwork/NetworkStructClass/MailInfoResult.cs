@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class MailInfoResult : DefaultResult
+    {
+        public uint NormalMailCount;
+        public uint SystemMailCount;
+    }
+}

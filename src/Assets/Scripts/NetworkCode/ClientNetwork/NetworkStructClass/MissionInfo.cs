@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class MissionInfo
+    {
+        public string MissionKeyString;
+        public byte SuccessYN;
+    }
+}

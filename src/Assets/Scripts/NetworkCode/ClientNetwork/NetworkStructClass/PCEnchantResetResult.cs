@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class PCEnchantResetResult : DefaultResult
+    {
+        public PCInfo Info;
+        public UpdateItemInfo ItemInfo;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class PCEnchantResult : DefaultResult
+    {
+        public PCInfo Info;
+        public List<ulong> RemovePCIDList;
+    }
+}

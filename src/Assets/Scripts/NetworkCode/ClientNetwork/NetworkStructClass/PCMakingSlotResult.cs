@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class PCMakingSlotResult : DefaultResult
+    {
+        public WebGiveRewardInfo RewardInfo;
+        public byte SlotNo;
+    }
+}

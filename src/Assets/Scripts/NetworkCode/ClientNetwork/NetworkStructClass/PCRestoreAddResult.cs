@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class PCRestoreAddResult : DefaultResult
+    {
+        public PCRestoreSlotInfo RegInfo;
+        public WebGiveRewardInfo RewardInfo;
+    }
+}

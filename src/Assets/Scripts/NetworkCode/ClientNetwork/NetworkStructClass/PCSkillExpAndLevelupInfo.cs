@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class PCSkillExpAndLevelupInfo
+    {
+        public ulong PCID;
+        public List<SkillLevelupInfo> SkillInfo;
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class QuestRewardResult : DefaultResult
+    {
+        public List<QuestInfo> NewQuestList;
+        public WebGiveRewardInfo RewardInfo;
+        public List<ulong> RewardQuestIdxList;
+    }
+}

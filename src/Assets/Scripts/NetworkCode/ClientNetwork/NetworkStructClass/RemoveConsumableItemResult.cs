@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class RemoveConsumableItemResult : DefaultResult
+    {
+        public ulong ItemSN;
+        public int StackCount;
+    }
+}

@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class ResearchCancelResult : DefaultResult
+    {
+        public ulong UID;
+    }
+}

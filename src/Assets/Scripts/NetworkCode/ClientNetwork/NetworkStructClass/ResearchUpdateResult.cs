@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class ResearchUpdateResult : DefaultResult
+    {
+        public List<ResearchInfo> UpdateResearchList;
+    }
+}

@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class ResearchUseItemResult : DefaultResult
+    {
+        public WebGiveRewardInfo RewardInfo;
+        public ResearchInfo SuccessInfo;
+    }
+}

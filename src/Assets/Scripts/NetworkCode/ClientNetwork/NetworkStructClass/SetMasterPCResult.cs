@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class SetMasterPCResult : DefaultResult
+    {
+        public ulong MasterPCID;
+    }
+}

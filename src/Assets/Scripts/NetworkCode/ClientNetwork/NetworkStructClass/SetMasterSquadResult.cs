@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class SetMasterSquadResult : DefaultResult
+    {
+        public uint SquadIndex;
+    }
+}

@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class SetProfileTextResult : DefaultResult
+    {
+        public string ProfileText;
+    }
+}

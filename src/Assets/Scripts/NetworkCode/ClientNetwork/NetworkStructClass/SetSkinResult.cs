@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class SetSkinResult : DefaultResult
+    {
+        public ulong ApplyPCID;
+        public string ApplySkinKeyString;
+    }
+}

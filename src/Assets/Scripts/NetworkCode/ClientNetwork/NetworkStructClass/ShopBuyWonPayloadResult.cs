@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class ShopBuyWonPayloadResult : DefaultResult
+    {
+        public string PayloadCode;
+    }
+}

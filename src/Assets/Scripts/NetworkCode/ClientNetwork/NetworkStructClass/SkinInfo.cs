@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class SkinInfo
+    {
+        public string SkinKeyString;
+    }
+}

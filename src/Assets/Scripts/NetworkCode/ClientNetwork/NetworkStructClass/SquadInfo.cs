@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class SquadInfo
+    {
+        public ulong LeaderPCID;
+        public byte SquadIndex;
+        public List<SquadSlotInfo> SquadSlotList;
+    }
+}

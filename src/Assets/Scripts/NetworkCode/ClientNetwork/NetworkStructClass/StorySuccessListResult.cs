@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace LO_ClientNetwork
+{
+    public class StorySuccessListResult : DefaultResult
+    {
+        public List<int> SuccessStoryIdxList;
+    }
+}

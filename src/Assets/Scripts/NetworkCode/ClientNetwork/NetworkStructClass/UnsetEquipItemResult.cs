@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class UnsetEquipItemResult : DefaultResult
+    {
+        public ulong ItemSN;
+        public ulong TargetPCID;
+    }
+}

@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public class UpdateItemInfo
+    {
+        public ItemInfo Info;
+        public byte UpdateType;
+    }
+}

@@ -1,0 +1,7 @@
+namespace LO_ClientNetwork
+{
+    public class UseCouponResult : DefaultResult
+    {
+        public WebGiveRewardInfo RewardInfo;
+    }
+}

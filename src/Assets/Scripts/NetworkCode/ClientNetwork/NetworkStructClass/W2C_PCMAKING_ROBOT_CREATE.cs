@@ -1,0 +1,22 @@
+using LitJson;
+
+namespace LO_ClientNetwork
+{
+    public class W2C_PCMAKING_ROBOT_CREATE : WebResponseState
+    {
+        public PCMakingCreateResult result = new PCMakingCreateResult();
+
+        public override void Read(WebRequestState response, ref int _errcode)
+        {
+            try
+            {
+                JsonMapper.RegisterImporter<long, ulong>(System.Convert.ToUInt64);
+                JsonMapper.RegisterImporter<uint, ulong>(System.Convert.ToUInt64);
+                result = JsonMapper.ToObject<PCMakingCreateResult>(response.Text);
+                _errcode = result.ErrorCode;
+            }
+            catch (JsonException)
+            { }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using LitJson;
+
+namespace LO_ClientNetwork
+{
+    public class W2C_UNSET_EQUIPITEM : WebResponseState
+    {
+        public UnsetEquipItemResult result = new UnsetEquipItemResult();
+
+        public override void Read(WebRequestState response, ref int _errcode)
+        {
+            try
+            {
+                JsonMapper.RegisterImporter<long, ulong>(System.Convert.ToUInt64);
+                JsonMapper.RegisterImporter<uint, ulong>(System.Convert.ToUInt64);
+                result = JsonMapper.ToObject<UnsetEquipItemResult>(response.Text);
+                _errcode = result.ErrorCode;
+            }
+            catch (JsonException)
+            { }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace LO_ClientNetwork
+{
+    public enum WebStatusCode
+    {
+        OK = 200,
+    }
+
+}

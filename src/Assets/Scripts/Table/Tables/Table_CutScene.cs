@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Table_CutScene
+{
+	public string Key { get; set; }
+	public string FileName { get; set; }
+	public string BGMFileName { get; set; }
+}

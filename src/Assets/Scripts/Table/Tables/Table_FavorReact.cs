@@ -1,0 +1,5 @@
+[System.Serializable]
+public class Table_FavorReact
+{
+	public string Key { get; set; }
+}

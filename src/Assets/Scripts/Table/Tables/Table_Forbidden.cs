@@ -1,0 +1,5 @@
+[System.Serializable]
+public class Table_Forbidden
+{
+	public string Key { get; set; }
+}

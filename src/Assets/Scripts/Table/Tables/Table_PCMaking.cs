@@ -1,0 +1,5 @@
+[System.Serializable]
+public class Table_PCMaking
+{
+	public string Key { get; set; }
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class Table_WaveEvent
+{
+	public string Key { get; set; }
+}

@@ -1,0 +1,4 @@
+public enum ATTENDANCE_TYPE
+{
+	ATTENDANCE_2016 = 1,
+}

@@ -1,0 +1,4 @@
+// NGUI's UIPopupList, whose list scrolls when it is long
+public class UIScrollablePopupList : UIPopupList
+{
+}

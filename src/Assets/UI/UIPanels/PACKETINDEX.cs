@@ -1,0 +1,5 @@
+public enum PACKETINDEX
+{
+    CH2C_SYSTEM_NOTICE = (int)LO_ClientNetwork.CH2C.CH2C_SYSTEM_NOTICE,
+    CH2C_INSTANT_NOTICE = (int)LO_ClientNetwork.CH2C.CH2C_INSTANT_NOTICE,
+}

@@ -1,0 +1,7 @@
+public class UIReuseScrollView : UIScrollView
+{
+	public void Restriction(UIWidget target)
+	{
+		restriction(target);
+	}
+}

@@ -1,0 +1,9 @@
+namespace LO_ClientNetwork
+{
+    public enum PACKETID
+    {
+        S2C_FAST_PCRESTORE = (int)S2C.S2C_FAST_PCRESTORE,
+        C2S_UNIT_RESTORE = (int)C2W.C2W_PCRESTORE_CHECKSUCCESS,
+        C2S_UNIT_RESTORE_USE_ITEM = (int)C2W.C2W_PCRESTORE_USEITEM,
+    }
+}

@@ -1,0 +1,4 @@
+public enum PC_LEVEL_UP_NOTICE
+{
+	LAST = 9,
+}

@@ -1,0 +1,9 @@
+namespace LO_ClientNetwork
+{
+    public enum EVENT_DEFINE
+    {
+        MAP_SC_ADD_RESTOREMSG = (int)C2W.C2W_PCRESTORE_ADD,
+        MAP_SC_CHECK_RESTOREMSG = (int)C2W.C2W_PCRESTORE_CHECKSUCCESS,
+        MAP_SC_ITEM_RESTOREMSG = (int)C2W.C2W_PCRESTORE_USEITEM,
+    }
+}

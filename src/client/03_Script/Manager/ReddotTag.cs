@@ -1,0 +1,4 @@
+public static class ReddotTag
+{
+    public const int INDEX_SQUAD = 2;
+}

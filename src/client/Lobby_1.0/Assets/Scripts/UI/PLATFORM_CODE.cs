@@ -1,0 +1,4 @@
+public enum PLATFORM_CODE
+{
+	ANDROID = 1,
+}

@@ -1,0 +1,9 @@
+public static class PACKET_GS2C
+{
+    public enum PACKET_GS2CPB
+    {
+        PACKET_EXPLORATION_ENTER_ACK = (int)LO_ClientNetwork.C2W.C2W_EXPLORATION_ENTER,
+        PACKET_EXPLORATION_REWARD_ACK = (int)LO_ClientNetwork.C2W.C2W_EXPLORATION_REWARD,
+        PACKET_EXPLORATION_CANCEL_ACK = (int)LO_ClientNetwork.C2W.C2W_EXPLORATION_CANCEL,
+    }
+}

@@ -1,0 +1,85 @@
+// Stand-in for the game server's account store: one account's state, read from a JSON seed and kept in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer;
+
+public sealed class Account
+{
+    public readonly JObject S;
+    ulong nextId = 100000;
+
+    public Account(string seedPath)
+    {
+        S = JObject.Parse(File.ReadAllText(seedPath));
+    }
+
+    public static ulong Now => (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+    public JObject User => (JObject)S["User"];
+    public ulong WorkSeconds => (ulong?)S["WorkSeconds"] ?? 60;
+
+    public JArray List(string name) => S[name] as JArray ?? (JArray)(S[name] = new JArray());
+
+    public IEnumerable<JObject> Objects(string name) => List(name).OfType<JObject>();
+
+    public JObject Find(string list, string field, ulong id) => Objects(list).FirstOrDefault(o => (ulong)o[field] == id);
+
+    public JObject PC(ulong id) => Find("PCs", "PCId", id);
+
+    public JObject Item(ulong sn) => Find("Items", "ItemSN", sn);
+
+    public ulong NewId() => nextId++;
+
+    public uint Currency(string name) => (uint?)S["Currency"][name] ?? 0;
+
+    public void AddCurrency(string name, long amount) => S["Currency"][name] = (uint)Math.Max(0, Currency(name) + amount);
+
+    public int ItemType(string key) => (int?)S["ItemTypes"]?[key] ?? 4;
+
+    // Copies a template PC (from the seed) as a new android of this account.
+    public JObject NewPC(JObject template)
+    {
+        var pc = (JObject)template.DeepClone();
+        pc["PCId"] = NewId();
+        pc["CreateTime"] = Now;
+        pc["IsFirstGainPC"] = Objects("PCs").Any(p => (string)p["Index"] == (string)pc["Index"]) ? 0 : 1;
+        List("PCs").Add(pc);
+        if (!List("Collection").Any(k => (string)k == (string)pc["Index"]))
+            List("Collection").Add(pc["Index"]);
+        return pc;
+    }
+
+    public void RemovePC(ulong id)
+    {
+        PC(id)?.Remove();
+        foreach (var squad in Objects("Squads"))
+        {
+            foreach (var slot in squad["SquadSlotList"].OfType<JObject>().Where(s => (ulong)s["PCId"] == id))
+                slot["PCId"] = 0;
+            if ((ulong)squad["LeaderPCID"] == id)
+                squad["LeaderPCID"] = 0;
+        }
+        foreach (var item in Objects("Items").Where(i => (ulong)i["EquippedPCID"] == id))
+            item["EquippedPCID"] = 0;
+    }
+
+    // Statuses of timed jobs (making 1 -> 2, research 0 -> 1) move on once their end time is past.
+    public JArray Finished(string list, int from, int to)
+    {
+        foreach (var job in Objects(list).Where(j => (int)j["Status"] == from && (ulong)j["EndTime"] <= Now))
+            job["Status"] = to;
+        return List(list);
+    }
+
+    // One page of a list: the entries after the one whose id is `last` (all from the start when `first`).
+    public static JArray Page(IEnumerable<JToken> all, Func<JToken, ulong> id, bool first, ulong last, int count)
+    {
+        var list = all.ToList();
+        int start = first ? 0 : list.FindIndex(t => id(t) == last) + 1;
+        return new JArray(list.Skip(start).Take(count > 0 ? count : list.Count));
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for the game server's reward giving: changes the account and writes the client's WebGiveRewardInfo.
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer;
+
+public sealed class Reward
+{
+    readonly Account a;
+    readonly JObject add = new();
+    readonly JArray items = new(), pcs = new(), pcUpdates = new(), favors = new();
+
+    public Reward(Account account)
+    {
+        a = account;
+    }
+
+    public Reward Currency(string name, long amount)
+    {
+        if (amount == 0)
+            return this;
+        a.AddCurrency(name, amount);
+        if (amount > 0)
+            add["Add" + name] = (uint)((long?)add["Add" + name] ?? 0) + amount;
+        return this;
+    }
+
+    public Reward Cost(string name, long amount) => Currency(name, -amount);
+
+    // Mail and shop rewards: Cash, Metal, Nutrient, Power and MailItemList of a mail-like object.
+    public Reward From(JToken gift)
+    {
+        foreach (var name in new[] { "Cash", "Metal", "Nutrient", "Power" })
+            Currency(name, (long?)gift[name] ?? 0);
+        foreach (var item in gift["MailItemList"]?.OfType<JObject>() ?? Enumerable.Empty<JObject>())
+            Item((string)item["ItemKeyString"], (int)item["ItemCount"]);
+        return this;
+    }
+
+    // Stackables (consumables, materials) grow one stack; equipment comes one item at a time.
+    public Reward Item(string key, int count)
+    {
+        int type = a.ItemType(key);
+        var stack = type >= 4 ? a.Objects("Items").FirstOrDefault(i => (string)i["ItemKeyString"] == key) : null;
+        if (stack != null)
+        {
+            stack["StackCount"] = (int)stack["StackCount"] + count;
+            return Changed(stack, 1);
+        }
+        for (int n = type >= 4 ? 1 : count; n > 0; n--)
+        {
+            ulong sn = a.NewId();
+            var item = new JObject
+            {
+                ["StackCount"] = type >= 4 ? count : 1, ["EnchantLevel"] = 0, ["EnchantPoint"] = 0, ["EquipSlot"] = 0,
+                ["EquippedPCID"] = 0, ["InvenCategory"] = type <= 2 ? 0 : 1, ["InvenPos"] = 0, ["IsLock"] = 0,
+                ["ItemKeyString"] = key, ["ItemSN"] = sn, ["ItemType"] = type, ["ItemUID"] = sn,
+            };
+            a.List("Items").Add(item);
+            Changed(item, 2);
+        }
+        return this;
+    }
+
+    // UpdateType: 1 stack count changed, 2 new item, 0 removed.
+    public Reward Changed(JObject item, int updateType)
+    {
+        items.Add(new JObject { ["Info"] = item.DeepClone(), ["UpdateType"] = updateType });
+        return this;
+    }
+
+    public Reward Use(JObject item, int count = 1)
+    {
+        int left = (int)item["StackCount"] - count;
+        item["StackCount"] = left;
+        if (left <= 0)
+            item.Remove();
+        return Changed(item, left > 0 ? 1 : 0);
+    }
+
+    public Reward PC(JObject pc)
+    {
+        pcs.Add(pc.DeepClone());
+        return this;
+    }
+
+    public Reward PCUpdate(JObject pc)
+    {
+        pcUpdates.Add(pc.DeepClone());
+        return this;
+    }
+
+    public Reward Favor(ulong pcid, uint points)
+    {
+        favors.Add(new JObject { ["PCID"] = pcid, ["GiveFavorPoint"] = points });
+        return this;
+    }
+
+    public JObject Info()
+    {
+        var info = new JObject
+        {
+            ["AddAccountExp"] = 0, ["AddCash"] = 0, ["AddMetal"] = 0, ["AddNutrient"] = 0, ["AddPower"] = 0,
+            ["BeforAccountLevel"] = a.User["AccountLevel"], ["CurrAccountExp"] = a.User["AccountExp"],
+            ["CurrCash"] = a.Currency("Cash"), ["CurrCoin"] = a.Currency("Coin"), ["CurrMetal"] = a.Currency("Metal"),
+            ["CurrNutrient"] = a.Currency("Nutrient"), ["CurrPower"] = a.Currency("Power"),
+            ["CurrTriningTicket"] = a.Currency("TrainingTicket"), ["CurrentAccountLevel"] = a.User["AccountLevel"],
+            ["FavorRewardList"] = favors, ["InvenExtendList"] = new JArray(), ["ItemRewardList"] = items,
+            ["PCRewardList"] = pcs, ["PCSkinKeyList"] = new JArray(), ["PCUpdateList"] = pcUpdates,
+            ["UpdateSkillUpList"] = new JArray(),
+        };
+        info.Merge(add);
+        return info;
+    }
+}

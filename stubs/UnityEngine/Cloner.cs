@@ -1,0 +1,180 @@
+// Stand-in for Unity's Instantiate and prefab placeholders (UnityEngine is not here): deep copy with references remapped, blank filled assets.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace UnityStandIn
+{
+    static class Cloner
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        static readonly Assembly Own = typeof(Object).Assembly;
+
+        internal static bool Serialized(FieldInfo f)
+            => !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+               && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+
+        internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? pos, Quaternion? rot)
+        {
+            if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
+            var srcGo = original as GameObject ?? (original as Component)?.gameObject;
+            if (srcGo is null)
+            {
+                var copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
+                copy.Reid();
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            var root = CopyTree(srcGo, map);
+            foreach (var kv in map.ToList())
+                if (kv.Key is Component sc) CopyComponent(sc, (Component)kv.Value, map);
+            root.name = srcGo.name + "(Clone)";
+            if (!(parent is null)) root.transform.SetParent(parent, worldSpace && !pos.HasValue);
+            if (pos.HasValue) root.transform.position = pos.Value;
+            if (rot.HasValue) root.transform.rotation = rot.Value;
+            Adopt(root, parent is null ? false : parent.gameObject.isAsset);
+            return (Object)map[original];
+        }
+
+        // Turns a hierarchy built as an asset into scene objects (or keeps it an asset) and sends Awake/OnEnable.
+        internal static void Adopt(GameObject root, bool asAsset)
+        {
+            if (asAsset) return;
+            var all = root.SelfAndDescendants(true).ToList();
+            foreach (var g in all)
+            {
+                g.isAsset = false;
+                Engine.Register(g);
+                foreach (var c in g.components) Engine.Track(c);
+            }
+            if (root.activeInHierarchy) Engine.Activate(new[] { root });
+        }
+
+        static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
+        {
+            var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer };
+            g.SetActiveRaw(src.activeSelf);
+            map[src] = g;
+            map[src.transform] = g.transform;
+            var t = g.transform;
+            t.localPosition = src.transform.localPosition;
+            t.localRotation = src.transform.localRotation;
+            t.localScale = src.transform.localScale;
+            foreach (var c in src.components.Skip(1))
+            {
+                if (c.destroyed) continue;
+                var n = (Component)Activator.CreateInstance(c.GetType(), true);
+                n.gameObject = g;
+                g.components.Add(n);
+                map[c] = n;
+            }
+            foreach (var child in src.transform.children)
+            {
+                var cg = CopyTree(child.gameObject, map);
+                cg.transform.parentRaw = t;
+                t.children.Add(cg.transform);
+            }
+            return g;
+        }
+
+        static void CopyComponent(Component src, Component dst, Dictionary<object, object> map)
+        {
+            if (src is Transform) return;
+            if (src is Behaviour b) ((Behaviour)dst).SetEnabledRaw(b.enabled);
+            for (var t = src.GetType(); t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(Fields))
+                    if (t.Assembly == Own ? !f.IsInitOnly : Serialized(f))
+                        f.SetValue(dst, Convert(f.GetValue(src), map, 0));
+        }
+
+        static object Convert(object v, Dictionary<object, object> map, int depth)
+        {
+            switch (v)
+            {
+                case null: return null;
+                case Object o: return map.TryGetValue(o, out var r) ? r : o;
+                case string _: return v;
+                case Array a:
+                    var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) na.SetValue(Convert(a.GetValue(i), map, depth + 1), i);
+                    return na;
+            }
+            var type = v.GetType();
+            if (type.IsValueType) return v;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var nl = (IList)Activator.CreateInstance(type);
+                foreach (var e in (IList)v) nl.Add(Convert(e, map, depth + 1));
+                return nl;
+            }
+            if (type.IsSerializable && depth < 8 && !typeof(Delegate).IsAssignableFrom(type))
+            {
+                if (map.TryGetValue(v, out var done)) return done;
+                var n = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                    ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+                map[v] = n;
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(Fields))
+                        if (Serialized(f)) f.SetValue(n, Convert(f.GetValue(v), map, depth + 1));
+                return n;
+            }
+            return v;
+        }
+    }
+
+    public static class Placeholders
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        const int MaxDepth = 3, MaxChildren = 1000;
+        static int budget;
+
+        // A blank prefab asset named name, holding the project's MonoBehaviour of that name where one exists (filled).
+        public static GameObject Prefab(string name)
+        {
+            return Create(name, Engine.FindProjectType(name, typeof(MonoBehaviour)), true);
+        }
+
+        // A new object named name holding type (when not null) with its null serialized fields filled; a scene object gets Awake/OnEnable.
+        public static GameObject Create(string name, Type type, bool asset)
+        {
+            var go = new GameObject(name, true);
+            budget = MaxChildren;
+            if (type != null) Fill(go.AddComponent(type), 0);
+            Cloner.Adopt(go, asset);
+            return go;
+        }
+
+        static bool Stub(Type t) => t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "NGUI";
+
+        static void Fill(Component c, int depth)
+        {
+            for (var t = c.GetType(); t != null && !Stub(t); t = t.BaseType)
+                foreach (var f in t.GetFields(Fields))
+                {
+                    if (!Cloner.Serialized(f) || f.GetValue(c) != null) continue;
+                    var ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !ft.IsGenericType && !Stub(ft) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (depth < MaxDepth && budget-- > 0 && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters))
+                    {
+                        var child = new GameObject(f.Name, true);
+                        child.transform.parentRaw = c.transform;
+                        c.transform.children.Add(child.transform);
+                        if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+                        var n = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
+                        f.SetValue(c, n);
+                        Fill(n, depth + 1);
+                    }
+                }
+        }
+    }
+}
