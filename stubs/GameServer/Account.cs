@@ -40,6 +40,16 @@ public sealed class Account
 
     public int ItemType(string key) => (int?)S["ItemTypes"]?[key] ?? 4;
 
+    // Takes `count` from a stack; the client's UpdateItemInfo: 1 stack count changed, 0 removed.
+    public JObject Use(JObject item, int count)
+    {
+        int left = (int)item["StackCount"] - count;
+        item["StackCount"] = Math.Max(0, left);
+        if (left <= 0)
+            item.Remove();
+        return new JObject { ["Info"] = item.DeepClone(), ["UpdateType"] = left > 0 ? 1 : 0 };
+    }
+
     // Copies a template PC (from the seed) as a new android of this account.
     public JObject NewPC(JObject template)
     {

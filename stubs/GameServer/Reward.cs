@@ -8,7 +8,7 @@ public sealed class Reward
 {
     readonly Account a;
     readonly JObject add = new();
-    readonly JArray items = new(), pcs = new(), pcUpdates = new(), favors = new();
+    readonly JArray items = new(), pcs = new(), favors = new();
 
     public Reward(Account account)
     {
@@ -21,7 +21,7 @@ public sealed class Reward
             return this;
         a.AddCurrency(name, amount);
         if (amount > 0)
-            add["Add" + name] = (uint)((long?)add["Add" + name] ?? 0) + amount;
+            add["Add" + name] = ((long?)add["Add" + name] ?? 0) + amount;
         return this;
     }
 
@@ -62,8 +62,8 @@ public sealed class Reward
         return this;
     }
 
-    // UpdateType: 1 stack count changed, 2 new item, 0 removed.
-    public Reward Changed(JObject item, int updateType)
+    // UpdateType: 1 stack count changed, 2 new item.
+    Reward Changed(JObject item, int updateType)
     {
         items.Add(new JObject { ["Info"] = item.DeepClone(), ["UpdateType"] = updateType });
         return this;
@@ -71,22 +71,13 @@ public sealed class Reward
 
     public Reward Use(JObject item, int count = 1)
     {
-        int left = (int)item["StackCount"] - count;
-        item["StackCount"] = left;
-        if (left <= 0)
-            item.Remove();
-        return Changed(item, left > 0 ? 1 : 0);
+        items.Add(a.Use(item, count));
+        return this;
     }
 
     public Reward PC(JObject pc)
     {
         pcs.Add(pc.DeepClone());
-        return this;
-    }
-
-    public Reward PCUpdate(JObject pc)
-    {
-        pcUpdates.Add(pc.DeepClone());
         return this;
     }
 
@@ -106,7 +97,7 @@ public sealed class Reward
             ["CurrNutrient"] = a.Currency("Nutrient"), ["CurrPower"] = a.Currency("Power"),
             ["CurrTriningTicket"] = a.Currency("TrainingTicket"), ["CurrentAccountLevel"] = a.User["AccountLevel"],
             ["FavorRewardList"] = favors, ["InvenExtendList"] = new JArray(), ["ItemRewardList"] = items,
-            ["PCRewardList"] = pcs, ["PCSkinKeyList"] = new JArray(), ["PCUpdateList"] = pcUpdates,
+            ["PCRewardList"] = pcs, ["PCSkinKeyList"] = new JArray(), ["PCUpdateList"] = new JArray(),
             ["UpdateSkillUpList"] = new JArray(),
         };
         info.Merge(add);
