@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using NodeEditorFramework.Conversation;
 using NodeEditorFramework;
 
 public class Scene_Tutorial : Scene_DialogNovel

@@ -909,7 +909,7 @@ public class CreatureAnimator : MonoBehaviour
 
         foreach (Creature creature in _AndroidCreature.MultiTargetEnemy)
         {
-            EventSystem.Handler.Broadcast(new GrabThrow(creature, effectDurationTime));
+            EventSystem.Handler.Broadcast(new GrabThrow(creature, effectDurationTime, -1));
         }
     }
 

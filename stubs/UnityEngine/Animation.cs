@@ -61,10 +61,7 @@ namespace UnityEngine
         public int fullPathHash => hash;
     }
 
-    public struct AnimatorClipInfo
-    {
-        public AnimationClip clip { get; internal set; }
-    }
+    public struct AnimatorClipInfo { }
 
     public class AnimatorControllerParameter
     {

@@ -47,7 +47,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 offset { get; set; }
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; } = new Vector2(1f, 1f);
         public Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(size, transform.lossyScale));
     }
 
@@ -64,7 +64,7 @@ namespace UnityEngine
     }
 
     [Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezeRotation = 4 }
+    public enum RigidbodyConstraints2D { FreezeRotation = 4 }
 
     public static class Gizmos
     {

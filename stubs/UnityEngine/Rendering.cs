@@ -38,7 +38,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), transform.forward);
     }
 
-    public enum TransparencySortMode { Default, CustomAxis = 3 }
+    public enum TransparencySortMode { CustomAxis = 3 }
 
     public class Renderer : Component
     {

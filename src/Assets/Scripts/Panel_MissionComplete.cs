@@ -79,7 +79,7 @@ public class Panel_MissionComplete : Panel_Base
 		}
 		else
 		{		
-			SingleTon<GameManager>.Instance.BattleLoadeScene(BackScene);
+			SingleTon<GameManager>.Instance.BattleLoadeScene(BackScene, GlobalDefines.eBattleLoadingType.BattleOutScreen);
 		}
 	}
 
@@ -141,8 +141,8 @@ public class Panel_MissionComplete : Panel_Base
 			LO_ClientNetwork.ItemInfo rewardItem = listRewardItem[i];
 			if(i < _listItemIcon.Count)
 			{
-                ITEM_TYPE itemType;
-				var itemInfo = SingleTon<DataManager>.Instance.GetTableItem(rewardItem.ItemKeyString,out itemType);
+                ITEM_TYPE itemType = ITEM_TYPE.CONSUMABLE;
+				var itemInfo = SingleTon<DataManager>.Instance.GetTableItem(rewardItem.ItemKeyString,ref itemType);
 				if (itemType == ITEM_TYPE.CONSUMABLE)
 				{
 				    if (itemInfo is Table_ItemConsumable consumableItem)

@@ -73,7 +73,7 @@ public class StageBattleSpot_PullBack : FSMState<GlobalDefines.eBATTLESPOTSTATE>
             _pUnit.SetMovePos(_pTrans);
 
             EventSystem.Handler.BroadcastLast
-                (new EventSystem.Msg.NextSpotMove(_pUnit, i * GlobalDefines.Const.DELAY_SPOT_MOVE)
+                (new EventSystem.Msg.NextSpotMove(_pUnit, i * GlobalDefines.Const.DELAY_SPOT_MOVE, null)
                 {
                     moveSpeed = MonoSingleton<BattleManager>.Instance.PullBackSpeed,
                 });

@@ -166,7 +166,7 @@ public class SceneBase : MonoSingleton<SceneBase>, EventSystem.Listener {
 			}, null);
 	}
 
-	public GameObject ShowWaitMessage(bool show, bool HideIndicator = false, bool notUseSequence = false) {		
+	public GameObject ShowWaitMessage(bool show = true, bool HideIndicator = false, bool notUseSequence = false) {		
         if (show) {
 			if (waitMessageDialog) {
 				Destroy(waitMessageDialog);

@@ -153,7 +153,7 @@ public class Panel_CombatReinforMaterialInven : Panel_Base
 	public bool AddReFreshCal(LO_ClientNetwork.PCInfo selectMaterialPc, float duration)
     {
         LO_ClientNetwork.PCInfo instPCInfo              = selectMaterialPc;
-        LO_ClientNetwork.Table_PC pcInfo					= Common.GetTablePC (instPCInfo);
+        Table_PC pcInfo					= Common.GetTablePC (instPCInfo);
         Table_PCEnchant_Proportion proportionInfo       = SingleTon<DataManager>.Instance.GetTablePCEnchantProportion (pcInfo.ActorClassType, pcInfo.RoleType);
         Table_PCEnchant_ReinforValue reinforValue       = SingleTon<DataManager>.Instance.GetTablePCEnchantReinforValue (instPCInfo.Grade.ToString ());
 		int giveEnchantPoint							= reinforValue.GiveReinforceValue;
@@ -183,7 +183,7 @@ public class Panel_CombatReinforMaterialInven : Panel_Base
     public void RemoveReFreshCal(LO_ClientNetwork.PCInfo selectMaterialPc, float duration)
     {
         LO_ClientNetwork.PCInfo instPCInfo              = selectMaterialPc;
-        LO_ClientNetwork.Table_PC pcInfo					= Common.GetTablePC (instPCInfo);
+        Table_PC pcInfo					= Common.GetTablePC (instPCInfo);
         Table_PCEnchant_Proportion proportionInfo       = SingleTon<DataManager>.Instance.GetTablePCEnchantProportion (pcInfo.ActorClassType, pcInfo.RoleType);
         Table_PCEnchant_ReinforValue reinforValue       = SingleTon<DataManager>.Instance.GetTablePCEnchantReinforValue (instPCInfo.Grade.ToString ());
         int giveEnchantPoint                            = reinforValue.GiveReinforceValue;

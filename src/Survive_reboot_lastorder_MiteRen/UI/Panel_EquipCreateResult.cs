@@ -28,7 +28,7 @@ public class Panel_EquipCreateResult : Panel_Base
 	
 	public void SetResultItem(LO_ClientNetwork.ItemInfo item)
 	{
-		LO_ClientNetwork.Table_ItemEquip table	= SingleTon<DataManager>.Instance.GetTableItemEquip (item.ItemKeyString);
+		Table_ItemEquip table	= SingleTon<DataManager>.Instance.GetTableItemEquip (item.ItemKeyString);
 		if (table == null)
 		{
 			OnBack ();

@@ -326,7 +326,7 @@ public class Panel_Mail : Panel_Base, EventSystem.Listener
 			foreach (LO_ClientNetwork.MailItemInfo mailItem in mail.MailItemList)
 			{
 				ITEM_TYPE itemType = ITEM_TYPE.CONSUMABLE;
-				object tableItem = SingleTon<DataManager>.Instance.GetTableItem(mailItem.ItemKeyString, out itemType);
+				object tableItem = SingleTon<DataManager>.Instance.GetTableItem(mailItem.ItemKeyString, ref itemType);
 				string imgName = string.Empty;
 				string itemName = string.Empty;
 				if (itemType == ITEM_TYPE.CONSUMABLE)
@@ -404,7 +404,7 @@ public class Panel_Mail : Panel_Base, EventSystem.Listener
 	private void HandlePakcetMailRewardAll(LO_ClientNetwork.WebResponseState obj)
 	{
 		LO_ClientNetwork.W2C_MAIL_REWARD_ALL response = obj as LO_ClientNetwork.W2C_MAIL_REWARD_ALL;
-		ShowWaitMessage(state: false);
+		ShowWaitMessage(show: false);
 		if (response.result.ErrorCode != 0)
 		{
 			return;
@@ -454,7 +454,7 @@ public class Panel_Mail : Panel_Base, EventSystem.Listener
 	private void HandlePakcetMailReward(LO_ClientNetwork.WebResponseState obj)
 	{
 		LO_ClientNetwork.W2C_MAIL_REWARD response = obj as LO_ClientNetwork.W2C_MAIL_REWARD;
-		ShowWaitMessage(state: false);
+		ShowWaitMessage(show: false);
 		if (response.result.ErrorCode != 0 || response.result.RewardMailIndexList == null || response.result.RewardMailIndexList.Count <= 0)
 		{
 			return;
@@ -498,7 +498,7 @@ public class Panel_Mail : Panel_Base, EventSystem.Listener
 	private void HandlePakcetMailList(LO_ClientNetwork.WebResponseState obj)
 	{
 		LO_ClientNetwork.W2C_MAIL_LIST response = obj as LO_ClientNetwork.W2C_MAIL_LIST;
-		ShowWaitMessage(state: false);
+		ShowWaitMessage(show: false);
 		if (response.result.ErrorCode == 0)
 		{
 			_listMailInfo = SingleTon<DataManager>.Instance.GetMailList();

@@ -447,7 +447,7 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
         }
 
         Creature turnCreature = MonoSingleton<BattleManager>.Instance.ActionDirectingFinishCreature;
-        turnCreature.ReadySkill = turnCreature.GetSkillAnim(res.SkillKeyString);
+        turnCreature.ReadySkill = turnCreature.GetSkillAnim(res.SkillKeyString, null);
         turnCreature.ReadySkillTable = SingleTon<DataManager>.Instance.GetTableSkill(res.SkillKeyString);
         turnCreature.ActionType = eActionType.TARGETATTACk;
 

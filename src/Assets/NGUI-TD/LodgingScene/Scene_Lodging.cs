@@ -73,18 +73,18 @@ public class Scene_Lodging : SceneBase
 
 		_roomCaptain.SetCallback (pc=> {
 
-			foreach(LodgingCharacter lodging in _listLodgingCaptain)
+			foreach(LodgingCharacter captain in _listLodgingCaptain)
 			{
-				if(lodging.ClientPcInfo.PCId == pc.PCId)
+				if(captain.ClientPcInfo.PCId == pc.PCId)
 				{
 					// 같은 PC면 그냥 빠져나감.
 					return;
 				}
 			}
 
-			foreach(LodgingCharacter lodging in _listLodgingCaptain){
-				lodging.DestroyFavor();
-				Destroy(lodging.gameObject);
+			foreach(LodgingCharacter captain in _listLodgingCaptain){
+				captain.DestroyFavor();
+				Destroy(captain.gameObject);
 				
 			}
 

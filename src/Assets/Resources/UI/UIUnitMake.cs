@@ -132,7 +132,7 @@ public class UIUnitMake : MonoBehaviour
         return _makerSlot;
     }
 
-    public void SetReady(PCMakingIngInfo makingInfo)
+    public void SetReady(PCMakingIngInfo makingInfo = null)
     {
         StopAllCoroutines();
         _unitInfo = null;

@@ -122,7 +122,7 @@ public class Panel_Base : MonoBehaviour
     {
     }
 
-    public void Show(bool isShow, bool autoDestroy = false, bool background = true)
+    public void Show(bool isShow = true, bool autoDestroy = false, bool background = true)
     {
         this.isShow = isShow;
 
@@ -403,7 +403,7 @@ public class Panel_Base : MonoBehaviour
         return goMessageBox;
     }
 
-    public void ShowWaitMessage(bool show, bool HideIndicator = false)
+    public void ShowWaitMessage(bool show = true, bool HideIndicator = false)
     {
         if (show)
         {

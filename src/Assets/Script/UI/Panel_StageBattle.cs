@@ -1102,7 +1102,7 @@ public class Panel_StageBattle : Panel_Base, EventSystem.Listener {
         _CurrentSelectUI.Init();
         if (_CurrentSelectUI.Order == 1)
         {
-            EventSystem.Handler.Broadcast(new EventSystem.Msg.UIBattleDel(MonoSingleton<BattleManager>.Instance.SelectCharacter));
+            EventSystem.Handler.Broadcast(new EventSystem.Msg.UIBattleDel(MonoSingleton<BattleManager>.Instance.SelectCharacter, true));
         }
 
         MonoSingleton<StageMapData>.Instance.HideMovePos();

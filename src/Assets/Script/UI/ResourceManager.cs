@@ -27,7 +27,12 @@ public class ResourceManager : SingleTon<ResourceManager>
         if (_barPatch != null)
             _barPatch.value = 1f;
 
-        Initialized = true;
+        // 번들과 함께 온 테이블(textassets/data.bin)을 읽습니다.
+        if (!Initialized)
+        {
+            Initialized = true;
+            SingleTon<DataManager>.Instance.LoadTable();
+        }
         return true;
     }
 

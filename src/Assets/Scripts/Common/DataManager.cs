@@ -246,7 +246,7 @@ public partial class DataManager : SingleTon<DataManager>
                     {
                         _dicQuestInfo[info.QuestKeyString].IngCount = info.IngCount;
                         _dicQuestInfo[info.QuestKeyString].Status = info.Status;
-                        if (info.Status == (int)Quest.eQuestComplete.REWARD_ING)
+                        if (info.Status == (int)QUEST_STATUS.COMPLETE)
                         {
                             _CompleteQuestList.Add(_dicQuestInfo[info.QuestKeyString]);
                             EventSystem.Handler.Broadcast(new EventSystem.Msg.NotiReddot());
@@ -286,7 +286,7 @@ public partial class DataManager : SingleTon<DataManager>
             if (!_dicQuestInfo.ContainsKey(info.QuestKeyString))
             {
                 _dicQuestInfo.Add(info.QuestKeyString, new ClientQuestInfo(info));
-                if (info.Status == (int)Quest.eQuestComplete.REWARD_ING)
+                if (info.Status == (int)QUEST_STATUS.COMPLETE)
                 {
                     _CompleteQuestList.Add(_dicQuestInfo[info.QuestKeyString]);
                 }
@@ -300,7 +300,7 @@ public partial class DataManager : SingleTon<DataManager>
         {
             _dicQuestInfo.Add(questInfo.QuestKeyString, new ClientQuestInfo(questInfo));
 
-            if (questInfo.Status == (int)Quest.eQuestComplete.REWARD_ING)
+            if (questInfo.Status == (int)QUEST_STATUS.COMPLETE)
             {
                 _CompleteQuestList.Add(_dicQuestInfo[questInfo.QuestKeyString]);
                 EventSystem.Handler.Broadcast(new NotiReddot());
@@ -315,7 +315,7 @@ public partial class DataManager : SingleTon<DataManager>
         {
             if (RewardQuestIdxList.Contains(itor.Current.Value.UID))
             {
-                itor.Current.Value.Status = (int)Quest.eQuestComplete.COMPLETE;
+                itor.Current.Value.Status = (int)QUEST_STATUS.PAYMENT;
                 int cnt = _CompleteQuestList.RemoveAll(q => q.UID == itor.Current.Value.UID);
             }
         }

@@ -951,9 +951,9 @@ public class Panel_ResearchLab : Panel_Base, EventSystem.Listener
 
                     StringBuilder sb = new StringBuilder();
                     sb.Append(Localization.Get("659"));
-                    for (int i = 0; i < choice.ListNotResearch.Count; i++)
+                    for (int k = 0; k < choice.ListNotResearch.Count; k++)
                     {
-                        string _researchName = DataManager.Instance.GetTableResearch(choice.ListNotResearch[i]).Research_Name;
+                        string _researchName = DataManager.Instance.GetTableResearch(choice.ListNotResearch[k]).Research_Name;
                         sb.Append("\n").Append(_researchName);
                     }
 

@@ -644,7 +644,7 @@ public class Character : Creature
 
                 if (target_Damage != null)
                 {
-                    MonoSingleton<UIDamageSpawner>.Instance.Spawn(GetSpecialTransform(), UIDamage.DamageFontType.Enemy, target_Damage.Damage, target_Damage.IsCri);
+                    MonoSingleton<UIDamageSpawner>.Instance.Spawn(GetSpecialTransform(GlobalDefines.eCreatureSpecialPositionType._damage), UIDamage.DamageFontType.Enemy, target_Damage.Damage, target_Damage.IsCri);
                     _pcEnterInfo.HP = target_Damage.HP;
                     if (target_Damage.Damage == 0)
                     {
@@ -660,7 +660,7 @@ public class Character : Creature
                 }
                 else
                 {
-                    MonoSingleton<UIDamageSpawner>.Instance.Spawn(GetSpecialTransform(), UIDamage.DamageFontType.Enemy, Random.Range(1, 100), (byte)Random.Range(0,2));
+                    MonoSingleton<UIDamageSpawner>.Instance.Spawn(GetSpecialTransform(GlobalDefines.eCreatureSpecialPositionType._damage), UIDamage.DamageFontType.Enemy, Random.Range(1, 100), (byte)Random.Range(0,2));
                 }
 
 

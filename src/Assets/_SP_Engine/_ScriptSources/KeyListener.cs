@@ -97,7 +97,7 @@ public class KeyListener : MonoBehaviour
 					else
 					{
 						MonoSingleton<BattleManager>.Instance.AddBattleLogOut();
-						MonoSingleton<SceneBase>.Instance.ShowWaitMessage(isFull: true, isShowTimeMsg: false, isFront: false);
+						MonoSingleton<SceneBase>.Instance.ShowWaitMessage(true, false, false);
 						SingleTon<GameManager>.Instance.IsSendLogout = true;
 						LO_ClientNetwork.C2S_BATTLE_LOGOUT packet = new LO_ClientNetwork.C2S_BATTLE_LOGOUT();
 						SingleTon<Network>.Instance.SendBattle(LO_ClientNetwork.C2S.C2S_BATTLE_LOGOUT, packet);
@@ -152,7 +152,7 @@ public class KeyListener : MonoBehaviour
 			{
 				text = "Scene_Lobby";
 			}
-			SingleTon<GameManager>.Instance.BattleLoadeScene(text, GlobalDefines.eBattleLoadingType.BattleOutScreen, isOut: true);
+			SingleTon<GameManager>.Instance.BattleLoadeScene(text, GlobalDefines.eBattleLoadingType.BattleOutScreen, true);
 			break;
 		default:
 			EventSystem.Handler.Broadcast(new EventSystem.Msg.SceneChange(text));

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Xml.Serialization;
 using System.Linq;
 using NodeEditorFramework;
-using NodeEditorFramework.Standard;
 
 
 public class Scene_BattleDialogNovel : Scene_DialogNovel {

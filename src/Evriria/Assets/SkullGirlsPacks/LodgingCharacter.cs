@@ -1,7 +1,6 @@
 using EventSystem.Msg;
 using HighlightingSystem;
 using LO_ClientNetwork;
-using Networking;
 using PolyNav;
 using System;
 using System.Collections;

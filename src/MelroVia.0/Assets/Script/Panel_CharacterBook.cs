@@ -265,9 +265,9 @@ public class Panel_CharacterBook : Panel_Base, EventSystem.Listener
                         LO_ClientNetwork.ItemInfo data = tMsg.item;
 
                         string imgName = string.Empty;
-                        if (data.ItemType == (byte)WebDefine.ERewardType.EQUIP_WEAPON ||
-                            data.ItemType == (byte)WebDefine.ERewardType.EQUIP_DEFENCE ||
-                            data.ItemType == (byte)WebDefine.ERewardType.EQUIP_ACCESSORIES)
+                        if (data.ItemType == (byte)ITEM_TYPE.CHIP ||
+                            data.ItemType == (byte)ITEM_TYPE.SPCHIP ||
+                            data.ItemType == (byte)ITEM_TYPE.SUBEQ)
                         {
                             Table_ItemEquip tableData = SingleTon<DataManager>.Instance.GetTableItemEquip(data.ItemKeyString);
                             if (tableData != null)
@@ -275,7 +275,7 @@ public class Panel_CharacterBook : Panel_Base, EventSystem.Listener
                                 imgName = tableData.ImgName;
                             }
                         }
-                        else if (data.ItemType == (byte)WebDefine.ERewardType.ITEM_CONSUMABLE)
+                        else if (data.ItemType == (byte)ITEM_TYPE.CONSUMABLE)
                         {
                             Table_ItemConsumable tableData = SingleTon<DataManager>.Instance.GetTableItemConsumable(data.ItemKeyString);
                             if (tableData != null)
@@ -283,7 +283,7 @@ public class Panel_CharacterBook : Panel_Base, EventSystem.Listener
                                 imgName = tableData.ImgName;
                             }
                         }
-                        else if (data.ItemType == (byte)WebDefine.ERewardType.ITEM_MATERIAL)
+                        else if (data.ItemType == (byte)ITEM_TYPE.MATERIAL)
                         {
                             Table_ItemMaterial tableData = SingleTon<DataManager>.Instance.GetTableItemMatrial(data.ItemKeyString);
                             if (tableData != null)

@@ -48,7 +48,7 @@ public partial class DataManager : SingleTon<DataManager> {
     }
 
 
-    public List<Table_PCStory>   GetTablePcStoryTriggerType(List<Table_PCStory> list, DLG_START_TRIGGER_TYPE type, string triggerValue, string triggerValueSub)
+    public List<Table_PCStory>   GetTablePcStoryTriggerType(List<Table_PCStory> list, DLG_START_TRIGGER_TYPE type, string triggerValue, string triggerValueSub = "")
     {
         var        enumer = _TableManager._Table_PCStory.GetEnumerator();
         if (type == DLG_START_TRIGGER_TYPE.STORYCLEAR)

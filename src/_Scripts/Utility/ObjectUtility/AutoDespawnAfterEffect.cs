@@ -23,7 +23,7 @@ public class AutoDespawnAfterEffect : MonoBehaviour
         if (gameObject.activeSelf)
         {
             MonoSingleton<ObjectPools>.Instance.Despawn(transform);
-            EventSystem.Handler.Broadcast(new EventSystem.Msg.EffectDespawnedAutomatically(transform));
+            EventSystem.Handler.Broadcast(new EventSystem.Msg.EffectDespawnedAutomatically(transform, null));
         }
     }
 }

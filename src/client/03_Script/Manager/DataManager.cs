@@ -185,7 +185,7 @@ public partial class DataManager : SingleTon<DataManager>
         return null;
     }
 
-    public ItemInfo GetEquipItem(ulong ItemSN)
+    public ClientItemInfo GetEquipItem(ulong ItemSN)
     {
         return _invenItemInfo.Find(i => i.ItemSN == ItemSN && i.EquippedPCID != 0);
     }

@@ -110,7 +110,7 @@ namespace EventSystem.Msg
     }
     public class AttackHited : Base
     {
-        public AttackHited(Creature target, Creature attacker,string hitEffectName, float hitScale, float hitEffettTime, GlobalDefines.eCreatureSpecialPositionType hitPos) : base(eType.AttackHited)
+        public AttackHited(Creature target, Creature attacker,string hitEffectName, float hitScale, float hitEffettTime, GlobalDefines.eCreatureSpecialPositionType hitPos = GlobalDefines.eCreatureSpecialPositionType._None) : base(eType.AttackHited)
         {
             pTarget = target;
             pAttacker = attacker;

@@ -594,7 +594,7 @@ public class Panel_SquadSelect : Panel_Base
 			}
 		}
 
-		if (SingleTon<GameManager>.Instance.MapStage.GameModeType != (int)MapStage.MAPSTAGETYPE.EVENT_TICKET)
+		if (SingleTon<GameManager>.Instance.MapStage.GameModeType != (int)GAME_MODE.DAILY)
 		{
 			_lblRequireResourceMetal.text = (Mathf.Abs(_reqMetal) > SingleTon<DataManager>.Instance.Metal	? Common.COLOR_RED : string.Empty) + _reqMetal.ToString();
 			_lblRequireResourceNutrient.text = (Mathf.Abs(_reqNutrient) > SingleTon<DataManager>.Instance.Nutrient? Common.COLOR_RED : string.Empty) + _reqNutrient.ToString();
@@ -633,7 +633,7 @@ public class Panel_SquadSelect : Panel_Base
 		_mapStage = mapStage;
 
 		// 이벤트 스테이지 일때 영웅 요구 비용 잠시 삭제
-		if (_mapStage.GameModeType == (int)MapStage.MAPSTAGETYPE.EVENT_TICKET)
+		if (_mapStage.GameModeType == (int)GAME_MODE.DAILY)
 		{
 			_goRequireWrapper.SetActive(false);
 		}
@@ -663,7 +663,7 @@ public class Panel_SquadSelect : Panel_Base
 			_msgbox = null;
 		}
 
-		if (SingleTon<GameManager>.Instance.MapStage.GameModeType == ((int)MapStage.MAPSTAGETYPE.EVENT_TICKET)
+		if (SingleTon<GameManager>.Instance.MapStage.GameModeType == ((int)GAME_MODE.DAILY)
 		&& Common.IsCheckDailyTicket(_mapStage) == false)
 		{
 			ShowMessage(Localization.Get("820"));
@@ -672,7 +672,7 @@ public class Panel_SquadSelect : Panel_Base
 
 		if (_topUIList.Find(t => t.GetSquadInfo() != null) != null) //배틀시작 클릭시 남아있는 캐릭터 있나
 		{
-			if (SingleTon<GameManager>.Instance.MapStage.GameModeType == ((byte)MapStage.MAPSTAGETYPE.EVENT_TICKET) ||
+			if (SingleTon<GameManager>.Instance.MapStage.GameModeType == ((byte)GAME_MODE.DAILY) ||
 				(Mathf.Abs(_reqMetal) <= SingleTon<DataManager>.Instance.Metal &&
 					Mathf.Abs(_reqNutrient) <= SingleTon<DataManager>.Instance.Nutrient &&
 					Mathf.Abs(_reqPower) <= SingleTon<DataManager>.Instance.Power))

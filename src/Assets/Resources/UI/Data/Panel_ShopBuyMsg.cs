@@ -46,7 +46,7 @@ public class Panel_ShopBuyMsg : Panel_Base
 
     public override void Start()
     {
-        Show(true, isEscape: false, isWait: true);
+        Show(true);
         KeyListener.GetClass().AddPopupObj(this.gameObject);
 
         EventManager.StartListening(this, (uint)SIGNALTYPE.SIGNALTYPE_S2C_SHOP_BUY_CASH, PacketHandlerShopBuyCash);

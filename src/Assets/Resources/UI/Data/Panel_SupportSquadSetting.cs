@@ -26,7 +26,7 @@ public class Panel_SupportSquadSetting : Panel_Base
     void Start()
     {
         _friedSquad = true;
-        Show(true, isEscape: false, isWait: true);
+        Show(true);
         _goSelect.SetActive(false);
         KeyListener.GetClass().AddPopupObj(this.gameObject);
         _golblNoFriend.SetActive(false);

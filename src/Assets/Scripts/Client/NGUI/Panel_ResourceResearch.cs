@@ -241,7 +241,7 @@ public class Panel_ResourceResearch : Panel_Base
         }
         else
         {
-            ShowWaitMessage(bShow: true);
+            ShowWaitMessage(show: true);
             C2WPacket.Send_C2W_EXPLORATION_ENTER(SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _stageIndex, _curSelect.GetSquadInfo().SquadIndex);
         }
     }
@@ -249,7 +249,7 @@ public class Panel_ResourceResearch : Panel_Base
     private void HandlePakcetExplorationEnter(WebResponseState obj)
     {
         W2C_EXPLORATION_ENTER w2C_EXPLORATION_ENTER = obj as W2C_EXPLORATION_ENTER;
-        ShowWaitMessage(bShow: false);
+        ShowWaitMessage(show: false);
         if (w2C_EXPLORATION_ENTER.result.ErrorCode == 0)
         {
             KeyListener.GetClass().DeletePopupObj();

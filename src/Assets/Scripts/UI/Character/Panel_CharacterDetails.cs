@@ -799,7 +799,7 @@ public class Panel_CharacterDetails : Panel_Base
     {
         Panel_CharacterBookDetail book = NGUITools.AddChild(base.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_CharacterBookDetail")).GetComponent<Panel_CharacterBookDetail>();
         Table_CharCollection index = SingleTon<DataManager>.Instance.GetTableCharCollection(_SelectPCInfo.Index);
-        book.SetBookDetailInfo(index, _SelectPCInfo, "no. " + string.Format("{0:000}", index.Char_Number), index.Char_Number);
+        book.SetBookDetailInfo(index, _SelectPCInfo, "no. " + string.Format("{0:000}", index.Char_Number), index.Char_Number, true);
     }
 
     private void ReFreshSkin()

@@ -73,7 +73,7 @@ public class CreatureState_Wait : FSMState<eFSM_Creature_State>
         }
 
 
-        EventSystem.Handler.Broadcast(new EventSystem.Msg.RoundActionEndCreateure(_Creature));
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.RoundActionEndCreateure(_Creature, 0));
         EventSystem.Handler.Broadcast(new EventSystem.Msg.ActionDirectingFinish(MonoSingleton<BattleManager>.Instance.ActionDirectingFinishCreature, MonoSingleton<BattleManager>.Instance.ActionDirectingFinishCreatureAid));
 
         MonoSingleton<BattleManager>.Instance.ActionDirectingFinishCreature = null;

@@ -67,7 +67,7 @@ public class UIEquipMake : MonoBehaviour {
 		return _makerSlot;
 	}
 
-	public void SetReady(LO_ClientNetwork.EquipMakingIngInfo makingInfo)
+	public void SetReady(LO_ClientNetwork.EquipMakingIngInfo makingInfo = null)
 	{
 		StopAllCoroutines();
 		_makingInfo		= null;
@@ -117,7 +117,7 @@ public class UIEquipMake : MonoBehaviour {
 		SingleTon<DataManager>.Instance.AlramNotice[8] = true;
 	}
 
-	public void SetLock(LO_ClientNetwork.EquipMakingIngInfo makingInfo)
+	public void SetLock(LO_ClientNetwork.EquipMakingIngInfo makingInfo = null)
 	{
 		_goLock.SetActive(true);
 	}

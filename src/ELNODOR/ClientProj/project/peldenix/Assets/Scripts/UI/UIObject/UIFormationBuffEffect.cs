@@ -7,7 +7,7 @@ public class UIFormationBuffEffect : MonoBehaviour {
 	[SerializeField]
 	private UILabel _lblEffect;
 
-	public void SetBuffEffect(string iconName, string effect, Transform trans, int order)
+	public void SetBuffEffect(string iconName, string effect, Transform trans, int order = 0)
 	{
 		_sprIcon.spriteName = iconName;
 		_lblEffect.text = effect;

@@ -1,0 +1,4 @@
+// the dialog novel panel of the tutorial
+public class Panel_TutorialDialogNovel : Panel_DialogNovel
+{
+}

@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using NodeEditorFramework;
+
+/// <summary>
+/// 대화 진행: 자식 노드를 순서대로 실행합니다. 노드의 NextKey 가 있으면 그 key 의 첫 노드로 이어집니다.
+/// </summary>
+public class ConversationManager : MonoSingleton<ConversationManager>
+{
+    public List<Node> all_nodes = new List<Node>();
+    public int cur_node;
+    public bool destroy_when_finished;
+    public System.Action callbackFinish;
+
+    private Node _runNode;
+    private bool _finished;
+
+    public void Start_Conversation()
+    {
+        all_nodes = new List<Node>(GetComponentsInChildren<Node>());
+        for (int i = 0; i < all_nodes.Count; ++i)
+            all_nodes[i].nodeCount = i;
+
+        cur_node = 0;
+        _finished = false;
+        Run_Next();
+    }
+
+    private void Run_Next()
+    {
+        if (_finished)
+            return;
+
+        if (cur_node >= all_nodes.Count)
+        {
+            Finish_Conversation();
+            return;
+        }
+
+        _runNode = all_nodes[cur_node];
+        cur_node = _runNode.nodeCount + 1;
+        _runNode.Run_Node();
+    }
+
+    public void Node_Finished(Node node)
+    {
+        if (node != _runNode)
+            return;
+        _runNode = null;
+
+        // 선택지가 cur_node 를 옮기지 않았을 때만 NextKey 로 이어집니다.
+        if (!string.IsNullOrEmpty(node.NextKey) && cur_node == node.nodeCount + 1)
+        {
+            Node next = all_nodes.Find(n => n.key == node.NextKey);
+            if (next != null)
+                cur_node = next.nodeCount;
+        }
+
+        Run_Next();
+    }
+
+    public void Button_Pressed()
+    {
+        if (_runNode != null)
+            _runNode.Button_Pressed();
+    }
+
+    public void Finish_Conversation()
+    {
+        if (_finished)
+            return;
+        _finished = true;
+        _runNode = null;
+
+        if (callbackFinish != null)
+        {
+            System.Action callback = callbackFinish;
+            callbackFinish = null;
+            callback();
+        }
+        else if (SceneManager.GetActiveScene().name == "Scene_DialogNovel")
+        {
+            LeaveDialogScene();
+        }
+
+        if (destroy_when_finished)
+            Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// 컷신이 끝나면 컷신을 부른 곳(GameManager.CutsceneName)으로 갑니다.
+    /// </summary>
+    private void LeaveDialogScene()
+    {
+        GameManager gameManager = SingleTon<GameManager>.Instance;
+        if (string.IsNullOrEmpty(gameManager.CutsceneName))
+            return;
+
+        if (gameManager.CutsceneName == "Scene_StageBattle")
+            gameManager.BattleLoadeScene(gameManager.CutsceneName, GlobalDefines.eBattleLoadingType.LobbyOutScreen, false);
+        else
+            EventSystem.Handler.Broadcast(new EventSystem.Msg.SceneChange(gameManager.CutsceneName, true));
+    }
+}
