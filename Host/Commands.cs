@@ -17,7 +17,7 @@ static class Commands
             switch (parts[0])
             {
                 case "quit": return false;
-                case "tree": Console.Write(Tree()); break;
+                case "tree": Console.Write(Tree()); Console.WriteLine("[host] end of tree"); break;
                 case "wait" when parts.Length == 2: Program.Wait(Program.ParseSeconds(parts[1])); Console.WriteLine($"[host] waited {parts[1]}s"); break;
                 case "send" when parts.Length >= 3: Send(parts[1], parts[2], parts.Length > 3 ? parts[3] : null); break;
                 default: Console.WriteLine("[host] commands: tree | send <object> <Method> [arg] | wait <seconds> | quit"); break;

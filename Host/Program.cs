@@ -20,6 +20,16 @@ static class Program
             return 0;
         }
 
+        // The stand-in game server, on this machine unless the client's setting names another.
+        string ip = Environment.GetEnvironmentVariable("GATESERVER_IP");
+        GameServer.WebServer server = null;
+        if (ip == null || new Uri(ip).IsLoopback)
+        {
+            string prefix = $"http://127.0.0.1:{Environment.GetEnvironmentVariable("GATESERVER_PORT") ?? "5580"}/";
+            server = GameServer.WebServer.Start(prefix, Environment.GetEnvironmentVariable("GAMESERVER_SEED"));
+            Console.WriteLine($"[host] game server on {prefix}");
+        }
+
         Engine.SceneBuilder = SceneBuilder.Build;
         Engine.SceneChanged += s => Console.WriteLine($"[scene] {s}");
         new Thread(ReadInput) { IsBackground = true }.Start();
@@ -27,15 +37,16 @@ static class Program
         Engine.LoadScene(args.Length > 0 ? args[0] : "Scene_Logo");
         while (!Engine.QuitRequested)
         {
+            Engine.Step(Frame);
             if (input.TryTake(out var line))
             {
                 if (!Commands.Run(line)) break;
                 continue;
             }
             if (input.IsCompleted) break;
-            Engine.Step(Frame);
             Thread.Sleep(15);
         }
+        server?.Stop();
         Console.WriteLine("[host] quit");
         return 0;
     }

@@ -20,7 +20,6 @@ public static class NGUITools
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
 		GameObject go = Object.Instantiate(prefab);
-		go.name = prefab.name;
 		Attach(parent, go);
 		return go;
 	}
@@ -39,7 +38,6 @@ public static class NGUITools
 	public static GameObject AddChildBasic(GameObject parent, GameObject prefab)
 	{
 		GameObject go = Object.Instantiate(prefab, parent.transform, false);
-		go.name = prefab.name;
 		return go;
 	}
 

@@ -3,8 +3,8 @@ namespace GlobalDefines
 	public enum ChangeNickName : byte
 	{
 		Change = 1,
-		EmoticonIncludeError = 12,
-		Invalid_Nickname = 13,
-		Same_Nickname = 14,
+		EmoticonIncludeError = 7,
+		Invalid_Nickname = 8,
+		Same_Nickname = 9,
 	}
 }

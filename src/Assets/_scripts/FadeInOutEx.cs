@@ -1,7 +1,6 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
-// covers the screen with a texture (fadeOut) or uncovers it (on start); once covered it can change the scene
+// covers the screen with a texture (fadeOut) or uncovers it (on start); the caller changes the scene once it is complete
 public class FadeInOutEx : MonoBehaviour
 {
     public float fadeSpeed = 1f;
@@ -36,10 +35,7 @@ public class FadeInOutEx : MonoBehaviour
         _alpha = Mathf.Clamp01(_alpha + _direction * fadeSpeed * Time.deltaTime);
         if (_alpha > 0f && _alpha < 1f)
             return;
-        bool covered = _direction > 0;
         _direction = 0;
         m_bComplete = true;
-        if (covered && sceneChange && !string.IsNullOrEmpty(scene))
-            SceneManager.LoadScene(scene);
     }
 }

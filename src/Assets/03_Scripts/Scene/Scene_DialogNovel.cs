@@ -4,7 +4,6 @@ using System.Linq;
 using EventSystem.Msg;
 using UnityEngine;
 using NodeEditorFramework;
-using UnityEngine.AI;
 
 public class Scene_DialogNovel : SceneBase
 {

@@ -180,10 +180,12 @@ public class ResourceManager : SingleTon<ResourceManager>
         return InstantiateModel(LoadNovelActor(name), parent, resetScale);
     }
 
-    // 2D 캐릭터 프리팹은 Actor 를 지닌 프리팹입니다.
+    // 2D 캐릭터 프리팹은 Actor 와 터치용 BoxCollider 를 지닌 프리팹입니다.
     public GameObject LoadNovelActor(string name)
     {
         Actor actor = Load<Actor>("novelactor", name);
+        if (actor != null && actor.GetComponent<BoxCollider>() == null)
+            actor.gameObject.AddComponent<BoxCollider>();
         return actor != null ? actor.gameObject : null;
     }
 
@@ -225,6 +227,11 @@ public class ResourceManager : SingleTon<ResourceManager>
         return Load<GameObject>("bulleteffect", name);
     }
 
+    private GameObject BundleAsset(AssetBundleLoadAssetOperation request, string bundle, string name)
+    {
+        return bundle == "novelactor" ? LoadNovelActor(name) : request.GetAsset<GameObject>();
+    }
+
     public IEnumerator InstantiateGameObjectAsync(string bundle, string name, Transform parent, bool resetScale)
     {
         AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(bundle, name, typeof(GameObject));
@@ -233,7 +240,7 @@ public class ResourceManager : SingleTon<ResourceManager>
 
         yield return request;
 
-        InstantiateModel(request.GetAsset<GameObject>(), parent, resetScale);
+        InstantiateModel(BundleAsset(request, bundle, name), parent, resetScale);
     }
 
     public IEnumerator InstantiateGameObjectAsyncCallback(string bundle, string name, Transform parent, Action<GameObject> callback = null)
@@ -244,7 +251,7 @@ public class ResourceManager : SingleTon<ResourceManager>
 
         yield return request;
 
-        GameObject go = InstantiateModel(request.GetAsset<GameObject>(), parent, false);
+        GameObject go = InstantiateModel(BundleAsset(request, bundle, name), parent, false);
         if (go != null && callback != null)
             callback(go);
     }

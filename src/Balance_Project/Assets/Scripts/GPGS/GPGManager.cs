@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.SocialPlatforms;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
