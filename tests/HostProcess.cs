@@ -80,6 +80,9 @@ public sealed class HostProcess : IDisposable
 	public string Send(string target, string method, string arg = null) =>
 		Command($"send {target} {method} {arg}".TrimEnd(), "[host] ");
 
+	// Types text into the input field on that object, as the player's keyboard does.
+	public string Type(string target, string text) => Command($"type {target} {text}", "[host] ");
+
 	public void Wait(float seconds) => Command($"wait {seconds}", "[host] waited");
 
 	// Lets the game run (frames go on between commands) until the screen shows the text.

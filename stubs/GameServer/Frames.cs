@@ -50,7 +50,6 @@ public abstract class Frames
                 if (!ReadFully(connection.Stream, body))
                     break;
                 int id = BitConverter.ToUInt16(header, 2);
-                if (Environment.GetEnvironmentVariable("TITLE_TRACE") != null) Console.WriteLine("TRACE " + DateTime.Now.ToString("ss.fff") + " " + GetType().Name + " packet " + id);
                 try { Serve(connection, id, new BinaryReader(new MemoryStream(body), Encoding.UTF8)); }
                 catch (Exception e) when (e is not IOException) { Console.WriteLine("GameServer: " + GetType().Name + " packet " + id + ": " + e.Message); }
             }

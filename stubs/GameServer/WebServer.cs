@@ -76,7 +76,6 @@ public sealed partial class WebServer
 
     JObject Answer(string route, string body)
     {
-        if (Environment.GetEnvironmentVariable("TITLE_TRACE") != null) Console.WriteLine("TRACE " + DateTime.Now.ToString("ss.fff") + " " + route + " " + body);
         if (!routes.TryGetValue(route, out var handle))
         {
             Console.WriteLine("GameServer: unknown route " + route);
