@@ -1,7 +1,8 @@
-// The host's commands: tree (the active objects and their labels' texts), send <object> <Method> [arg], wait <seconds>, quit.
+// The host's commands: tree (the active objects and their labels' texts), send <object> <Method> [arg], type <object> <text...>, wait <seconds>, quit.
 using System;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityStandIn;
 
@@ -20,7 +21,8 @@ static class Commands
                 case "tree": Console.Write(Tree()); Console.WriteLine("[host] end of tree"); break;
                 case "wait" when parts.Length == 2: Program.Wait(Program.ParseSeconds(parts[1])); Console.WriteLine($"[host] waited {parts[1]}s"); break;
                 case "send" when parts.Length >= 3: Send(parts[1], parts[2], parts.Length > 3 ? parts[3] : null); break;
-                default: Console.WriteLine("[host] commands: tree | send <object> <Method> [arg] | wait <seconds> | quit"); break;
+                case "type" when parts.Length >= 2: Type(parts[1], Regex.Match(line, @"^\s*type\s+\S+\s*(.*)$").Groups[1].Value); break;
+                default: Console.WriteLine("[host] commands: tree | send <object> <Method> [arg] | type <object> <text...> | wait <seconds> | quit"); break;
             }
         }
         catch (Exception e) { Debug.LogException(e); }
@@ -33,6 +35,17 @@ static class Commands
         if (go == null) { Console.WriteLine($"[host] no active object '{target}'"); return; }
         Console.WriteLine($"[host] send {method} to {Path(go.transform)}");
         go.SendMessage(method, arg, SendMessageOptions.RequireReceiver);
+    }
+
+    // The player's typing: the text goes into the UIInput on that object.
+    static void Type(string target, string text)
+    {
+        var go = GameObject.Find(target);
+        if (go == null) { Console.WriteLine($"[host] no active object '{target}'"); return; }
+        var input = go.GetComponents<UIInput>().FirstOrDefault();
+        if (input == null) { Console.WriteLine($"[host] no UIInput on {Path(go.transform)}"); return; }
+        input.value = text;
+        Console.WriteLine($"[host] typed into {Path(go.transform)}");
     }
 
     static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;

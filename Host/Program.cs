@@ -1,4 +1,4 @@
-// The start: loads the first scene, runs the stand-in engine's frame loop and reads commands (tree, send, wait, quit) from standard input.
+// The start: loads the first scene, runs the stand-in engine's frame loop and reads commands (tree, send, type, wait, quit) from standard input.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;

@@ -16,7 +16,7 @@ static class SceneBuilder
         var uiCamera = Engine.FindProjectType("UICamera", typeof(MonoBehaviour));
         if (uiCamera != null) camera.AddComponent(uiCamera);
 
-        var type = Engine.FindProjectType(scene, typeof(MonoBehaviour));
+        var type = Engine.FindProjectType(scene, typeof(MonoBehaviour)) ?? Engine.FindProjectType(scene.Replace("_", ""), typeof(MonoBehaviour));
         if (type == null) Console.WriteLine($"[host] {scene}: its class is not in the build yet");
         Placeholders.Create(scene, type, false);
     }

@@ -58,7 +58,7 @@ namespace UnityStandIn
 
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
         {
-            var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer };
+            var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer, blank = src.blank };
             g.SetActiveRaw(src.activeSelf);
             map[src] = g;
             map[src.transform] = g.transform;
@@ -131,7 +131,8 @@ namespace UnityStandIn
     public static class Placeholders
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        const int MaxDepth = 3, MaxChildren = 1000;
+        // Elements: the length of a null array of parts (the project indexes such arrays up to [7]: Panel_Shop._notice).
+        const int MaxDepth = 3, MaxChildren = 1000, Elements = 8;
         static int budget;
 
         // A blank prefab asset named name, holding the project's MonoBehaviour of that name where one exists (filled).
@@ -143,7 +144,7 @@ namespace UnityStandIn
         // A new object named name holding type (when not null) with its null serialized fields filled; a scene object gets Awake/OnEnable.
         public static GameObject Create(string name, Type type, bool asset)
         {
-            var go = new GameObject(name, true);
+            var go = new GameObject(name, true) { blank = type == null || Stub(type) };
             budget = MaxChildren;
             if (type != null) Fill(go.AddComponent(type), 0);
             Cloner.Adopt(go, asset);
@@ -152,29 +153,66 @@ namespace UnityStandIn
 
         static bool Stub(Type t) => t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "NGUI";
 
+        // A concrete component type, which a blank placeholder object gives when asked for it (as its prefab would have held it).
+        internal static bool Supplied(Type t) => typeof(Component).IsAssignableFrom(t) && Part(t);
+
+        // A project component given by a blank placeholder gets its null serialized fields filled, as a placeholder's do.
+        internal static void Filled(Component c)
+        {
+            if (Stub(c.GetType())) return;
+            budget = MaxChildren;
+            var t = c.transform;
+            int before = t.childCount;
+            Fill(c, 1);
+            for (int i = before; i < t.childCount; i++) Cloner.Adopt(t.GetChild(i).gameObject, c.gameObject.isAsset);
+        }
+
+        static bool Part(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters;
+
+        static Type ElementOf(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+
         static void Fill(Component c, int depth)
         {
             for (var t = c.GetType(); t != null && !Stub(t); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
                 {
-                    if (!Cloner.Serialized(f) || f.GetValue(c) != null) continue;
+                    if (!Cloner.Serialized(f)) continue;
                     var ft = f.FieldType;
+                    var v = f.GetValue(c);
+                    var el = ElementOf(ft);
+                    if (v is IList items && el != null)
+                    {
+                        if (Part(el))
+                            for (int i = 0; i < items.Count; i++)
+                                if (items[i] == null) items[i] = Blank(c, $"{f.Name}[{i}]", el, depth);
+                        continue;
+                    }
+                    if (v != null) continue;
                     if (ft == typeof(string)) f.SetValue(c, "");
-                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (ft.IsArray)
+                    {
+                        var a = Array.CreateInstance(el, Part(el) && depth < MaxDepth ? Elements : 0);
+                        f.SetValue(c, a);
+                        for (int i = 0; i < a.Length; i++) a.SetValue(Blank(c, $"{f.Name}[{i}]", el, depth), i);
+                    }
+                    else if (el != null) f.SetValue(c, Activator.CreateInstance(ft));
                     else if (ft.IsClass && ft.IsSerializable && !ft.IsGenericType && !Stub(ft) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
                         f.SetValue(c, Activator.CreateInstance(ft));
-                    else if (depth < MaxDepth && budget-- > 0 && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters))
-                    {
-                        var child = new GameObject(f.Name, true);
-                        child.transform.parentRaw = c.transform;
-                        c.transform.children.Add(child.transform);
-                        if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
-                        var n = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
-                        f.SetValue(c, n);
-                        Fill(n, depth + 1);
-                    }
+                    else if (Part(ft)) f.SetValue(c, Blank(c, f.Name, ft, depth));
                 }
+        }
+
+        // A blank child of c named name: the GameObject itself, or its component of type filled in turn (null past the depth or the budget).
+        static object Blank(Component c, string name, Type type, int depth)
+        {
+            if (depth >= MaxDepth || budget-- <= 0) return null;
+            var child = new GameObject(name, true) { blank = type == typeof(GameObject) || Stub(type) };
+            child.transform.parentRaw = c.transform;
+            c.transform.children.Add(child.transform);
+            if (type == typeof(GameObject)) return child;
+            var n = type == typeof(Transform) ? child.transform : child.AddComponent(type);
+            Fill(n, depth + 1);
+            return n;
         }
     }
 }

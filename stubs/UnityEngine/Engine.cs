@@ -172,6 +172,13 @@ namespace UnityStandIn
             value = arg;
             if (arg == null) { value = p.IsValueType ? Activator.CreateInstance(p) : null; return true; }
             if (p.IsInstanceOfType(arg)) return true;
+            if (arg is string name && (p == typeof(GameObject) || typeof(Component).IsAssignableFrom(p)))
+            {
+                // The host's argument names an object (a tab or slot the player touched): the active object of that name or path.
+                var go = GameObject.Find(name);
+                value = go == null ? null : p == typeof(GameObject) ? go : (object)go.GetComponent(p);
+                return value != null;
+            }
             if (arg is string s)
             {
                 try

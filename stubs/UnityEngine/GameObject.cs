@@ -9,7 +9,8 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool isAsset, keepOnLoad;
+        // blank: a placeholder with no project component, which gives the engine or NGUI component it is asked for.
+        internal bool isAsset, keepOnLoad, blank;
         internal string sceneName = Engine.sceneForNew;
         bool m_Active = true;
 
@@ -55,17 +56,21 @@ namespace UnityEngine
         internal void SetActiveRaw(bool value) => m_Active = value;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) => AddComponent(type, null);
+        // before: runs on the new component before it is added (and awoken), as a prefab's fields are set before Awake.
+        internal Component AddComponent(Type type, Action<Component> before)
         {
             if (type == typeof(Transform)) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
+            before?.Invoke(c);
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;
         }
 
-        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public T GetComponent<T>() => (T)(object)(GetComponent(typeof(T)) ?? Supply(typeof(T)));
+        Component Supply(Type type) => blank && !destroyed && Placeholders.Supplied(type) ? AddComponent(type, Placeholders.Filled) : null;
         internal Component GetComponent(Type type)
         {
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
@@ -89,7 +94,7 @@ namespace UnityEngine
                 var c = g.GetComponent(typeof(T));
                 if (c != null) return (T)(object)c;
             }
-            return default;
+            return (T)(object)(includeInactive || activeInHierarchy ? Supply(typeof(T)) : null);
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();

@@ -49,9 +49,8 @@ public class ResourceManager : SingleTon<ResourceManager>
         if (prefab == null)
             return null;
 
-        GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        GameObject go = UnityEngine.Object.Instantiate(prefab, parent);
         go.name = prefab.name;
-        go.transform.SetParent(parent, false);
         go.transform.localPosition = Vector3.zero;
         go.transform.localRotation = Quaternion.identity;
         if (resetScale)
@@ -172,7 +171,18 @@ public class ResourceManager : SingleTon<ResourceManager>
     #region Model / Effect
     public GameObject LoadCharacter(string name, Transform parent, bool resetScale)
     {
-        return InstantiateModel(Load<GameObject>("character", name), parent, resetScale);
+        return InstantiateModel(LoadCharacterModel(name), parent, resetScale);
+    }
+
+    // 캐릭터 모델 프리팹은 CreatureSpecialPosition 과 CreatureAnimator 를 지닙니다.
+    private GameObject LoadCharacterModel(string name)
+    {
+        CreatureSpecialPosition model = Load<CreatureSpecialPosition>("character", name);
+        if (model == null)
+            return null;
+        if (model.GetComponent<CreatureAnimator>() == null)
+            model.gameObject.AddComponent<CreatureAnimator>();
+        return model.gameObject;
     }
 
     public GameObject LoadCharacter2D(string name, Transform parent, bool resetScale = false)
@@ -229,7 +239,9 @@ public class ResourceManager : SingleTon<ResourceManager>
 
     private GameObject BundleAsset(AssetBundleLoadAssetOperation request, string bundle, string name)
     {
-        return bundle == "novelactor" ? LoadNovelActor(name) : request.GetAsset<GameObject>();
+        if (bundle == "novelactor")
+            return LoadNovelActor(name);
+        return bundle == "character" ? LoadCharacterModel(name) : request.GetAsset<GameObject>();
     }
 
     public IEnumerator InstantiateGameObjectAsync(string bundle, string name, Transform parent, bool resetScale)

@@ -49,12 +49,14 @@ public class ConversationManager : MonoSingleton<ConversationManager>
             return;
         _runNode = null;
 
-        // 선택지가 cur_node 를 옮기지 않았을 때만 NextKey 로 이어집니다.
-        if (!string.IsNullOrEmpty(node.NextKey) && cur_node == node.nodeCount + 1)
+        // 선택지가 cur_node 를 옮기지 않았을 때만 NextKey 로 이어집니다. 빈 NextKey 는 대화의 끝입니다.
+        if (node.NextKey != null && cur_node == node.nodeCount + 1)
         {
             Node next = all_nodes.Find(n => n.key == node.NextKey);
             if (next != null)
                 cur_node = next.nodeCount;
+            else if (node.NextKey.Length == 0)
+                cur_node = all_nodes.Count;
         }
 
         Run_Next();
@@ -90,16 +92,30 @@ public class ConversationManager : MonoSingleton<ConversationManager>
 
     /// <summary>
     /// 컷신이 끝나면 컷신을 부른 곳(GameManager.CutsceneName)으로 갑니다.
+    /// PC 스토리의 대화는 숙소로 돌아가며, 처음 읽은 스토리는 읽음을 알리고 그 답(DataManager)이 숙소로 보냅니다.
     /// </summary>
     private void LeaveDialogScene()
     {
         GameManager gameManager = SingleTon<GameManager>.Instance;
-        if (string.IsNullOrEmpty(gameManager.CutsceneName))
+        DataManager dataManager = SingleTon<DataManager>.Instance;
+        Table_PCStory story = gameManager.CurrentPCStory;
+        string scene = gameManager.CutsceneName;
+        if (story != null && (gameManager.CutsceneIndex == story.StartStoryDialog || gameManager.CutsceneIndex == story.EndStoryDialog))
+        {
+            if (dataManager.IsStoryIng(story.StoryNo) && !dataManager.IsPCStoryRead(story.StoryNo))
+            {
+                LO_ClientNetwork.C2WPacket.Send_C2W_STORY_READ(dataManager.AccessToken, dataManager.WID, story.StoryNo);
+                return;
+            }
+            scene = "Scene_Lodging";
+        }
+
+        if (string.IsNullOrEmpty(scene))
             return;
 
-        if (gameManager.CutsceneName == "Scene_StageBattle")
-            gameManager.BattleLoadeScene(gameManager.CutsceneName, GlobalDefines.eBattleLoadingType.LobbyOutScreen, false);
+        if (scene == "Scene_StageBattle")
+            gameManager.BattleLoadeScene(scene, GlobalDefines.eBattleLoadingType.LobbyOutScreen, false);
         else
-            EventSystem.Handler.Broadcast(new EventSystem.Msg.SceneChange(gameManager.CutsceneName, true));
+            EventSystem.Handler.Broadcast(new EventSystem.Msg.SceneChange(scene, true));
     }
 }
