@@ -31,6 +31,8 @@ static class Program
         }
 
         Engine.SceneBuilder = SceneBuilder.Build;
+        // What the game's prefabs leave empty: a panel's closing animation (Panel_Base.OnBack closes at once without one).
+        Placeholders.LeftEmpty = f => f.DeclaringType.Name == "Panel_Base" && f.Name == "_offAnim";
         Engine.SceneChanged += s => Console.WriteLine($"[scene] {s}");
         new Thread(ReadInput) { IsBackground = true }.Start();
 

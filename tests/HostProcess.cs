@@ -7,6 +7,9 @@ using System.Text;
 using System.Threading;
 using Xunit;
 
+// One game at a time: each runs a host process, and the machine has few cores.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // Runs the game as a player does: the host process with its stand-in game server, commands on its
 // standard input (tree, send, wait, quit), the screen and the log read from its output.
 public sealed class HostProcess : IDisposable
@@ -16,13 +19,15 @@ public sealed class HostProcess : IDisposable
 	readonly StringBuilder output = new StringBuilder();
 	readonly string folder = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N"));
 
-	public HostProcess(string scene, string seed = null)
+	// prefs: a PlayerPrefs file kept between runs (else one of this run's own).
+	public HostProcess(string scene, string seed = null, string prefs = null)
 	{
 		string dir = AppContext.BaseDirectory;
 		lock (dataLock)
 		{
 			string bin = Path.Combine(dir, "Resources/textassets/data.bin");
-			if (!File.Exists(bin)) MakeData.Run(Path.Combine(dir, "Resources/textassets/data.json"), bin);
+			string json = Path.Combine(dir, "Resources/textassets/data.json");
+			if (!File.Exists(bin) || File.GetLastWriteTimeUtc(bin) < File.GetLastWriteTimeUtc(json)) MakeData.Run(json, bin);
 		}
 		Directory.CreateDirectory(folder);
 		var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(dir, "Host.dll")}\" {scene}")
@@ -31,7 +36,7 @@ public sealed class HostProcess : IDisposable
 			UseShellExecute = false, WorkingDirectory = folder,
 		};
 		info.Environment["GATESERVER_PORT"] = FreePort().ToString();
-		info.Environment["PLAYERPREFS_FILE"] = Path.Combine(folder, "playerprefs.json");
+		info.Environment["PLAYERPREFS_FILE"] = prefs ?? Path.Combine(folder, "playerprefs.json");
 		info.Environment["UNITY_PERSISTENT_DATA"] = folder;
 		if (seed != null) info.Environment["GAMESERVER_SEED"] = Path.Combine(dir, seed);
 		process = Process.Start(info);
@@ -50,7 +55,22 @@ public sealed class HostProcess : IDisposable
 			l.Start();
 			int port = ((IPEndPoint)l.LocalEndpoint).Port;
 			l.Stop();
-			if (port < 65000) return port;
+			if (port < 65000 && Free(port + 1) && Free(port + 2)) return port;
+		}
+	}
+
+	static bool Free(int port)
+	{
+		try
+		{
+			var l = new TcpListener(IPAddress.Loopback, port);
+			l.Start();
+			l.Stop();
+			return true;
+		}
+		catch (SocketException)
+		{
+			return false;
 		}
 	}
 

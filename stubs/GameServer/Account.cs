@@ -19,6 +19,15 @@ public sealed class Account
 
     public static ulong Now => (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
+    static JObject tables;
+
+    // A row, by its Key, of the tables the client ships (the costs and rules the server and the client share).
+    public static JObject Row(string table, string key)
+    {
+        tables ??= JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/textassets/data.json")));
+        return tables[table]?.OfType<JObject>().FirstOrDefault(r => (string)r["Key"] == key);
+    }
+
     public JObject User => (JObject)S["User"];
     public ulong WorkSeconds => (ulong?)S["WorkSeconds"] ?? 60;
 

@@ -9,10 +9,14 @@ namespace GameServer;
 public sealed partial class WebServer
 {
     static readonly string[] Resources = { "Metal", "Nutrient", "Power" };
+    const int EnchantCostDown = 9, RepairCostDown = 10;
 
     // Making slot -> what comes out of it (PC template or item key), decided when the making starts.
     readonly Dictionary<(string, int), JToken> making = new();
     int madeCount;
+
+    // Payload codes handed out for real-money purchases -> the billing product id each is for.
+    readonly Dictionary<string, string> payloads = new();
 
     JObject Squad(int index) => a.Find("Squads", "SquadIndex", (ulong)index);
 
@@ -33,25 +37,52 @@ public sealed partial class WebServer
         return item == null ? reward : reward.Use(item);
     }
 
-    JObject StartMaking(string list, JObject r, JToken product)
+    // The resources and items a request costs, taken together; null (nothing taken) when the account lacks any of them.
+    Reward Charge(long metal, long nutrient, long power, params (string Key, int Count)[] items)
     {
-        var slot = a.Find(list, "SlotNo", U(r, "MakingSlot"));
-        slot["Status"] = 1;
-        making[(list, (int)slot["SlotNo"])] = product;
-        return Timed(slot);
+        if (a.Currency("Metal") < metal || a.Currency("Nutrient") < nutrient || a.Currency("Power") < power
+            || items.Any(i => i.Count > 0 && ((int?)ByKey(i.Key)?["StackCount"] ?? 0) < i.Count))
+            return null;
+        var reward = new Reward(a).Cost("Metal", metal).Cost("Nutrient", nutrient).Cost("Power", power);
+        foreach (var (key, count) in items.Where(i => i.Count > 0))
+            reward.Use(ByKey(key), count);
+        return reward;
     }
 
-    // The product of a making slot goes to the account; the slot is empty again.
-    JObject FinishMaking(string list, JObject r, Reward reward)
+    // A table row's NeedItemKeyString/NeedItemCount pairs.
+    static (string, int)[] Needs(JObject row) => row["NeedItemKeyString"].Zip(row["NeedItemCount"], (k, c) => ((string)k, (int)c)).ToArray();
+
+    // A making starts in a ready slot once its costs are taken; the client's creator reads ErrorCode 2 as "not enough making materials".
+    JObject StartMaking(string list, JObject r, JToken product, Func<Reward> charge)
     {
         var slot = a.Find(list, "SlotNo", U(r, "MakingSlot"));
-        if (making.Remove((list, (int)slot["SlotNo"]), out var product))
-        {
-            if (product is JObject pc)
-                reward.PC(a.NewPC(pc));
-            else
-                reward.Item((string)product, 1);
-        }
+        if (slot == null || (int)slot["Status"] != 0)
+            return Err(Fail);
+        var reward = charge();
+        if (reward == null)
+            return Err(2);
+        slot["Status"] = 1;
+        if (list == "PCMaking")
+            slot["MakingType"] = I(r, "CreateType");
+        making[(list, (int)slot["SlotNo"])] = product;
+        return Ok(new { IngInfo = Timed(slot), RewardInfo = reward.Info() });
+    }
+
+    // The product of a finished making, or of one a fast-making ticket finishes, goes to the account once; the slot is ready again.
+    JObject FinishMaking(string list, JObject r, bool fast)
+    {
+        var slot = a.Find(list, "SlotNo", U(r, "MakingSlot"));
+        var ticket = ByKey("Consumable_FastMaking");
+        if (slot == null || !making.ContainsKey((list, (int)slot["SlotNo"])) || (fast ? ticket == null : (ulong)slot["EndTime"] > Account.Now))
+            return Err(Fail);
+        making.Remove((list, (int)slot["SlotNo"]), out var product);
+        var reward = new Reward(a);
+        if (product is JObject pc)
+            reward.PC(a.NewPC(pc));
+        else
+            reward.Item((string)product, 1);
+        if (fast)
+            reward.Use(ticket);
         slot["Status"] = 0;
         slot["StartTime"] = slot["EndTime"] = 0;
         return Ok(new { RewardInfo = reward.Info(), SlotNo = (int)slot["SlotNo"] });
@@ -74,6 +105,30 @@ public sealed partial class WebServer
         if (item != null)
             item["EquippedPCID"] = item["EquipSlot"] = 0;
         slot.Remove();
+    }
+
+    // What a repair costs, as the client's repair box works it out: the missing HP (of the MaxHP the client reports) times the class and role's rates, times the
+    // destroyed rate for a destroyed android and the grade's ratio, less the repair research's rate.
+    long[] RepairCost(JObject pc)
+    {
+        var table = Account.Row("Table_PC", (string)pc["Index"]);
+        var rates = Account.Row("Table_PCRestore", $"{(int?)table?["ActorClassType"] ?? 0}_{(int?)table?["RoleType"] ?? 0}");
+        double Global(string key) => (float?)Account.Row("Table_GlobalValue", key)?["Value"] ?? 0f;
+        double dead = (int)pc["Destroyed"] == 1 ? Global("PC_RESTORE_DEAD_COSTRATE") : 1;
+        double grade = Global("PCRESTORE_REPAIR_RATIO_" + new[] { "B", "A", "S", "SS" }[Math.Clamp((int)pc["Grade"], 2, 5) - 2]);
+        float down = ResearchRate(RepairCostDown);
+        return Resources.Select(n =>
+        {
+            int need = (int)Math.Floor(((int)pc["MaxHP"] - (int)pc["HP"]) * (double)((float?)rates?[n + "Cost"] ?? 0f) * dead * grade);
+            return (long)(int)(need - need * down);
+        }).ToArray();
+    }
+
+    // The rate of the last finished research of that result, as the client reads it (0 without one).
+    float ResearchRate(int result)
+    {
+        var research = a.Objects("Research").LastOrDefault(j => (int)j["Status"] == 1 && (int)j["ResultType"] == result);
+        return research == null ? 0f : float.Parse((string)research["EffectValue"]);
     }
 
     JObject Restored(JObject slot, Reward reward)
@@ -103,6 +158,8 @@ public sealed partial class WebServer
     {
         var reward = new Reward(a);
         var taken = quests.Where(q => (int)q["Status"] == 1).ToList();
+        if (taken.Count == 0)
+            return Err(Fail);
         foreach (var quest in taken)
         {
             quest["Status"] = 2;
@@ -120,18 +177,34 @@ public sealed partial class WebServer
         return friend;
     }
 
+    // Taking apart (kind 0 an android, 1 equipment) gives its Table_Disassemble row's resources and items, by grade.
+    void Disassembled(Reward reward, int kind, int grade)
+    {
+        var row = Account.Row("Table_Disassemble", kind + "_" + grade) ?? new JObject();
+        foreach (var name in Resources)
+            reward.Currency(name, (int?)row[name + "Obtain"] ?? 0);
+        foreach (var (key, count) in (row["GiveItemKeyString"] ?? new JArray()).Zip(row["GiveItemCount"] ?? new JArray(), (k, c) => ((string)k, (int)c)))
+            reward.Item(key, count);
+    }
+
+    // A real-money product is granted only for a purchase that billing made: the store's purchase id with the payload code handed out for that product, once.
+    bool Paid(JObject r, string product) =>
+        (T(r, "PurchaseID") != "" || T(r, "OrderID") != "") && payloads.Remove(T(r, "PayloadCode"), out var p) && p == product;
+
+    // MoneyType 1 is paid in cash (tuna cans), 0 in real money through billing.
     JObject Buy(JObject r, bool payCash)
     {
         string key = T(r, "BuyShopKeyString");
         var shop = a.Objects("Shop").FirstOrDefault(s => (string)s["Key"] == key);
-        if (shop == null || (payCash && a.Currency("Cash") < (double)shop["CashCurrency"]))
+        if (shop == null || ((int)shop["MoneyType"] == 1) != payCash
+            || (payCash ? a.Currency("Cash") < (double)shop["CashCurrency"] : !Paid(r, (string)shop["BillingID"])))
             return Err(Fail);
         var reward = new Reward(a).Cost("Cash", payCash ? (long)(double)shop["CashCurrency"] : 0).From(Gift(key));
         var bought = a.Objects("ShopBuyInfo").FirstOrDefault(b => (string)b["ShopKeyString"] == key);
         if (bought == null)
             a.List("ShopBuyInfo").Add(bought = new JObject { ["BuyCount"] = 0, ["EndTime"] = 0, ["ShopItemType"] = (int)shop["ShopItemType"], ["ShopKeyString"] = key });
         bought["BuyCount"] = (int)bought["BuyCount"] + 1;
-        return Ok(new { BuyShopKeyString = key, IsGacha = 0, RewardInfo = reward.Info(), ShopAddInfo = bought });
+        return Ok(new { BuyShopKeyString = key, IsGacha = (int)shop["GachaType"] != 0 ? 1 : 0, RewardInfo = reward.Info(), ShopAddInfo = bought });
     }
 
     IEnumerable<KeyValuePair<string, Func<JObject, JObject>>> LobbyRoutes() => new Dictionary<string, Func<JObject, JObject>>
@@ -224,6 +297,9 @@ public sealed partial class WebServer
 
         ["/exploration_enter"] = r =>
         {
+            // A squad explores one stage at a time, a stage takes one squad.
+            if (a.Objects("Explorations").Any(e => (string)e["StageKeyString"] == T(r, "StageKeyString") || (int)e["SquadIndex"] == I(r, "SquadIndex")))
+                return Err(Fail);
             var info = new JObject
             {
                 ["EndTime"] = Account.Now + a.WorkSeconds, ["EnterTime"] = Account.Now,
@@ -234,59 +310,74 @@ public sealed partial class WebServer
         },
         ["/exploration_reward"] = r =>
         {
-            var info = a.Objects("Explorations").First(e => (string)e["StageKeyString"] == T(r, "StageKeyString"));
+            // The reward comes once, when the exploration has come back.
+            var info = a.Objects("Explorations").FirstOrDefault(e => (string)e["StageKeyString"] == T(r, "StageKeyString") && (ulong)e["EndTime"] <= Account.Now);
+            if (info == null)
+                return Err(Fail);
             info.Remove();
             var reward = new Reward(a).From(Gift(T(r, "StageKeyString")));
             return Ok(new { RewardInfo = reward.Info(), SquadIndex = (int)info["SquadIndex"], StageKeyString = T(r, "StageKeyString") });
         },
         ["/exploration_cancel"] = r =>
         {
-            var info = a.Objects("Explorations").First(e => (string)e["StageKeyString"] == T(r, "StageKeyString"));
-            info.Remove();
-            return Ok(new { SquadIndex = (int)info["SquadIndex"], StageKeyString = T(r, "StageKeyString") });
+            var info = a.Objects("Explorations").FirstOrDefault(e => (string)e["StageKeyString"] == T(r, "StageKeyString"));
+            info?.Remove();
+            return info == null ? Err(Fail) : Ok(new { SquadIndex = (int)info["SquadIndex"], StageKeyString = T(r, "StageKeyString") });
         },
 
         ["/pcmaking_create"] = r =>
         {
-            var reward = new Reward(a);
-            foreach (var need in r["NeedResInfo"]?.OfType<JObject>() ?? Enumerable.Empty<JObject>())
-                reward.Cost(Resources[(int)need["CurrencyType"]], (int)need["Count"]);
-            for (int n = I(r, "SpecialModuleItemCount"); n > 0; n--)
-                UseItem(reward, "Special_Module");
-            var slot = StartMaking("PCMaking", r, NextOf("MakingPCs"));
-            slot["MakingType"] = I(r, "CreateType");
-            return Ok(new { IngInfo = slot, RewardInfo = reward.Info() });
+            long Spent(int type) => r["NeedResInfo"]?.Where(n => (int)n["CurrencyType"] == type).Sum(n => (int)n["Count"]) ?? 0;
+            int modules = I(r, "IsSpecialMaking") != 0 ? I(r, "SpecialModuleItemCount") : 0;
+            return StartMaking("PCMaking", r, NextOf("MakingPCs"), () => Charge(Spent(0), Spent(1), Spent(2), ("Consumable_BioMaking", 1), ("Advanced_Module", modules)));
         },
         ["/pcmaking_robot_create"] = r =>
         {
-            var slot = StartMaking("PCMaking", r, a.S["Robots"]?[T(r, "PCMakingRobotKeyString")]);
-            return Ok(new { IngInfo = slot, RewardInfo = new Reward(a).Info() });
+            string key = T(r, "PCMakingRobotKeyString");
+            var row = Account.Row("Table_RobotMaking", key);
+            return row == null ? Err(Fail) : StartMaking("PCMaking", r, a.S["Robots"]?[key],
+                () => Charge((long)row["MetalCost"], (long)row["NutrientCost"], (long)row["PowerCost"], Needs(row).Append(("Consumable_RobotMaking", 1)).ToArray()));
         },
-        ["/pcmaking_result"] = r => FinishMaking("PCMaking", r, new Reward(a)),
-        ["/pcmaking_useitem"] = r => FinishMaking("PCMaking", r, UseItem(new Reward(a), "Consumable_FastMaking")),
-        ["/equipmaking_create"] = r =>
-        {
-            var reward = new Reward(a);
-            foreach (var name in Resources)
-                reward.Cost(name, I(r, name));
-            var slot = StartMaking("EquipMaking", r, NextOf("MakingItems"));
-            return Ok(new { IngInfo = slot, RewardInfo = reward.Info() });
-        },
-        ["/equipmaking_result"] = r => FinishMaking("EquipMaking", r, new Reward(a)),
-        ["/equipmaking_useitem"] = r => FinishMaking("EquipMaking", r, UseItem(new Reward(a), "Consumable_FastMaking")),
+        ["/pcmaking_result"] = r => FinishMaking("PCMaking", r, false),
+        ["/pcmaking_useitem"] = r => FinishMaking("PCMaking", r, true),
+        ["/equipmaking_create"] = r => StartMaking("EquipMaking", r, NextOf("MakingItems"),
+            () => Charge(I(r, "Metal"), I(r, "Nutrient"), I(r, "Power"), ("Consumable_EquipMaking", 1))),
+        ["/equipmaking_result"] = r => FinishMaking("EquipMaking", r, false),
+        ["/equipmaking_useitem"] = r => FinishMaking("EquipMaking", r, true),
 
         ["/enchant"] = r =>
         {
-            var item = a.Item((ulong)r["TargetItem"]["ItemSN"]);
-            var reward = new Reward(a);
-            foreach (var need in r["NeedItems"]?.OfType<JObject>() ?? Enumerable.Empty<JObject>())
+            // Each material gives its grade's OfferUpgradeValue in points; the points cost the target level's ratios of them (less the
+            // enchant research's rate) and raise the level by the grade's RequireUpgradeNN each, up to 10.
+            var item = a.Item((ulong?)r["TargetItem"]?["ItemSN"] ?? 0);
+            var used = r["NeedItems"]?.Select(n => a.Item((ulong)n["ItemSN"])).ToList() ?? new List<JObject>();
+            if (item == null || used.Count == 0 || used.Any(u => u == null || u == item) || (int)item["EnchantLevel"] >= 10)
+                return Err(Fail);
+            int Grade(JObject i) => (int?)Account.Row("Table_ItemEquip", (string)i["ItemKeyString"])?["ItemGrade"] ?? 2;
+            float points = used.Sum(u => (int)Account.Row("Table_Enchant", Grade(u).ToString())["OfferUpgradeValue"]);
+            var ratios = Account.Row("Table_EnchantCost", item["EnchantLevel"].ToString());
+            float down = ResearchRate(EnchantCostDown);
+            long Cost(string n)
             {
-                var used = a.Item((ulong)need["ItemSN"]);
-                if (used != null)
-                    reward.Use(used, (int)used["ItemType"] >= 4 ? Math.Max(1, (int?)need["StackCount"] ?? 1) : (int)used["StackCount"]);
-                item["EnchantPoint"] = (uint)item["EnchantPoint"] + 10;
+                float ratio = (float?)ratios?["EquipUp" + n + "Ratio"] ?? 0f;
+                return (int)(ratio * points - ratio * points * down);
             }
-            item["EnchantLevel"] = (int)item["EnchantLevel"] + 1;
+            var reward = Charge(Cost("Metal"), Cost("Nutrient"), Cost("Power"));
+            if (reward == null)
+                return Err(Fail);
+            used.ForEach(u => reward.Use(u, (int)u["StackCount"]));
+            var levels = Account.Row("Table_Enchant", Grade(item).ToString());
+            float rate = (float?)Account.Row("Table_ItemEquip", (string)item["ItemKeyString"])?["EnchantUpgRate"] ?? 1f;
+            int level = (int)item["EnchantLevel"];
+            float point = (uint)item["EnchantPoint"] + points;
+            int Require() => (int)((int)levels[$"RequireUpgrade{level + 1:00}"] * rate);
+            while (level < 10 && point - Require() >= 0)
+            {
+                point -= Require();
+                level++;
+            }
+            item["EnchantLevel"] = level;
+            item["EnchantPoint"] = (uint)point;
             foreach (var copy in a.Objects("PCs").SelectMany(p => p["PCEquipSlotList"]).Select(s => s["EquippedItemInfo"]).Where(i => (ulong)i["ItemSN"] == (ulong)item["ItemSN"]))
             {
                 copy["EnchantLevel"] = item["EnchantLevel"];
@@ -296,9 +387,43 @@ public sealed partial class WebServer
         },
         ["/pc_enchant"] = r =>
         {
+            // Each material android gives its grade's GiveReinforceValue, shared out by its class and role's proportions; an attribute's
+            // points raise its level by the ReqReinforValue NeedPoint of each next level, and its value by the attribute's StatUpValue a level.
+            var pc = a.PC(U(r, "TargetPCID"));
             var removed = r["NeedPCIDList"]?.Select(t => (ulong)t).ToList() ?? new List<ulong>();
+            if (pc == null || removed.Count == 0 || removed.Any(id => id == (ulong)pc["PCId"] || a.PC(id) == null))
+                return Err(Fail);
+            var points = new double[6];
+            foreach (var used in removed.Select(a.PC))
+            {
+                var table = Account.Row("Table_PC", (string)used["Index"]);
+                var share = Account.Row("Table_PCEnchant_Proportion", $"{(int?)table?["ActorClassType"] ?? 0}_{(int?)table?["RoleType"] ?? 0}");
+                int give = (int)Account.Row("Table_PCEnchant_ReinforValue", used["Grade"].ToString())["GiveReinforceValue"];
+                foreach (var (attr, name) in new[] { (0, "ATK"), (1, "DEF"), (2, "HP"), (3, "APPLY"), (4, "CRI"), (5, "EVADE") })
+                    points[attr] += give * ((double?)share?[name + "Percentage"] ?? 0);
+            }
+            var attrs = (JArray)pc["PCEnchantAttrInfoList"];
+            for (int attr = 0; attr < points.Length; attr++)
+            {
+                if (points[attr] <= 0)
+                    continue;
+                var info = attrs.OfType<JObject>().FirstOrDefault(i => (int)i["AttrType"] == attr);
+                if (info == null)
+                    attrs.Add(info = new JObject { ["AttrType"] = attr, ["AttrValue"] = 0f, ["EnchantAfterCount"] = 0, ["EnchantExp"] = 0f });
+                int before = (int)info["EnchantAfterCount"], level = before;
+                int point = (int)(points[attr] + (float)info["EnchantExp"]);
+                int Need() => (int?)Account.Row("Table_PCEnchant_ReqReinforValue", (level + 1).ToString())?["NeedPoint"] ?? int.MaxValue;
+                while (point - Need() >= 0)
+                {
+                    point -= Need();
+                    level++;
+                }
+                info["EnchantAfterCount"] = level;
+                info["EnchantExp"] = (float)point;
+                info["AttrValue"] = (float)info["AttrValue"] + (float)Account.Row("Table_PCEnchant_StatUpValue", attr.ToString())["StatUpValue"] * (level - before);
+            }
             removed.ForEach(a.RemovePC);
-            return Ok(new { Info = a.PC(U(r, "TargetPCID")), RemovePCIDList = removed });
+            return Ok(new { Info = pc, RemovePCIDList = removed });
         },
         ["/pc_enchant_reset"] = r =>
         {
@@ -321,12 +446,27 @@ public sealed partial class WebServer
         ["/pcrestore_add"] = r =>
         {
             var slot = a.Find("RestoreSlots", "SlotNo", U(r, "TargetSlotNo"));
-            slot["PCID"] = U(r, "PCID");
+            var pc = a.PC(U(r, "PCID"));
+            if (pc != null && I(r, "MaxHP") > 0)
+                pc["MaxHP"] = I(r, "MaxHP");
+            if (slot == null || pc == null || (int)slot["SlotState"] != 1 || (ulong)slot["PCID"] != 0 || (int)pc["HP"] >= (int)pc["MaxHP"]
+                || a.Objects("RestoreSlots").Any(s => (ulong)s["PCID"] == (ulong)pc["PCId"]))
+                return Err(Fail);
+            var cost = RepairCost(pc);
+            var reward = Charge(cost[0], cost[1], cost[2]);
+            if (reward == null)
+                return Err(Fail);
+            slot["PCID"] = pc["PCId"];
             slot["RegDate"] = Account.Now;
             slot["ExpireDate"] = Account.Now + a.WorkSeconds;
-            return Ok(new { RegInfo = slot, RewardInfo = new Reward(a).Info() });
+            return Ok(new { RegInfo = slot, RewardInfo = reward.Info() });
         },
-        ["/pcrestore_useitem"] = r => Restored(a.Find("RestoreSlots", "SlotNo", U(r, "TargetSlotNo")), UseItem(new Reward(a), "Consumable_FastRestore")),
+        ["/pcrestore_useitem"] = r =>
+        {
+            var slot = a.Find("RestoreSlots", "SlotNo", U(r, "TargetSlotNo"));
+            var ticket = ByKey("Consumable_FastRestore");
+            return slot == null || (ulong)slot["PCID"] == 0 || ticket == null ? Err(Fail) : Restored(slot, new Reward(a).Use(ticket));
+        },
         ["/pcrestore_checksuccess"] = r =>
         {
             var slot = a.Find("RestoreSlots", "SlotNo", U(r, "SlotNo"));
@@ -342,23 +482,27 @@ public sealed partial class WebServer
         ["/disassemble_pc"] = r =>
         {
             var removed = r["PCInfoList"]?.Select(p => (ulong)p["PCId"]).ToList() ?? new List<ulong>();
+            if (removed.Any(id => a.PC(id) == null))
+                return Err(Fail);
             var reward = new Reward(a);
             foreach (ulong id in removed)
             {
-                int grade = (int?)a.PC(id)?["Grade"] ?? 2;
+                Disassembled(reward, 0, (int)a.PC(id)["Grade"]);
                 a.RemovePC(id);
-                reward.Currency("Metal", 10 * grade).Currency("Nutrient", 5 * grade).Currency("Power", 5 * grade).Item("Normal_Module", 1);
             }
             return Ok(new { RemovePCIDList = removed, RewardInfo = reward.Info() });
         },
         ["/disassemble_item"] = r =>
         {
             var removed = r["ItemInfoList"]?.Select(i => (ulong)i["ItemSN"]).ToList() ?? new List<ulong>();
+            if (removed.Any(sn => a.Item(sn) == null))
+                return Err(Fail);
             var reward = new Reward(a);
             foreach (ulong sn in removed)
             {
-                a.Item(sn)?.Remove();
-                reward.Currency("Metal", 10).Item("Normal_Module", 1);
+                var item = a.Item(sn);
+                Disassembled(reward, 1, (int?)Account.Row("Table_ItemEquip", (string)item["ItemKeyString"])?["ItemGrade"] ?? 2);
+                item.Remove();
             }
             return Ok(new { RemoveItemSNList = removed, RewardInfo = reward.Info() });
         },
@@ -382,15 +526,13 @@ public sealed partial class WebServer
         },
         ["/story_complete"] = r =>
         {
-            var done = r["StoryIndexList"]?.Select(t => (int)t).ToList() ?? new List<int>();
+            // Only stories under way complete (once); the answer names those.
+            var done = r["StoryIndexList"]?.Select(t => (int)t).Distinct().Where(n => a.List("StoryIng").Any(s => (int)s == n)).ToList() ?? new List<int>();
             foreach (int n in done)
             {
                 int i = a.List("StoryIng").Select(s => (int)s).ToList().IndexOf(n);
-                if (i >= 0)
-                {
-                    a.List("StoryIng").RemoveAt(i);
-                    a.List("StoryRead").RemoveAt(i);
-                }
+                a.List("StoryIng").RemoveAt(i);
+                a.List("StoryRead").RemoveAt(i);
                 a.List("StorySuccess").Add(n);
             }
             return Ok(new { StoryIdxList = done });
@@ -399,12 +541,13 @@ public sealed partial class WebServer
         ["/friend_search"] = r =>
         {
             var found = KnownAccounts().FirstOrDefault(f => I(r, "SearchType") == 0 ? (ulong)f["WID"] == U(r, "TargetWid") : (string)f["NickName"] == T(r, "TargetNickName"));
-            return found == null ? Err(Fail) : Ok(new { Info = found });
+            return Ok(new { Info = found });
         },
         ["/friend_findlist"] = r => Ok(new { FindFriendList = a.List("Others") }),
         ["/friend_invite"] = r =>
         {
             var target = KnownAccounts().FirstOrDefault(f => (ulong)f["WID"] == U(r, "TargetWID"));
+            MoveFriend(U(r, "TargetWID"), "Others", "FriendSent");
             return target == null ? Err(Fail) : Ok(new { InviteInfo = target });
         },
         ["/friend_accept"] = r =>
@@ -491,14 +634,21 @@ public sealed partial class WebServer
 
         ["/research_begin"] = r =>
         {
-            var info = Timed(new JObject { ["EffectValue"] = "", ["ResearchKeyString"] = T(r, "ResearchKeyString"), ["ResultType"] = 0, ["Status"] = 0, ["UID"] = a.NewId() });
+            // One research at a time, each once; it costs what its row shows; its effect (a rate the client reads) is 10%.
+            var row = Account.Row("Table_Research", T(r, "ResearchKeyString"));
+            var reward = row == null || a.Objects("Research").Any(j => (int)j["Status"] == 0 || (string)j["ResearchKeyString"] == (string)row["Key"]) ? null
+                : Charge((long)row["MetalCost"], (long)row["NutrientCost"], (long)row["PowerCost"], Needs(row));
+            if (reward == null)
+                return Err(Fail);
+            var info = Timed(new JObject { ["EffectValue"] = "0.1", ["ResearchKeyString"] = row["Key"], ["ResultType"] = row["Research_Result"], ["Status"] = 0, ["UID"] = a.NewId() });
             a.List("Research").Add(info);
-            return Ok(new { NewInfo = info, RewardInfo = new Reward(a).Info() });
+            return Ok(new { NewInfo = info, RewardInfo = reward.Info() });
         },
         ["/research_cancel"] = r =>
         {
-            a.Find("Research", "UID", U(r, "ResearchUID"))?.Remove();
-            return Ok(new { UID = U(r, "ResearchUID") });
+            var info = a.Objects("Research").FirstOrDefault(j => (ulong)j["UID"] == U(r, "ResearchUID") && (int)j["Status"] == 0);
+            info?.Remove();
+            return info == null ? Err(Fail) : Ok(new { UID = U(r, "ResearchUID") });
         },
         ["/research_update"] = r =>
         {
@@ -509,9 +659,12 @@ public sealed partial class WebServer
         ["/research_useitem"] = r =>
         {
             var info = a.Find("Research", "UID", U(r, "ResearchUID"));
+            var ticket = ByKey("Consumable_InsResearch");
+            if (info == null || (int)info["Status"] != 0 || ticket == null)
+                return Err(Fail);
             info["Status"] = 1;
             info["EndTime"] = Account.Now;
-            return Ok(new { RewardInfo = UseItem(new Reward(a), "Consumable_InsResearch").Info(), SuccessInfo = info });
+            return Ok(new { RewardInfo = new Reward(a).Use(ticket).Info(), SuccessInfo = info });
         },
 
         ["/check_attendance"] = r =>
@@ -547,6 +700,11 @@ public sealed partial class WebServer
         ["/shop_buy_cash"] = r => Buy(r, true),
         ["/shop_buy_won"] = r => Buy(r, false),
         ["/onestore_buyshop"] = r => Buy(r, false),
-        ["/shop_buy_won_payload"] = r => Ok(new { PayloadCode = "standin-" + T(r, "ProductID") }),
+        ["/shop_buy_won_payload"] = r =>
+        {
+            string code = "standin-" + a.NewId();
+            payloads[code] = T(r, "ProductID");
+            return Ok(new { PayloadCode = code });
+        },
     };
 }

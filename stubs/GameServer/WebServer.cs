@@ -34,7 +34,7 @@ public sealed partial class WebServer
         listener.Prefixes.Add(prefix.EndsWith('/') ? prefix : prefix + "/");
         var address = IPAddress.TryParse(host, out var ip) ? ip : IPAddress.Loopback;
         battle = new BattleServer(a, address, battlePort = port + 1);
-        chat = new ChatServer(address, chatPort = port + 2);
+        chat = new ChatServer(a, address, chatPort = port + 2);
     }
 
     public static WebServer Start(string prefix, string seedPath)
@@ -113,7 +113,7 @@ public sealed partial class WebServer
 
     IEnumerable<JObject> Quests(int type) => a.Objects("Quests").Where(q => (int)q["QuestType"] == type);
 
-    IEnumerable<JObject> KnownAccounts() => a.Objects("Friends").Concat(a.Objects("FriendRecv")).Concat(a.Objects("Others"));
+    IEnumerable<JObject> KnownAccounts() => a.Objects("Friends").Concat(a.Objects("FriendRecv")).Concat(a.Objects("Others")).Concat(a.Objects("FriendSent"));
 
     // Two lists kept side by side (stories and their read marks, collected PCs and their ids), paged together by one of them.
     static (JArray, JArray) PagePair(IList<JToken> keys, IList<JToken> values, int pageBy, JObject r, string last)
@@ -182,7 +182,7 @@ public sealed partial class WebServer
             a.User["MasterSquadIndex"] = I(r, "SquadIndex");
             return Ok(new { SquadIndex = I(r, "SquadIndex") });
         },
-        ["/exploration_inginfo"] = r => Ok(new { ExplorationList = a.List("Explorations") }),
+        ["/exploration_inginfo"] = r => Ok(new { ExplorationList = a.Finished("Explorations", 0, 1) }),
         ["/inven_itemlist"] = r => Ok(new
         {
             Result = Account.Page(a.List("Items"), By("ItemUID"), First(r), U(r, "LastRecvItemUID"), I(r, "Offset")),

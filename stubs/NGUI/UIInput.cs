@@ -44,6 +44,13 @@ public class UIInput : UIWidgetContainer
 		if (notify) EventDelegate.Execute(onChange);
 	}
 
+	// A blank input field (a placeholder's) gets the label its prefab would hold.
+	void Awake()
+	{
+		if (label == null) label = NGUITools.AddChild(gameObject, "Label").AddComponent<UILabel>();
+		Show();
+	}
+
 	void Show()
 	{
 		if (label != null) label.text = mValue.Length > 0 ? mValue : mDefaultText;

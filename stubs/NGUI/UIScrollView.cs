@@ -12,7 +12,8 @@ public class UIScrollView : MonoBehaviour
 
 	UIPanel mPanel;
 
-	public UIPanel panel => mPanel != null ? mPanel : mPanel = GetComponent<UIPanel>();
+	// NGUI's scroll view requires a UIPanel on its object; a blank one gets it here.
+	public UIPanel panel => mPanel != null ? mPanel : mPanel = GetComponent<UIPanel>() ?? gameObject.AddComponent<UIPanel>();
 
 	public Bounds bounds => NGUIMath.CalculateRelativeWidgetBounds(transform);
 

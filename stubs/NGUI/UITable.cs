@@ -8,7 +8,8 @@ public class UITable : UIWidgetContainer
 
 	public delegate void OnReposition();
 
-	public int columns;
+	// The prefabs set their count (UICharacterBookTroops divides by it); a blank table is one column.
+	public int columns = 1;
 	public Direction direction = Direction.Down;
 	public bool hideInactive = true;
 	public bool keepWithinPanel;

@@ -58,7 +58,7 @@ namespace UnityStandIn
 
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
         {
-            var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer, blank = src.blank };
+            var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer, placeholder = src.placeholder, blank = src.blank };
             g.SetActiveRaw(src.activeSelf);
             map[src] = g;
             map[src.transform] = g.transform;
@@ -131,9 +131,11 @@ namespace UnityStandIn
     public static class Placeholders
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        // Elements: the length of a null array of parts (the project indexes such arrays up to [7]: Panel_Shop._notice).
-        const int MaxDepth = 3, MaxChildren = 1000, Elements = 8;
+        // Elements: the length of a null array or list of parts (the project indexes such arrays by a decimal digit, up to [9]: Panel_Character_Creator._go10digits).
+        const int MaxDepth = 3, MaxChildren = 1000, Elements = 10;
         static int budget;
+        // Serialized fields that the game's prefabs leave empty (the host names them): not filled.
+        public static Func<FieldInfo, bool> LeftEmpty;
 
         // A blank prefab asset named name, holding the project's MonoBehaviour of that name where one exists (filled).
         public static GameObject Prefab(string name)
@@ -144,7 +146,7 @@ namespace UnityStandIn
         // A new object named name holding type (when not null) with its null serialized fields filled; a scene object gets Awake/OnEnable.
         public static GameObject Create(string name, Type type, bool asset)
         {
-            var go = new GameObject(name, true) { blank = type == null || Stub(type) };
+            var go = new GameObject(name, true) { placeholder = true, blank = type == null || Stub(type) };
             budget = MaxChildren;
             if (type != null) Fill(go.AddComponent(type), 0);
             Cloner.Adopt(go, asset);
@@ -153,8 +155,9 @@ namespace UnityStandIn
 
         static bool Stub(Type t) => t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "NGUI";
 
-        // A concrete component type, which a blank placeholder object gives when asked for it (as its prefab would have held it).
-        internal static bool Supplied(Type t) => typeof(Component).IsAssignableFrom(t) && Part(t);
+        // A concrete component type, which a placeholder gives when asked for it (as its prefab would have held it): an engine or
+        // NGUI one, or, on a blank placeholder, a project one too.
+        internal static bool Supplied(Type t, bool blank) => typeof(Component).IsAssignableFrom(t) && Part(t) && (blank || Stub(t));
 
         // A project component given by a blank placeholder gets its null serialized fields filled, as a placeholder's do.
         internal static void Filled(Component c)
@@ -176,7 +179,7 @@ namespace UnityStandIn
             for (var t = c.GetType(); t != null && !Stub(t); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
                 {
-                    if (!Cloner.Serialized(f)) continue;
+                    if (!Cloner.Serialized(f) || LeftEmpty != null && LeftEmpty(f)) continue;
                     var ft = f.FieldType;
                     var v = f.GetValue(c);
                     var el = ElementOf(ft);
@@ -195,18 +198,33 @@ namespace UnityStandIn
                         f.SetValue(c, a);
                         for (int i = 0; i < a.Length; i++) a.SetValue(Blank(c, $"{f.Name}[{i}]", el, depth), i);
                     }
-                    else if (el != null) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (el != null)
+                    {
+                        var list = (IList)Activator.CreateInstance(ft);
+                        f.SetValue(c, list);
+                        for (int i = 0; Part(el) && depth < MaxDepth && i < Elements; i++) list.Add(Blank(c, $"{f.Name}[{i}]", el, depth));
+                    }
                     else if (ft.IsClass && ft.IsSerializable && !ft.IsGenericType && !Stub(ft) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
                         f.SetValue(c, Activator.CreateInstance(ft));
                     else if (Part(ft)) f.SetValue(c, Blank(c, f.Name, ft, depth));
                 }
         }
 
+        // A blank placeholder's child that its prefab would hold, asked for by name (Transform.Find).
+        internal static Transform BlankChild(Transform parent, string name)
+        {
+            var child = new GameObject(name, true) { placeholder = true, blank = true };
+            child.transform.parentRaw = parent;
+            parent.children.Add(child.transform);
+            Cloner.Adopt(child, parent.gameObject.isAsset);
+            return child.transform;
+        }
+
         // A blank child of c named name: the GameObject itself, or its component of type filled in turn (null past the depth or the budget).
         static object Blank(Component c, string name, Type type, int depth)
         {
             if (depth >= MaxDepth || budget-- <= 0) return null;
-            var child = new GameObject(name, true) { blank = type == typeof(GameObject) || Stub(type) };
+            var child = new GameObject(name, true) { placeholder = true, blank = type == typeof(GameObject) || Stub(type) };
             child.transform.parentRaw = c.transform;
             c.transform.children.Add(child.transform);
             if (type == typeof(GameObject)) return child;

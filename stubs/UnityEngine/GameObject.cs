@@ -9,8 +9,9 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        // blank: a placeholder with no project component, which gives the engine or NGUI component it is asked for.
-        internal bool isAsset, keepOnLoad, blank;
+        // placeholder: made by Placeholders, it gives the engine or NGUI component it is asked for (as its prefab would hold it);
+        // blank: a placeholder with no project component, which gives a project component too.
+        internal bool isAsset, keepOnLoad, placeholder, blank;
         internal string sceneName = Engine.sceneForNew;
         bool m_Active = true;
 
@@ -61,6 +62,8 @@ namespace UnityEngine
         internal Component AddComponent(Type type, Action<Component> before)
         {
             if (type == typeof(Transform)) return transform;
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             before?.Invoke(c);
@@ -70,7 +73,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)(GetComponent(typeof(T)) ?? Supply(typeof(T)));
-        Component Supply(Type type) => blank && !destroyed && Placeholders.Supplied(type) ? AddComponent(type, Placeholders.Filled) : null;
+        Component Supply(Type type) => placeholder && !destroyed && Placeholders.Supplied(type, blank) ? AddComponent(type, Placeholders.Filled) : null;
         internal Component GetComponent(Type type)
         {
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;

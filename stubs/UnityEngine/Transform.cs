@@ -75,6 +75,7 @@ namespace UnityEngine
                 if (part.Length == 0) continue;
                 Transform next = null;
                 foreach (var c in t.children) if (c.name == part) { next = c; break; }
+                if (next is null && t.gameObject.placeholder) next = Placeholders.BlankChild(t, part);
                 if (next is null) return null;
                 t = next;
             }

@@ -1,6 +1,6 @@
 public enum Actor_Positions
 {
-    LEFT,
+    LEFT = 1,
     RIGHT,
     CENTER,
 }

@@ -429,6 +429,9 @@ public class LodgingCharacter : BehaviourState
     }
     public bool IsDelete(List<int> storyNo)
     {
+        if (_listGetPcStory.Count == 0)
+            return false;
+
         foreach(var index in storyNo)
         {
             _listGetPcStory.RemoveAll(l => l.StoryNo == index);

@@ -1722,7 +1722,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 				}
 				else
 				{
-					Panel_AndroidCreateResult panelResult = NGUITools.AddChildBasic(UIRoot.list[0].gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_AndroidCreateResult")).GetComponent<Panel_AndroidCreateResult>();
+					Panel_RobotCreateResult panelResult = NGUITools.AddChildBasic(UIRoot.list[0].gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_RobotCreateResult")).GetComponent<Panel_RobotCreateResult>();
 					panelResult.SetResultPC(res.result.RewardInfo.PCRewardList[0]);
 				}
 			}
@@ -1756,7 +1756,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 					}
 					else
 					{
-						Panel_AndroidCreateResult panelResult = NGUITools.AddChildBasic(UIRoot.list[0].gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_AndroidCreateResult")).GetComponent<Panel_AndroidCreateResult>();
+						Panel_RobotCreateResult panelResult = NGUITools.AddChildBasic(UIRoot.list[0].gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_RobotCreateResult")).GetComponent<Panel_RobotCreateResult>();
 						panelResult.SetResultPC(res.result.RewardInfo.PCRewardList[0]);
 					}
 				}
