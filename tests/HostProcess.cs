@@ -47,7 +47,7 @@ public sealed class HostProcess : IDisposable
 	}
 
 	// A free port for the web server (the battle and chat stand-ins take the next two).
-	static int FreePort()
+	internal static int FreePort()
 	{
 		while (true)
 		{

@@ -21,12 +21,11 @@ public sealed class Account
 
     static JObject tables;
 
-    // A row, by its Key, of the tables the client ships (the costs and rules the server and the client share).
-    public static JObject Row(string table, string key)
-    {
-        tables ??= JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/textassets/data.json")));
-        return tables[table]?.OfType<JObject>().FirstOrDefault(r => (string)r["Key"] == key);
-    }
+    // The tables the client ships (the costs and rules the server and the client share).
+    public static JObject Tables => tables ??= JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/textassets/data.json")));
+
+    // A row of one, by its Key.
+    public static JObject Row(string table, string key) => Tables[table]?.OfType<JObject>().FirstOrDefault(r => (string)r["Key"] == key);
 
     public JObject User => (JObject)S["User"];
     public ulong WorkSeconds => (ulong?)S["WorkSeconds"] ?? 60;

@@ -69,6 +69,9 @@ public sealed class Reward
         return this;
     }
 
+    // The items changed, as the client's UpdateItemInfo (Info, UpdateType).
+    public JArray Items => items;
+
     public Reward Use(JObject item, int count = 1)
     {
         items.Add(a.Use(item, count));

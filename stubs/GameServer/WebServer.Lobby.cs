@@ -107,8 +107,8 @@ public sealed partial class WebServer
         slot.Remove();
     }
 
-    // What a repair costs, as the client's repair box works it out: the missing HP (of the MaxHP the client reports) times the class and role's rates, times the
-    // destroyed rate for a destroyed android and the grade's ratio, less the repair research's rate.
+    // What a repair costs, as the client's repair box works it out: the missing HP (of the MaxHP the client reports) times the
+    // class and role's rates, the destroyed rate for a destroyed android and the grade's ratio, less the repair research's rate.
     long[] RepairCost(JObject pc)
     {
         var table = Account.Row("Table_PC", (string)pc["Index"]);
@@ -387,11 +387,12 @@ public sealed partial class WebServer
         },
         ["/pc_enchant"] = r =>
         {
-            // Each material android gives its grade's GiveReinforceValue, shared out by its class and role's proportions; an attribute's
+            // While the android has enchant count left, each material android gives its grade's GiveReinforceValue, shared out by its class and role's proportions; an attribute's
             // points raise its level by the ReqReinforValue NeedPoint of each next level, and its value by the attribute's StatUpValue a level.
             var pc = a.PC(U(r, "TargetPCID"));
             var removed = r["NeedPCIDList"]?.Select(t => (ulong)t).ToList() ?? new List<ulong>();
-            if (pc == null || removed.Count == 0 || removed.Any(id => id == (ulong)pc["PCId"] || a.PC(id) == null))
+            if (pc == null || removed.Count == 0 || removed.Any(id => id == (ulong)pc["PCId"] || a.PC(id) == null)
+                || (int)pc["MaxEnchantCount"] <= pc["PCEnchantAttrInfoList"].Sum(i => (int)i["EnchantAfterCount"]))
                 return Err(Fail);
             var points = new double[6];
             foreach (var used in removed.Select(a.PC))
