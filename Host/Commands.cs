@@ -1,4 +1,4 @@
-// The host's commands: tree (the active objects and their labels' texts), send <object> <Method> [arg], type <object> <text...>, wait <seconds>, quit.
+// The host's commands: tree (the active objects and their labels' texts), send <object> <Method> [arg], type <object> <text...>, touch, wait <seconds>, quit.
 using System;
 using System.Linq;
 using System.Text;
@@ -22,7 +22,8 @@ static class Commands
                 case "wait" when parts.Length == 2: Program.Wait(Program.ParseSeconds(parts[1])); Console.WriteLine($"[host] waited {parts[1]}s"); break;
                 case "send" when parts.Length >= 3: Send(parts[1], parts[2], parts.Length > 3 ? parts[3] : null); break;
                 case "type" when parts.Length >= 2: Type(parts[1], Regex.Match(line, @"^\s*type\s+\S+\s*(.*)$").Groups[1].Value); break;
-                default: Console.WriteLine("[host] commands: tree | send <object> <Method> [arg] | type <object> <text...> | wait <seconds> | quit"); break;
+                case "touch": Engine.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f)); Console.WriteLine("[host] touched"); break;
+                default: Console.WriteLine("[host] commands: tree | send <object> <Method> [arg] | type <object> <text...> | touch | wait <seconds> | quit"); break;
             }
         }
         catch (Exception e) { Debug.LogException(e); }

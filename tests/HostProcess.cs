@@ -103,6 +103,8 @@ public sealed class HostProcess : IDisposable
 	// Types text into the input field on that object, as the player's keyboard does.
 	public string Type(string target, string text) => Command($"type {target} {text}", "[host] ");
 
+	public void Touch() => Command("touch", "[host] touched");
+
 	public void Wait(float seconds) => Command($"wait {seconds}", "[host] waited");
 
 	// Lets the game run (frames go on between commands) until the screen shows the text.

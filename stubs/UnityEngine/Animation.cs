@@ -86,7 +86,8 @@ namespace UnityEngine
             }
         }
         public void Play(string stateName) => state = StringToHash(stateName.Contains('.') ? stateName : "Base Layer." + stateName);
-        public void SetTrigger(string name) => values[name] = true;
+        // A blank controller: a trigger leads to the state of its name (at its end, as a blank state is).
+        public void SetTrigger(string name) { values[name] = true; state = StringToHash("Base Layer." + name); }
         public void ResetTrigger(string name) => values[name] = false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { hash = state };
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();

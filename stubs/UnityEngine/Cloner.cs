@@ -174,40 +174,49 @@ namespace UnityStandIn
 
         static Type ElementOf(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
-        static void Fill(Component c, int depth)
+        static void Fill(Component c, int depth) => Fill(c, c, "", depth);
+
+        // Fills the null serialized fields of o (the component c or a [Serializable] value it holds), as a prefab holds them; the
+        // prefab's lists and arrays stand for the class's initializers, so empty ones are filled too.
+        static void Fill(object o, Component c, string prefix, int depth)
         {
-            for (var t = c.GetType(); t != null && !Stub(t); t = t.BaseType)
+            for (var t = o.GetType(); t != null && !Stub(t) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
                 {
                     if (!Cloner.Serialized(f) || LeftEmpty != null && LeftEmpty(f)) continue;
                     var ft = f.FieldType;
-                    var v = f.GetValue(c);
+                    var v = f.GetValue(o);
                     var el = ElementOf(ft);
-                    if (v is IList items && el != null)
+                    string name = prefix + f.Name;
+                    if (el != null)
                     {
-                        if (Part(el))
-                            for (int i = 0; i < items.Count; i++)
-                                if (items[i] == null) items[i] = Blank(c, $"{f.Name}[{i}]", el, depth);
-                        continue;
+                        bool parts = (Part(el) || Value(el)) && depth < MaxDepth;
+                        var items = (IList)v;
+                        if (items == null || items.Count == 0)
+                        {
+                            items = ft.IsArray ? Array.CreateInstance(el, parts ? Elements : 0) : (IList)Activator.CreateInstance(ft);
+                            for (int i = 0; parts && !ft.IsArray && i < Elements; i++) items.Add(null);
+                            f.SetValue(o, items);
+                        }
+                        for (int i = 0; parts && i < items.Count; i++)
+                            if (items[i] == null) items[i] = Element(c, $"{name}[{i}]", el, depth);
                     }
-                    if (v != null) continue;
-                    if (ft == typeof(string)) f.SetValue(c, "");
-                    else if (ft.IsArray)
-                    {
-                        var a = Array.CreateInstance(el, Part(el) && depth < MaxDepth ? Elements : 0);
-                        f.SetValue(c, a);
-                        for (int i = 0; i < a.Length; i++) a.SetValue(Blank(c, $"{f.Name}[{i}]", el, depth), i);
-                    }
-                    else if (el != null)
-                    {
-                        var list = (IList)Activator.CreateInstance(ft);
-                        f.SetValue(c, list);
-                        for (int i = 0; Part(el) && depth < MaxDepth && i < Elements; i++) list.Add(Blank(c, $"{f.Name}[{i}]", el, depth));
-                    }
-                    else if (ft.IsClass && ft.IsSerializable && !ft.IsGenericType && !Stub(ft) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
-                        f.SetValue(c, Activator.CreateInstance(ft));
-                    else if (Part(ft)) f.SetValue(c, Blank(c, f.Name, ft, depth));
+                    else if (v != null) continue;
+                    else if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft == typeof(AnimationClip)) f.SetValue(o, new AnimationClip());
+                    else if (Value(ft) || Part(ft)) f.SetValue(o, Element(c, name, ft, depth));
                 }
+        }
+
+        // A [Serializable] project class that a prefab holds by value.
+        static bool Value(Type t) => t.IsClass && t.IsSerializable && !t.IsGenericType && !Stub(t) && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null;
+
+        static object Element(Component c, string name, Type type, int depth)
+        {
+            if (!Value(type)) return Blank(c, name, type, depth);
+            var v = Activator.CreateInstance(type);
+            Fill(v, c, name + ".", depth + 1);
+            return v;
         }
 
         // A blank placeholder's child that its prefab would hold, asked for by name (Transform.Find).

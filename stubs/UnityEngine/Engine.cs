@@ -110,6 +110,17 @@ namespace UnityStandIn
             }
         }
 
+        // One touch of the screen: it begins in one frame and ends in the next.
+        public static void Touch(Vector2 position, float deltaTime = 1f / 60f)
+        {
+            foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+            {
+                Input.current = new[] { new Touch { position = position, phase = phase } };
+                Step(deltaTime);
+            }
+            Input.current = Array.Empty<Touch>();
+        }
+
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (UnityEngine is not here): no touches, no keys; the host's commands are the only input.
+// Stand-in for Unity's Input (UnityEngine is not here): no keys; touches only as the host's touch command gives them.
 using System;
 
 namespace UnityEngine
@@ -18,9 +18,10 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition { get; set; }
-        public static int touchCount => 0;
-        public static Touch[] touches => Array.Empty<Touch>();
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        internal static Touch[] current = Array.Empty<Touch>();
+        public static int touchCount => current.Length;
+        public static Touch[] touches => current;
+        public static Touch GetTouch(int index) => index < current.Length ? current[index] : throw new ArgumentException("Index out of bounds.");
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// The title as a player goes through it, against the stand-in game server started by the host.
+public class TitleTests
+{
+	static string Message(string key) => File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
+		.First(l => l.StartsWith(key + ",")).Split(',')[1];
+
+	// The title's animation ends, the player touches the screen and signs in with Google (the stand-in signs in at once):
+	// server list, version check and login follow.
+	static void SignIn(HostProcess game)
+	{
+		game.WaitFor("Panel_Title(Clone)");
+		game.Send("Panel_Title(Clone)", "OnFinish");
+		game.WaitFor("_lblTouch");
+		game.Send("Panel_Title(Clone)", "OnBtnTouch");
+		game.Send("Panel_Title(Clone)", "OnBtnGoogleBind");
+	}
+
+	[Fact]
+	public void TitleRunsToTheLobbyWithTheAccountsNameAndResources()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		{
+			SignIn(game);
+			game.WaitFor("Scene_Lobby [", 60);
+			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+			string lobby = game.WaitFor("_lblNutrient [UILabel] \"4,200\"");
+			Assert.Contains("_lblUserName [UILabel] \"Commander\"", lobby);
+			Assert.Contains("[scene] Scene_Loading", game.Output);
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
+	// The nickname is asked in the tutorial's opening cutscene; the client sends no empty name (the stand-in server would take it).
+	[Fact]
+	public void NewPlayerIsAskedANameAndTheClientChecksIt()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed-new.json"))
+		{
+			SignIn(game);
+			game.WaitFor("Panel_Terms(Clone)", 30);
+			game.Send("Panel_Terms(Clone)", "OnBtnTerms");
+			game.WaitFor("Panel_DialogNovel(Clone)", 60);
+			for (int i = 0; i < 20 && !game.Tree().Contains("UINovelChoice(Clone)"); i++)
+			{
+				game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
+				game.Wait(1);
+			}
+			game.Send("UINovelChoice(Clone)", "OnBtnChoiceSelect");
+
+			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
+			game.Wait(2);
+			Assert.DoesNotContain("Panel_Wait(Clone)", game.Tree());
+			Assert.DoesNotContain("Scene_StageBattle", game.Output);
+
+			game.Type("_inputNickName", "Taken");
+			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
+			game.WaitFor(Message("758"));
+			game.Send("Panel_MessageBox(Clone)", "Click_OK");
+
+			game.Type("_inputNickName", "Rookie");
+			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
+			game.WaitFor("Scene_StageBattle", 30);
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
+	// A server that wants a newer client: the title shows the client's own message 810.
+	[Fact]
+	public void BadVersionShowsTheClientsMessage()
+	{
+		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+		var account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+		account["PacketVersion"] = 367;
+		File.WriteAllText(seed, account.ToString());
+		try
+		{
+			using (var game = new HostProcess("Scene_Title", seed))
+			{
+				SignIn(game);
+				Assert.Contains("Panel_MessageBox(Clone)", game.WaitFor(Message("810"), 30));
+				game.Send("Panel_MessageBox(Clone)", "Click_OK");
+				game.Wait(2);
+				Assert.DoesNotContain("Scene_Loading", game.Output);
+			}
+		}
+		finally
+		{
+			File.Delete(seed);
+		}
+	}
+}
