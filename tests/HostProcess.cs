@@ -4,7 +4,10 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // One game at a time: each runs a host process, and the machine has few cores.
@@ -120,6 +123,45 @@ public sealed class HostProcess : IDisposable
 		}
 		return tree;
 	}
+
+	// The title as a player goes through it: its animation ends, a touch, Google sign-in (the stand-in signs in at once),
+	// the lists after login, loading, then the lobby's camera shows the lobby.
+	public void ToLobby()
+	{
+		WaitFor("Panel_Title(Clone)");
+		Send("Panel_Title(Clone)", "OnFinish");
+		WaitFor("_lblTouch");
+		Send("Panel_Title(Clone)", "OnBtnTouch");
+		Send("Panel_Title(Clone)", "OnBtnGoogleBind");
+		WaitFor("Scene_Lobby [", 60);
+		Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+	}
+
+	// The player turns on every filter of an android list (grade, class, role); placeholder toggles start off.
+	public void Filters(string panel)
+	{
+		foreach (var (name, count) in new[] { ("_toggleGrade", 4), ("_toggleType", 3), ("_toggleRole", 3) })
+			for (int i = 0; i < count; i++)
+				Send($"{panel}/{name}[{i}]", "OnClick");
+	}
+
+	// The text of a localization key, as the game shows it.
+	public static string Message(string key, params object[] args) => string.Format(File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
+		.First(l => l.StartsWith(key + ",")).Split(',')[1], args);
+
+	// The account of seed.json changed by edit, in a file of its own.
+	public static string Seed(Action<JObject> edit)
+	{
+		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+		var account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+		edit?.Invoke(account);
+		File.WriteAllText(seed, account.ToString());
+		return seed;
+	}
+
+	// The first label of that name on the screen, as a number ("5,100" -> 5100).
+	public static int Number(string tree, string label) =>
+		int.Parse(Regex.Match(tree, Regex.Escape(label) + @" \[UILabel\] ""([\d,]+)").Groups[1].Value.Replace(",", ""));
 
 	public bool Quit()
 	{

@@ -14,29 +14,8 @@ static class ItemsPlayer
 {
 	public static void ToLobby(HostProcess game)
 	{
-		game.WaitFor("Panel_Title(Clone)");
-		game.Send("Panel_Title(Clone)", "OnFinish");
-		game.WaitFor("_lblTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnGoogleBind");
-		game.WaitFor("Scene_Lobby [", 60);
-		game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+		game.ToLobby();
 		game.WaitFor("_lblNutrient [UILabel]");
-	}
-
-	// The first label of that name on the screen, as a number ("5,100" -> 5100).
-	public static int Number(string tree, string label) =>
-		int.Parse(Regex.Match(tree, Regex.Escape(label) + @" \[UILabel\] ""([\d,]+)""").Groups[1].Value.Replace(",", ""));
-
-	public static string Message(string key) => File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
-		.First(l => l.StartsWith(key + ",")).Split(',')[1];
-
-	// The player turns on every filter of an android list (grade, class, role).
-	public static void Filters(HostProcess game, string panel)
-	{
-		foreach (var (name, count) in new[] { ("_toggleGrade", 4), ("_toggleType", 3), ("_toggleRole", 3) })
-			for (int i = 0; i < count; i++)
-				game.Send($"{panel}/{name}[{i}]", "OnClick");
 	}
 
 	// The lobby's PC warehouse, filters on, the first android (the highest grade) picked.
@@ -44,7 +23,7 @@ static class ItemsPlayer
 	{
 		game.Send("Panel_Lobby", "OnBtnDirectLinkPc");
 		game.WaitFor("Panel_PcWarehouse(Clone)");
-		Filters(game, "Panel_PcWarehouse(Clone)");
+		game.Filters("Panel_PcWarehouse(Clone)");
 		game.Send("Panel_PcWarehouse(Clone)/_reUseGrid/UIPcWarehouse(Clone)", "OnSelectPC");
 	}
 
@@ -53,15 +32,6 @@ static class ItemsPlayer
 		PickInWarehouse(game);
 		game.Send("Panel_PcWarehouse(Clone)", "OnBtnDetailGo");
 		game.WaitFor("_lblType [UILabel] \"TROOPER SUPPORTER\"", 30);
-	}
-
-	public static string Seed(Action<JObject> change)
-	{
-		string path = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		var account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-		change(account);
-		File.WriteAllText(path, account.ToString());
-		return path;
 	}
 }
 
@@ -88,7 +58,7 @@ public class AndroidsTests
 			game.Send("Panel_CharacterDetails(Clone)", "OnBack");
 			game.WaitFor("Scene_Lobby [", 30);
 			game.WaitFor("Panel_PcWarehouse(Clone)");
-			ItemsPlayer.Filters(game, "Panel_PcWarehouse(Clone)");
+			game.Filters("Panel_PcWarehouse(Clone)");
 			Assert.DoesNotContain("\n        _goLock\n", game.Tree());
 			game.Send("Panel_PcWarehouse(Clone)/_reUseGrid/UIPcWarehouse(Clone)", "OnSelectPC");
 			game.Send("Panel_PcWarehouse(Clone)", "OnBtnDetailGo");
@@ -101,7 +71,7 @@ public class AndroidsTests
 	[Fact]
 	public void DetailsTakeAChipOffAndPutItBackOn()
 	{
-		string seed = ItemsPlayer.Seed(a => a["PCs"][0]["Level"] = 20);
+		string seed = HostProcess.Seed(a => a["PCs"][0]["Level"] = 20);
 		try
 		{
 			using (var game = new HostProcess("Scene_Title", seed))
@@ -142,7 +112,7 @@ public class AndroidsTests
 			game.Send("Panel_Lobby", "OnBtnMy");
 			game.Send("Panel_Profile(Clone)", "OnBtnChange");
 			game.WaitFor("Panel_AideInventory(Clone)");
-			ItemsPlayer.Filters(game, "Panel_AideInventory(Clone)");
+			game.Filters("Panel_AideInventory(Clone)");
 			game.Send("Panel_AideInventory(Clone)/_reUseGrid/UIInvenSquad(Clone)", "OnSelectPC");
 			game.WaitFor("Panel_AideSelect(Clone)");
 			game.Send("Panel_AideSelect(Clone)", "OnBtnAideOk");
@@ -172,7 +142,7 @@ public class ItemsTests
 			game.WaitFor("_lblAmount [UILabel] \"X20\"");
 			game.Send(module, "OnBtnSelect");
 			game.Send(module, "OnBtnThrow");
-			game.WaitFor(ItemsPlayer.Message("784").Replace("{0}", "Normal Module"));
+			game.WaitFor(HostProcess.Message("784", "Normal Module"));
 			game.Send("Panel_MessageBox(Clone)", "OnBtnUp");
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
 			game.WaitFor("_lblAmount [UILabel] \"X18\"");
@@ -190,14 +160,14 @@ public class CharacterBookTests
 		using (var game = new HostProcess("Scene_Title", "seed.json"))
 		{
 			ItemsPlayer.ToLobby(game);
-			int cans = ItemsPlayer.Number(game.Tree(), "_lblCan");
+			int cans = HostProcess.Number(game.Tree(), "_lblCan");
 			game.Send("Panel_Lobby", "OnBtnDirectLinkCharBook");
 			game.WaitFor("_lblChrCount [UILabel] \"4 / 4\"");
 			game.Send("Panel_CharacterBook(Clone)", "OnBtnClickTab", "_Tabs[2]");
 			game.WaitFor("Orca Squad");
 			game.Send("UICharacterBookTroops(Clone)", "OnBtnComplete");
 			game.WaitFor("_lblRewardCount [UILabel] \"x 50\"");
-			Assert.Equal(cans + 50, ItemsPlayer.Number(game.Tree(), "_lblCan"));
+			Assert.Equal(cans + 50, HostProcess.Number(game.Tree(), "_lblCan"));
 
 			game.Send("Panel_QuestCompleteReward(Clone)", "OnBack");
 			game.Wait(1);
@@ -205,7 +175,7 @@ public class CharacterBookTests
 			game.Wait(2);
 			string tree = game.Tree();
 			Assert.DoesNotContain("Panel_QuestCompleteReward(Clone)", tree);
-			Assert.Equal(cans + 50, ItemsPlayer.Number(tree, "_lblCan"));
+			Assert.Equal(cans + 50, HostProcess.Number(tree, "_lblCan"));
 		}
 	}
 }
@@ -228,21 +198,21 @@ public class ShopTests
 		{
 			ItemsPlayer.ToLobby(game);
 			string lobby = game.Tree();
-			int cans = ItemsPlayer.Number(lobby, "_lblCan"), metal = ItemsPlayer.Number(lobby, "_lblMetal");
+			int cans = HostProcess.Number(lobby, "_lblCan"), metal = HostProcess.Number(lobby, "_lblMetal");
 			game.Send("Panel_Lobby", "OnBtnShop");
 			game.WaitFor("_lblName [UILabel] \"Equipment Box\"");
 			Buy(game, "Equipment Box");
 			string box = game.WaitFor("UIItemGotcha(Clone)");
 			Assert.Contains("_lblName [UILabel] \"Scope T1\"", box);
-			Assert.Equal(cans - 100, ItemsPlayer.Number(box, "_lblCan"));
+			Assert.Equal(cans - 100, HostProcess.Number(box, "_lblCan"));
 
 			game.Wait(1);
 			game.Send("Panel_Open_shopbox(Clone)", "OnBack");
 			game.Send("Panel_Shop(Clone)", "OnBtnClickTab", "_Tabs[3]");
 			Buy(game, "Metal Crate");
 			string crate = game.WaitFor("_lblResultShopName [UILabel] \"Metal Crate\"");
-			Assert.Equal(cans - 150, ItemsPlayer.Number(crate, "_lblCan"));
-			Assert.Equal(metal + 1000, ItemsPlayer.Number(crate, "_lblMetal"));
+			Assert.Equal(cans - 150, HostProcess.Number(crate, "_lblCan"));
+			Assert.Equal(metal + 1000, HostProcess.Number(crate, "_lblMetal"));
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
@@ -252,18 +222,18 @@ public class ShopTests
 	[Fact]
 	public void ShortOfCansTheClientSaysSoAndUnpaidRealMoneyGrantsNothing()
 	{
-		string seed = ItemsPlayer.Seed(a => a["Currency"]["Cash"] = 10);
+		string seed = HostProcess.Seed(a => a["Currency"]["Cash"] = 10);
 		try
 		{
 			using (var game = new HostProcess("Scene_Title", seed))
 			{
 				ItemsPlayer.ToLobby(game);
-				int cans = ItemsPlayer.Number(game.Tree(), "_lblCan");
+				int cans = HostProcess.Number(game.Tree(), "_lblCan");
 				game.Send("Panel_Lobby", "OnBtnShop");
 				game.WaitFor("Panel_Shop(Clone)");
 				game.Send("Panel_Shop(Clone)", "OnBtnClickTab", "_Tabs[3]");
 				Buy(game, "Metal Crate");
-				game.WaitFor(ItemsPlayer.Message("732"));
+				game.WaitFor(HostProcess.Message("732"));
 				game.Send("Panel_MessageBox(Clone)", "Click_Yes");
 				game.WaitFor("_lblName [UILabel] \"Tuna Can x60\"");
 				game.Wait(1);
@@ -271,7 +241,7 @@ public class ShopTests
 				game.Wait(2);
 				string tree = game.Tree();
 				Assert.DoesNotContain("Panel_Wait(Clone)", tree);
-				Assert.Equal(cans, ItemsPlayer.Number(tree, "_lblCan"));
+				Assert.Equal(cans, HostProcess.Number(tree, "_lblCan"));
 			}
 		}
 		finally
@@ -324,22 +294,22 @@ public class DisassemblyTests
 			game.Send("Panel_Lobby", "OnBtnWorkShop");
 			game.WaitFor("Panel_Workbench(Clone)", 30);
 			game.Send("Panel_Workbench(Clone)", "OnBtnClickTab", "_Tabs[5]");
-			int modules = ItemsPlayer.Number(game.WaitFor("UIDisassemblePC(Clone)"), "_lblNorMal_Module");
+			int modules = HostProcess.Number(game.WaitFor("UIDisassemblePC(Clone)"), "_lblNorMal_Module");
 			game.Send("UIDisassemblePC(Clone)", "OnBtnDisassembleClick");
-			ItemsPlayer.Filters(game, "Panel_PcWarehouse(Clone)");
+			game.Filters("Panel_PcWarehouse(Clone)");
 			game.Send("Panel_PcWarehouse(Clone)/_reUseGrid/UIPcWarehouse(Clone)", "OnSelectPC");
 			game.Send("Panel_PcWarehouse(Clone)", "OnBtnDecision");
 			game.WaitFor("_lblGetMetal [UILabel] \"20\"");
 			game.Send("Panel_Workbench(Clone)", "OnBtnDisassemble");
-			game.WaitFor(ItemsPlayer.Message("290"));
+			game.WaitFor(HostProcess.Message("290"));
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
 			string result = game.WaitFor("Panel_DisassembleResult(Clone)");
 			Assert.Contains("_lblGetItem[0] [UILabel] \"20\"", result);
-			Assert.Equal(modules + 2, ItemsPlayer.Number(result, "_lblNorMal_Module"));
+			Assert.Equal(modules + 2, HostProcess.Number(result, "_lblNorMal_Module"));
 
 			game.Send("Panel_DisassembleResult(Clone)", "Click_OK");
 			game.Send("UIDisassemblePC(Clone)", "OnBtnDisassembleClick");
-			ItemsPlayer.Filters(game, "Panel_PcWarehouse(Clone)");
+			game.Filters("Panel_PcWarehouse(Clone)");
 			Assert.DoesNotContain("UIPcWarehouse(Clone)", game.WaitFor("Panel_PcWarehouse(Clone)"));
 			Assert.DoesNotContain("Exception", game.Output);
 		}

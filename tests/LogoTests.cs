@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Linq;
 using Xunit;
 
 public class LogoTests
@@ -9,8 +6,7 @@ public class LogoTests
 	[Fact]
 	public void AlteredBuildIsToldAndOkEndsTheGame()
 	{
-		string message = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
-			.First(l => l.StartsWith("21,")).Split(',')[1];
+		string message = HostProcess.Message("21");
 		using (var game = new HostProcess("Scene_Logo"))
 		{
 			game.WaitFor("Panel_Logo(Clone)");

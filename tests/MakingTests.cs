@@ -13,46 +13,24 @@ using Xunit;
 // What the workbench, research and exploration jobs share: a game on a changed seed, the way to the lobby, the screen's numbers.
 static class Workshop
 {
-	public static string Seed(Action<JObject> change)
-	{
-		string path = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		var account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-		change?.Invoke(account);
-		File.WriteAllText(path, account.ToString());
-		return path;
-	}
-
 	// The game from the title on the account the change makes of seed.json; the lobby's tree.
 	public static string Lobby(out HostProcess game, Action<JObject> change = null)
 	{
-		string seed = Seed(change);
+		string seed = HostProcess.Seed(change);
 		game = new HostProcess("Scene_Title", seed);
 		game.WaitFor("Panel_Title(Clone)");
 		File.Delete(seed);
-		game.Send("Panel_Title(Clone)", "OnFinish");
-		game.WaitFor("_lblTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnGoogleBind");
-		game.WaitFor("Scene_Lobby [", 60);
-		game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+		game.ToLobby();
 		string tree = game.WaitFor("_lblMetal [UILabel]");
 		for (int i = 0; i < 40 && !Regex.IsMatch(tree, @"_lblMetal \[UILabel\] ""\d"); i++)
 			tree = game.WaitFor("_lblMetal [UILabel]");
 		return tree;
 	}
 
-	public static int Number(string tree, string label) =>
-		int.Parse(Regex.Match(tree, Regex.Escape(label) + @" \[UILabel\] ""([\d,]+)").Groups[1].Value.Replace(",", ""));
-
-	public static string Message(string key, params object[] args) => string.Format(File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
-		.First(l => l.StartsWith(key + ",")).Split(',')[1], args);
-
 	// The player turns on every filter of an android list, and the list follows them.
 	public static void Filters(HostProcess game, string panel)
 	{
-		foreach (var (name, count) in new[] { ("_toggleGrade", 4), ("_toggleType", 3), ("_toggleRole", 3) })
-			for (int i = 0; i < count; i++)
-				game.Send($"{panel}/{name}[{i}]", "OnClick");
+		game.Filters(panel);
 		game.Send(panel, "ToogleChange");
 	}
 
@@ -60,7 +38,7 @@ static class Workshop
 	public static void Fast(HostProcess game, string slot)
 	{
 		game.Send(slot, "OnBtnInstanceComplate");
-		game.WaitFor(Message("172"));
+		game.WaitFor(HostProcess.Message("172"));
 		game.Send("Panel_MessageBox(Clone)", "Click_Yes");
 	}
 
@@ -72,7 +50,7 @@ public class MakingTests
 	[Fact]
 	public void AndroidMakingTakesItsMaterialsAndTheFastTicketGivesTheAndroid()
 	{
-		int metal = Workshop.Number(Workshop.Lobby(out var game), "_lblMetal");
+		int metal = HostProcess.Number(Workshop.Lobby(out var game), "_lblMetal");
 		using (game)
 		{
 			game.Send("Panel_Lobby", "OnBtnWorkShop");
@@ -80,13 +58,13 @@ public class MakingTests
 			game.Send("UIUnitMake(Clone)", "OnBtnMaking");
 			game.WaitFor("Panel_Character_Creator(Clone)");
 			game.Send("Panel_Character_Creator(Clone)", "OnBtnUnitMaking");
-			string making = game.WaitFor("_lbGenomSeedTicket [UILabel] \"" + (Workshop.Number(bench, "_lbGenomSeedTicket") - 1) + "\"");
-			Assert.Equal(metal - 90, Workshop.Number(making, "_lblCurMetal"));
+			string making = game.WaitFor("_lbGenomSeedTicket [UILabel] \"" + (HostProcess.Number(bench, "_lbGenomSeedTicket") - 1) + "\"");
+			Assert.Equal(metal - 90, HostProcess.Number(making, "_lblCurMetal"));
 
 			Workshop.Fast(game, "UIUnitMake(Clone)");
 			string result = game.WaitFor("Panel_AndroidCreateResult(Clone)");
 			Assert.Contains("_lblPCName[0] [UILabel] \"Gripon\"", result);
-			Assert.Equal(Workshop.Number(bench, "_lblInstTicketUnit") - 1, Workshop.Number(result, "_lblInstTicketUnit"));
+			Assert.Equal(HostProcess.Number(bench, "_lblInstTicketUnit") - 1, HostProcess.Number(result, "_lblInstTicketUnit"));
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
@@ -101,7 +79,7 @@ public class MakingTests
 			game.Send("Panel_Lobby", "OnBtnWorkShop");
 			game.WaitFor("UIUnitMake(Clone)", 30);
 			game.Send("UIUnitMake(Clone)", "OnBtnMaking");
-			Assert.DoesNotContain("Panel_Character_Creator(Clone)", game.WaitFor(Workshop.Message("733")));
+			Assert.DoesNotContain("Panel_Character_Creator(Clone)", game.WaitFor(HostProcess.Message("733")));
 		}
 	}
 
@@ -109,11 +87,11 @@ public class MakingTests
 	[Fact]
 	public void RobotMakingCostsItsBlueprintAndGivesTheRobotWhenDone()
 	{
-		int metal = Workshop.Number(Workshop.Lobby(out var game, a => a["WorkSeconds"] = 2), "_lblMetal");
+		int metal = HostProcess.Number(Workshop.Lobby(out var game, a => a["WorkSeconds"] = 2), "_lblMetal");
 		using (game)
 		{
 			game.Send("Panel_Lobby", "OnBtnWorkShop");
-			int cores = Workshop.Number(game.WaitFor("UIUnitMake(Clone)", 30), "_lblAicoreTicket");
+			int cores = HostProcess.Number(game.WaitFor("UIUnitMake(Clone)", 30), "_lblAicoreTicket");
 			game.Send("UIUnitMake(Clone)", "OnBtnMaking");
 			game.WaitFor("Panel_Character_Creator(Clone)");
 			Workshop.Tab(game, "Panel_Character_Creator(Clone)", 0);
@@ -121,7 +99,7 @@ public class MakingTests
 			Assert.Contains("_lblNamer [UILabel] \"Advanced Module\"", game.WaitFor("_lblRobotMetal [UILabel] \"300\""));
 			game.Send("Panel_Character_Creator(Clone)", "OnBtnRobotMaking");
 			string making = game.WaitFor("_lblAicoreTicket [UILabel] \"" + (cores - 1) + "\"");
-			Assert.Equal(metal - 300, Workshop.Number(making, "_lblCurMetal"));
+			Assert.Equal(metal - 300, HostProcess.Number(making, "_lblCurMetal"));
 
 			Thread.Sleep(3000);
 			game.Send("UIUnitMake(Clone)", "OnBtnComplate");
@@ -135,17 +113,17 @@ public class MakingTests
 	[Fact]
 	public void EquipmentMakingTakesABlueprintAndTheFastTicketGivesTheItem()
 	{
-		int metal = Workshop.Number(Workshop.Lobby(out var game), "_lblMetal");
+		int metal = HostProcess.Number(Workshop.Lobby(out var game), "_lblMetal");
 		using (game)
 		{
 			game.Send("Panel_Lobby", "OnBtnWorkShop");
 			game.WaitFor("Panel_Workbench(Clone)", 30);
 			Workshop.Tab(game, "Panel_Workbench(Clone)", 2);
-			int blueprints = Workshop.Number(game.WaitFor("UIEquipMake(Clone)"), "_lblCoreTicket");
+			int blueprints = HostProcess.Number(game.WaitFor("UIEquipMake(Clone)"), "_lblCoreTicket");
 			game.Send("UIEquipMake(Clone)", "OnBtnMaking");
 			game.WaitFor("Panel_Equipment_parts_Creator(Clone)");
 			game.Send("Panel_Equipment_parts_Creator(Clone)", "OnBtnMaking");
-			Assert.Equal(metal - 10, Workshop.Number(game.WaitFor("_lblCoreTicket [UILabel] \"" + (blueprints - 1) + "\""), "_lblCurMetal"));
+			Assert.Equal(metal - 10, HostProcess.Number(game.WaitFor("_lblCoreTicket [UILabel] \"" + (blueprints - 1) + "\""), "_lblCurMetal"));
 
 			Workshop.Fast(game, "UIEquipMake(Clone)");
 			Assert.Contains("_lblItemName [UILabel] \"Attack Chip T1\"", game.WaitFor("Panel_EquipCreateResult(Clone)"));
@@ -156,7 +134,7 @@ public class MakingTests
 	[Fact]
 	public void EnchantingTakesItsMaterialsAtTheShownCost()
 	{
-		int metal = Workshop.Number(Workshop.Lobby(out var game, a =>
+		int metal = HostProcess.Number(Workshop.Lobby(out var game, a =>
 		{
 			var spare = (JObject)a["PCs"].First(p => (int)p["PCId"] == 2).DeepClone();
 			spare["PCId"] = 6;
@@ -179,7 +157,7 @@ public class MakingTests
 			game.Send("Panel_Workbench(Clone)", "OnBtnEnchantDecision");
 			string enchanted = game.WaitFor("_lblEnchantNeedMetal [UILabel] \"-\"");
 			Assert.Contains("_lblEnchantExp [UILabel] \"30 / 40\"", enchanted);
-			Assert.Equal(metal - 30, Workshop.Number(enchanted, "_lblCurMetal"));
+			Assert.Equal(metal - 30, HostProcess.Number(enchanted, "_lblCurMetal"));
 
 			Workshop.Tab(game, "Panel_Workbench(Clone)", 1);
 			game.Send("Panel_Workbench(Clone)", "OnBtnEnchantPCSelect");
@@ -205,24 +183,24 @@ public class MakingTests
 	[Fact]
 	public void RepairTakesTheShownCostAndTheFastTicketFinishesIt()
 	{
-		int metal = Workshop.Number(Workshop.Lobby(out var game), "_lblMetal");
+		int metal = HostProcess.Number(Workshop.Lobby(out var game), "_lblMetal");
 		using (game)
 		{
 			game.Send("Panel_Lobby", "OnBtnRecovery");
-			int tickets = Workshop.Number(game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"0/2\"", 30), "_lblInstTicketUnitRecovery");
+			int tickets = HostProcess.Number(game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"0/2\"", 30), "_lblInstTicketUnitRecovery");
 			game.Send("UIUnitRecovery(Clone)", "OnBtnRecovery");
 			game.WaitFor("Panel_PcWarehouse(Clone)");
 			Workshop.Filters(game, "Panel_PcWarehouse(Clone)");
 			game.Send("Panel_PcWarehouse(Clone)/_reUseGrid/UIPcWarehouse(Clone)", "OnSelectPC");
-			int cost = Workshop.Number(game.WaitFor("Panel_MessageBox_Recovery(Clone)"), "_lblRequireMetal");
+			int cost = HostProcess.Number(game.WaitFor("Panel_MessageBox_Recovery(Clone)"), "_lblRequireMetal");
 			Assert.Equal(600, cost);
 			game.Send("Panel_MessageBox_Recovery(Clone)", "OnBtnRecoveryOk");
-			Assert.Equal(metal - cost, Workshop.Number(game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"1/2\""), "_lblCurMetal"));
+			Assert.Equal(metal - cost, HostProcess.Number(game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"1/2\""), "_lblCurMetal"));
 
 			game.Send("UIUnitRecovery(Clone)", "OnBtnRecovery");
 			game.WaitFor("Panel_MessageBox_RecoverySpeed(Clone)");
 			game.Send("Panel_MessageBox_RecoverySpeed(Clone)", "OnBtnRecoveryOk");
-			Assert.Equal(tickets - 1, Workshop.Number(game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"0/2\""), "_lblInstTicketUnitRecovery"));
+			Assert.Equal(tickets - 1, HostProcess.Number(game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"0/2\""), "_lblInstTicketUnitRecovery"));
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
@@ -230,7 +208,7 @@ public class MakingTests
 	[Fact]
 	public void ResearchCostsItsTableAndTheInstantTicketCompletesIt()
 	{
-		int metal = Workshop.Number(Workshop.Lobby(out var game), "_lblMetal");
+		int metal = HostProcess.Number(Workshop.Lobby(out var game), "_lblMetal");
 		using (game)
 		{
 			game.Send("Panel_Lobby", "OnBtnResearch");
@@ -239,13 +217,13 @@ public class MakingTests
 			game.WaitFor("Panel_ResearchMessageBox(Clone)");
 			game.Send("Panel_ResearchMessageBox(Clone)", "OnBtnResearch");
 			string started = game.WaitFor("_lblIngTitle [UILabel] \"Repair Know-how\"");
-			Assert.Equal(metal - 300, Workshop.Number(started, "_lblMetal"));
+			Assert.Equal(metal - 300, HostProcess.Number(started, "_lblMetal"));
 			Assert.Contains("_lblInstItem [UILabel] \"2\"", started);
 
 			game.Send("Panel_ResearchLab(Clone)", "OnBtnResearchInstantComplete");
-			game.WaitFor(Workshop.Message("501", "Repair Know-how"));
+			game.WaitFor(HostProcess.Message("501", "Repair Know-how"));
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
-			string done = game.WaitFor(Workshop.Message("496", "Repair Know-how"));
+			string done = game.WaitFor(HostProcess.Message("496", "Repair Know-how"));
 			Assert.Contains("Panel_ResearchLabComplete(Clone)", done);
 			Assert.Contains("_lblInstItem [UILabel] \"1\"", done);
 			Assert.DoesNotContain("Exception", game.Output);
@@ -263,7 +241,7 @@ public class WorkshopServerTests : IDisposable
 	public WorkshopServerTests()
 	{
 		port = FreePorts();
-		string seed = Workshop.Seed(a =>
+		string seed = HostProcess.Seed(a =>
 		{
 			a["WorkSeconds"] = 60;
 			a["Explorations"] = JArray.Parse("[{EndTime: 1, EnterTime: 0, SquadIndex: 3, StageKeyString: 'Ch01Stage02', Status: 0}]");

@@ -7,9 +7,6 @@ using Xunit;
 // The lobby's menus as a player drives them from the title: mail, attendance, coupons, notices and events, profile, settings.
 public class MenusTests
 {
-	static string Message(string key, params object[] args) => string.Format(File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
-		.First(l => l.StartsWith(key + ",")).Split(',')[1], args);
-
 	static string Label(string name, string text) => name + " [UILabel] \"" + text + "\"";
 
 	// Title to lobby; the day's attendance (the monthly one, then the event one) and the notices come up on the way in.
@@ -19,13 +16,7 @@ public class MenusTests
 		var game = new HostProcess("Scene_Title", "seed.json", prefs);
 		try
 		{
-			game.WaitFor("Panel_Title(Clone)");
-			game.Send("Panel_Title(Clone)", "OnFinish");
-			game.WaitFor("_lblTouch");
-			game.Send("Panel_Title(Clone)", "OnBtnTouch");
-			game.Send("Panel_Title(Clone)", "OnBtnGoogleBind");
-			game.WaitFor("Scene_Lobby [", 60);
-			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+			game.ToLobby();
 			string first = game.WaitFor("Panel_AttendanceResult(Clone)");
 			game.Send("Panel_AttendanceResult(Clone)", "OnBack");
 			game.Send("Panel_Attendance(Clone)", "OnBack");
@@ -104,8 +95,8 @@ public class MenusTests
 		string results = "";
 		using (var game = ToLobby(attendance: screens => results = screens))
 		{
-			Assert.Contains(Label("_lblTitle", Message("577", 1)), results);
-			Assert.Contains(Label("_lblDailyMsg", Message("579", 1)), results);
+			Assert.Contains(Label("_lblTitle", HostProcess.Message("577", 1)), results);
+			Assert.Contains(Label("_lblDailyMsg", HostProcess.Message("579", 1)), results);
 			Assert.Contains(Label("_lblAmount", "X 100"), results);
 			string lobby = game.Tree();
 			Assert.Contains(Label("_lblMetal", "5,100"), lobby);
@@ -114,7 +105,7 @@ public class MenusTests
 			// The lobby's attendance button: the month with day 1 taken, nothing more given.
 			game.Send("Panel_Lobby", "OnBtnAttendanceList");
 			string month = game.WaitFor(Label("_lblGetDay", "Day 1"));
-			Assert.Contains(Label("_lblDay", Message("581", 7)), month);
+			Assert.Contains(Label("_lblDay", HostProcess.Message("581", 7)), month);
 			Assert.DoesNotContain("Panel_AttendanceResult(Clone)", month);
 			Assert.Contains(Label("_lblCan", "325"), month);
 			Assert.DoesNotContain("Exception", game.Output);
@@ -130,7 +121,7 @@ public class MenusTests
 			game.Send("Panel_Lobby", "OnBtnCoupon");
 			game.WaitFor("_inputCoupon");
 			game.Send("Panel_Coupon(Clone)", "OnBtnSendCoupon");
-			game.WaitFor(Label("labelMessage", Message("679")));
+			game.WaitFor(Label("labelMessage", HostProcess.Message("679")));
 			game.Send("Panel_MessageBox(Clone)", "Click_OK");
 
 			game.Type("_inputCoupon", "NOSUCHCODE");
@@ -165,9 +156,9 @@ public class MenusTests
 			game.WaitFor(Label("_lblNotice", "Maintenance tonight at 04:00."));
 			game.Send("Panel_Lobby", "OnBtnNotice");
 			string notices = game.WaitFor("UINoticeBox(Clone)");
-			Assert.Contains(Label("_lblNoticeName", Message("793")), notices);
+			Assert.Contains(Label("_lblNoticeName", HostProcess.Message("793")), notices);
 			Assert.Contains(Label("_lblNoticeTitle", "Night Raid event"), notices);
-			Assert.Contains(Label("_lblNoticeName", Message("794")), notices);
+			Assert.Contains(Label("_lblNoticeName", HostProcess.Message("794")), notices);
 			game.Send("Panel_Notice(Clone)", "OnBack");
 
 			game.Send("Panel_Lobby", "OnBtnEventDungeon");
@@ -192,11 +183,11 @@ public class MenusTests
 			game.Send("Panel_Profile(Clone)", "OnInputSelect");
 			game.Type("_inputIntroduction", "A text that is longer than thirty letters.");
 			game.Send("Panel_Profile(Clone)", "OnBtnProfileConfirm");
-			game.WaitFor(Label("labelMessage", Message("798")));
+			game.WaitFor(Label("labelMessage", HostProcess.Message("798")));
 			game.Send("Panel_MessageBox(Clone)", "Click_OK");
 			game.Type("_inputIntroduction", "Back from the front.");
 			game.Send("Panel_Profile(Clone)", "OnBtnProfileConfirm");
-			game.WaitFor(Label("labelMessage", Message("805")));
+			game.WaitFor(Label("labelMessage", HostProcess.Message("805")));
 			game.Send("Panel_MessageBox(Clone)", "Click_OK");
 
 			// The master: the filters set on, Johanna picked and confirmed.

@@ -7,31 +7,12 @@ using Xunit;
 // The lobby's friends (list, requests, search and invites) and quests (lists by type, rewards), as a player drives them from the title.
 public class SocialTests
 {
-	static string Message(string key, params object[] args) => string.Format(File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
-		.First(l => l.StartsWith(key + ",")).Split(',')[1], args);
-
-	// The account of seed.json changed by edit, in a file of its own.
-	static string Seed(Action<JObject> edit)
-	{
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		var account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-		edit(account);
-		File.WriteAllText(seed, account.ToString());
-		return seed;
-	}
-
 	static HostProcess ToLobby(string seed = "seed.json")
 	{
 		var game = new HostProcess("Scene_Title", seed);
 		try
 		{
-			game.WaitFor("Panel_Title(Clone)");
-			game.Send("Panel_Title(Clone)", "OnFinish");
-			game.WaitFor("_lblTouch");
-			game.Send("Panel_Title(Clone)", "OnBtnTouch");
-			game.Send("Panel_Title(Clone)", "OnBtnGoogleBind");
-			game.WaitFor("Scene_Lobby [", 60);
-			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+			game.ToLobby();
 			game.WaitFor("_lblNutrient [UILabel] \"4,200\"");
 			return game;
 		}
@@ -67,7 +48,7 @@ public class SocialTests
 			Assert.Contains(Row("Bob"), list);
 
 			game.Send("UIFriendList(Clone)", "OnBtnDelete");
-			game.WaitFor(Message("389", "Alice"));
+			game.WaitFor(HostProcess.Message("389", "Alice"));
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
 			game.Wait(2);
 			list = game.Tree();
@@ -86,7 +67,7 @@ public class SocialTests
 			game.Send("Panel_Lobby", "OnBtnFriend");
 			game.WaitFor(Row("Alice"));
 			game.Send("UIFriendList(Clone)", "OnBtnChat");
-			game.WaitFor(Message("225"));
+			game.WaitFor(HostProcess.Message("225"));
 			game.Wait(1);
 			Assert.DoesNotContain("Panel_FriendChat", game.Tree());
 		}
@@ -112,7 +93,7 @@ public class SocialTests
 			Assert.DoesNotContain(Row("Taken"), found);
 
 			game.Send("UIFriendListAdd(Clone)", "OnBtnAddRequest");
-			game.WaitFor(Message("380"));
+			game.WaitFor(HostProcess.Message("380"));
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
 			game.Wait(2);
 			Assert.DoesNotContain("UIFriendListAdd(Clone)", game.Tree());
@@ -136,7 +117,7 @@ public class SocialTests
 
 			game.Type("Panel_Friend(Clone)/_inputSearch", "Commander");
 			game.Send("Panel_Friend(Clone)", "OnBtnSearch");
-			game.WaitFor(Message("821"));
+			game.WaitFor(HostProcess.Message("821"));
 			game.Send("Panel_MessageBox(Clone)", "Click_OK");
 			Assert.Contains(Row("Carol"), game.Tree());
 
@@ -151,7 +132,7 @@ public class SocialTests
 	[Fact]
 	public void FullFriendListRefusesAnAcceptAndADeniedRequestIsGone()
 	{
-		string seed = Seed(account =>
+		string seed = HostProcess.Seed(account =>
 		{
 			var alice = (JObject)account["Friends"][0];
 			for (int i = 1; i < 50; i++)
@@ -172,7 +153,7 @@ public class SocialTests
 				Tab(game, "Panel_Friend(Clone)", 2);
 				game.WaitFor("UIFriendListReq(Clone)");
 				game.Send("UIFriendListReq(Clone)", "OnBtnAccept");
-				game.WaitFor(Message("402"));
+				game.WaitFor(HostProcess.Message("402"));
 				game.Send("Panel_MessageBox(Clone)", "Click_OK");
 				Assert.Contains(Row("Bob"), game.Tree());
 
@@ -230,7 +211,7 @@ public class SocialTests
 	[Fact]
 	public void FullAndroidInventoryRefusesAQuestReward()
 	{
-		string seed = Seed(account => account["MaxHavePCSlot"] = account["PCs"].Count());
+		string seed = HostProcess.Seed(account => account["MaxHavePCSlot"] = account["PCs"].Count());
 		try
 		{
 			using (var game = ToLobby(seed))
@@ -238,7 +219,7 @@ public class SocialTests
 				game.Send("Panel_Lobby", "OnBtnMission");
 				game.WaitFor("\"Daily Making\"");
 				game.Send("UIQuest(Clone)", "OnBtnComplete");
-				game.WaitFor(Message("149"));
+				game.WaitFor(HostProcess.Message("149"));
 				game.Wait(1);
 				string tree = game.Tree();
 				Assert.DoesNotContain("Panel_QuestCompleteReward(Clone)", tree);

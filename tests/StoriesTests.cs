@@ -8,28 +8,12 @@ using Xunit;
 // The lodging (Scene_Lodging) and its PC stories, the dialog novel that plays them, gifts, and the lobby's own character.
 public class StoriesTests
 {
-	static string Message(string key, params object[] args) => string.Format(File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
-		.First(l => l.StartsWith(key + ",")).Split(',')[1], args);
-
 	// The account of seed.json with Constantia's (PC 1) favor points set, in a file of its own.
-	static string SeedWithFavor(uint favor)
-	{
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		var account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-		account["PCs"].First(p => (int)p["PCId"] == 1)["FavorPoint"] = favor;
-		File.WriteAllText(seed, account.ToString());
-		return seed;
-	}
+	static string SeedWithFavor(uint favor) => HostProcess.Seed(account => account["PCs"].First(p => (int)p["PCId"] == 1)["FavorPoint"] = favor);
 
 	static void ToLobby(HostProcess game)
 	{
-		game.WaitFor("Panel_Title(Clone)");
-		game.Send("Panel_Title(Clone)", "OnFinish");
-		game.WaitFor("_lblTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnGoogleBind");
-		game.WaitFor("Scene_Lobby [", 60);
-		game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+		game.ToLobby();
 		game.WaitFor("Panel_Lobby [Panel_Lobby");
 	}
 
@@ -62,9 +46,9 @@ public class StoriesTests
 			Assert.DoesNotContain("Thank you for listening", branch);
 
 			game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
-			game.WaitFor(Message("306", 1, "A Quiet Morning"), 30);
+			game.WaitFor(HostProcess.Message("306", 1, "A Quiet Morning"), 30);
 			game.Send("Panel_Lodgin(Clone)", "OnBtnPopUpStory");
-			game.WaitFor("_lblStage [UILabel] \"" + Message("307", 1, "A Quiet Morning"));
+			game.WaitFor("_lblStage [UILabel] \"" + HostProcess.Message("307", 1, "A Quiet Morning"));
 			game.Send("Panel_Lodgin(Clone)", "OnBtnLateStartStage");
 			game.WaitFor("Model_Goltarion [", 30);
 			game.Send("Model_Constantia", "OnClick");
@@ -95,12 +79,12 @@ public class StoriesTests
 				game.Send("UICharacterGift(Clone)", "OnBtnSelect");
 				game.WaitFor("Highlighter");
 				game.Send("Model_Constantia", "OnClick");
-				game.WaitFor(Message("538"));
+				game.WaitFor(HostProcess.Message("538"));
 				game.Send("Model_Johanna", "OnClick");
-				game.WaitFor(Message("536", "Johanna", "Flower Bouquet"));
+				game.WaitFor(HostProcess.Message("536", "Johanna", "Flower Bouquet"));
 				game.Send("Panel_Lodgin(Clone)", "OnBtnSendGiftOk");
-				game.WaitFor(Message("537", "Johanna", "Flower Bouquet"));
-				game.WaitFor(Message("738", 2));
+				game.WaitFor(HostProcess.Message("537", "Johanna", "Flower Bouquet"));
+				game.WaitFor(HostProcess.Message("738", 2));
 				game.Send("Panel_MessageBox(Clone)", "Click_OK");
 				string lodging = game.Tree();
 				for (int i = 0; i < 50 && Count(lodging, "Model_") != 4; i++)
@@ -118,14 +102,14 @@ public class StoriesTests
 				game.WaitFor("_cameraAnimator", 30);
 				game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
 				game.WaitFor("Panel_Lobby [Panel_Lobby");
-				Assert.Contains(Message("314", 1, "A Quiet Morning"), ToLodging(game));
+				Assert.Contains(HostProcess.Message("314", 1, "A Quiet Morning"), ToLodging(game));
 				game.Send("Panel_Lodgin(Clone)", "OnBtnPopUpStory");
 				game.Wait(1);
 				Assert.DoesNotContain("_goStoryTitle[2]", game.Tree());
 				game.Send("Panel_Lodgin(Clone)", "OnBtnComplete");
 				game.WaitFor("\"Flowers, for me? Thank you, Commander.\"", 30);
 				game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
-				game.WaitFor(Message("306", 1, "A Quiet Morning"), 30);
+				game.WaitFor(HostProcess.Message("306", 1, "A Quiet Morning"), 30);
 				Assert.DoesNotContain("Exception", game.Output);
 			}
 		}
