@@ -1,4 +1,4 @@
-// The host's commands: tree (the active objects and their labels' texts), send <object> <Method> [arg], type <object> <text...>, touch, wait <seconds>, quit.
+// The host's commands: tree (the active objects and their labels' texts), send <object> <Method> [arg], type <object> <text...>, click <object> (OnClick to the collider at or above it, as NGUI's touch sends it), touch, wait <seconds>, quit.
 using System;
 using System.Linq;
 using System.Text;
@@ -22,8 +22,9 @@ static class Commands
                 case "wait" when parts.Length == 2: Program.Wait(Program.ParseSeconds(parts[1])); Console.WriteLine($"[host] waited {parts[1]}s"); break;
                 case "send" when parts.Length >= 3: Send(parts[1], parts[2], parts.Length > 3 ? parts[3] : null); break;
                 case "type" when parts.Length >= 2: Type(parts[1], Regex.Match(line, @"^\s*type\s+\S+\s*(.*)$").Groups[1].Value); break;
+                case "click" when parts.Length >= 2: Click(parts[1]); break;
                 case "touch": Engine.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f)); Console.WriteLine("[host] touched"); break;
-                default: Console.WriteLine("[host] commands: tree | send <object> <Method> [arg] | type <object> <text...> | touch | wait <seconds> | quit"); break;
+                default: Console.WriteLine("[host] commands: tree | send <object> <Method> [arg] | type <object> <text...> | click <object> | touch | wait <seconds> | quit"); break;
             }
         }
         catch (Exception e) { Debug.LogException(e); }
@@ -36,6 +37,16 @@ static class Commands
         if (go == null) { Console.WriteLine($"[host] no active object '{target}'"); return; }
         Console.WriteLine($"[host] send {method} to {Path(go.transform)}");
         go.SendMessage(method, arg, SendMessageOptions.RequireReceiver);
+    }
+
+    static void Click(string target)
+    {
+        var go = GameObject.Find(target);
+        var t = go == null ? null : go.transform;
+        while (t != null && !t.GetComponents<Component>().Any(c => c is Collider)) t = t.parent;
+        if (t == null) { Console.WriteLine($"[host] nothing to click at '{target}'"); return; }
+        Console.WriteLine($"[host] click {Path(t)}");
+        t.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
     }
 
     // The player's typing: the text goes into the UIInput on that object.

@@ -31,8 +31,10 @@ static class Program
         }
 
         Engine.SceneBuilder = SceneBuilder.Build;
-        // What the game's prefabs leave empty: a panel's closing animation (Panel_Base.OnBack closes at once without one).
-        Placeholders.LeftEmpty = f => f.DeclaringType.Name == "Panel_Base" && f.Name == "_offAnim";
+        // What the game's prefabs leave empty: a panel's closing animation (Panel_Base.OnBack closes at once without one),
+        // the formation's runtime lists; and what they hold off: a squad slot's "out exploring" mark.
+        Placeholders.LeftEmpty = f => f.DeclaringType.Name == "Panel_Base" && f.Name == "_offAnim" || f.DeclaringType.Name == "FormationSet" && f.IsPublic;
+        Placeholders.LeftInactive = f => f.DeclaringType.Name == "UISquadSelectSlot" && f.Name == "_goExplo";
         Engine.SceneChanged += s => Console.WriteLine($"[scene] {s}");
         new Thread(ReadInput) { IsBackground = true }.Start();
 

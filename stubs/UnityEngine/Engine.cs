@@ -106,7 +106,11 @@ namespace UnityStandIn
                 if (r.op != null && !r.op.allowSceneActivation) return;
                 sceneQueue.RemoveAt(0);
                 if (r.unload) UnloadScene(r.name); else LoadScene(r.name, r.mode);
-                if (r.op != null) r.op.done = true;
+                if (r.op == null) continue;
+                r.op.done = true;
+                // a coroutine waiting on the load goes on in the frame it completes, before the new scene's Start
+                foreach (var co in coroutines.ToArray())
+                    if (!co.done && co.wait == r.op) Advance(co);
             }
         }
 

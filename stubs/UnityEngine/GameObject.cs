@@ -97,7 +97,10 @@ namespace UnityEngine
                 var c = g.GetComponent(typeof(T));
                 if (c != null) return (T)(object)c;
             }
-            return (T)(object)(includeInactive || activeInHierarchy ? Supply(typeof(T)) : null);
+            var s = includeInactive || activeInHierarchy ? Supply(typeof(T)) : null;
+            // else the first blank object below (a model prefab's clone) holds it, as its prefab would
+            if (s == null) foreach (var g in SelfAndDescendants(includeInactive)) if (g.blank && (s = g.Supply(typeof(T))) != null) break;
+            return (T)(object)s;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();

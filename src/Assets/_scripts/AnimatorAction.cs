@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// the battle loading screen: its event is called when its animation ends
+// the battle loading screen: its event is called when its animation ends (the battle-in screen loads the battle first)
 public class AnimatorAction : MonoBehaviour
 {
     [SerializeField]
@@ -22,6 +22,8 @@ public class AnimatorAction : MonoBehaviour
             _animator = GetComponentInChildren<Animator>();
         float time = _animator != null ? _animator.GetCurrentAnimatorStateInfo(0).length : 0f;
         yield return new WaitForSeconds(time);
+        if (eType == GlobalDefines.eBattleLoadingType.BattleInScreen)
+            yield return MonoSingleton<BattleManager>.Instance.StartCoroutine(MonoSingleton<BattleManager>.Instance.coStartPreload());
 
         if (_eventEnd != null)
         {

@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// The game modes beside the main story, from the lobby's world button: daily training, the event dungeon, exploration.
+public class ModesTests
+{
+	static string Label(string name, string text) => $"{name} [UILabel] \"{text}\"";
+
+	// seed.json with the daily training's research done.
+	static string DailySeed(int tickets) => HostProcess.Seed(a =>
+	{
+		a["Currency"]["TrainingTicket"] = tickets;
+		((JArray)a["Research"]).Add(JObject.Parse("{EffectValue: '', EndTime: 1735690200, ResearchKeyString: 'Research_DailyStage', ResultType: 2, StartTime: 1735689600, Status: 1, UID: 2}"));
+	});
+
+	static HostProcess ToModes(string seed)
+	{
+		var game = new HostProcess("Scene_Title", seed);
+		game.ToLobby();
+		game.WaitFor("_lblNutrient [UILabel]");
+		game.Send("Panel_Lobby", "OnBtnWorld");
+		game.WaitFor("Panel_GameModeMenu(Clone)");
+		return game;
+	}
+
+	static void Play(string seed, Action<HostProcess> play)
+	{
+		try
+		{
+			using (var game = ToModes(seed))
+			{
+				play(game);
+				Assert.DoesNotContain("Exception", game.Output);
+			}
+		}
+		finally
+		{
+			if (seed.StartsWith(Path.GetTempPath())) File.Delete(seed);
+		}
+	}
+
+	// The menu counts the tickets; the day's training shows its stage, its cost in tickets, and opens its squad choice.
+	[Fact]
+	public void DailyTrainingShowsItsTicketCostAndOpensItsSquadChoice() => Play(DailySeed(3), game =>
+	{
+		game.WaitFor(Label("_lblDayCount", HostProcess.Message("754", 3)));
+		game.Send("Panel_GameModeMenu(Clone)", "OnBtnDayMode");
+		string daily = game.WaitFor(Label("_lblDailyName", "Metal Drill"));
+		Assert.Contains(Label("_lblTicket", "1"), daily);
+		Assert.Contains(Label("_lblCurTicket", "3"), daily);
+		game.Send("Panel_DailyTraining(Clone)", "OnBtnStart");
+		game.WaitFor(Label("_lblStageNumber", "D-1"));
+	});
+
+	// The event dungeon lists the event's chapter; it opens on the world map with its stage, whose squad choice follows.
+	[Fact]
+	public void EventDungeonOpensItsStageOnTheWorldMap() => Play("seed.json", game =>
+	{
+		game.Send("Panel_GameModeMenu(Clone)", "OnBtnEventMode");
+		game.WaitFor(Label("_lblDesc", "Machines attack at night. Hold them back."));
+		game.Send("UIEventDungeon(Clone)", "OnBtnEventSelect");
+		game.WaitFor("Scene_World [", 30);
+		Assert.Contains(Label("_lblMapName", "Night Raid"), game.WaitFor(Label("_lblStageIndex", "Stage.E-1")));
+		game.Send("Panel_World(Clone)", "OnBtnEnter");
+		game.WaitFor(Label("_lblStageName", "Night Raid"));
+	});
+
+	const string Broken = "Panel_Chapter(Clone)/_goChapters[1]/Exploration/UIExplorationInfo(Clone)";
+
+	static void ToExploration(HostProcess game)
+	{
+		game.Send("Panel_GameModeMenu(Clone)", "OnBtnMainStroyMode");
+		game.WaitFor("Scene_World [", 30);
+		game.WaitFor("Panel_Chapter(Clone)");
+		game.Send("Panel_World(Clone)", "OnBtnResourceView");
+	}
+
+	// A squad sent to explore a cleared stage comes back when its time is up; its return pays the stage's resources to the account.
+	[Fact]
+	public void ExplorationSendsASquadAndItsReturnPaysTheAccount() => Play(HostProcess.Seed(a => a["WorkSeconds"] = 3), game =>
+	{
+		ToExploration(game);
+		int metal = HostProcess.Number(game.WaitFor(Label("_lblExplorationTime", "00:30:00")), "_lblMetal");
+		game.Send(Broken, "OnBtnExpeditionEnter");
+		string choice = game.WaitFor(Label("_lblStageName", "Broken Road"));
+		Assert.Contains(Label("_lblGetMetal", "200"), choice);
+		game.Send("Panel_ResourceResearch(Clone)/_grid/UISquadSelectSlot(Clone)", "OnSelectPC");
+		game.Send("Panel_ResourceResearch(Clone)", "OnBtnExpeditionEnter");
+		game.WaitFor(Label("_lblExpSquadIndex", "01"));
+		Assert.DoesNotContain("Panel_ResourceResearch(Clone)", game.Tree());
+		game.WaitFor("_goComplete", 15);
+		game.Send(Broken, "OnBtnExpeditionFinish");
+		string result = game.WaitFor("Panel_ExplorationResult(Clone)");
+		Assert.Contains(Label("_lblNutrient", "150"), result);
+		Assert.Equal(metal + 200, HostProcess.Number(result, "_lblMetal"));
+	});
+
+	// With no training ticket left the training is refused with the client's message, before any squad choice;
+	// its higher levels wait for their research, which the lock's message leads to.
+	[Fact]
+	public void DailyTrainingWithoutTicketsIsRefused() => Play(DailySeed(0), game =>
+	{
+		game.Send("Panel_GameModeMenu(Clone)", "OnBtnDayMode");
+		game.WaitFor(Label("_lblCurTicket", "0"));
+		game.Send("Panel_DailyTraining(Clone)", "OnBtnStart");
+		game.WaitFor(Label("labelMessage", HostProcess.Message("820")));
+		Assert.DoesNotContain("Panel_SquadSelect(Clone)", game.Tree());
+		game.Send("Panel_MessageBox(Clone)", "Click_OK");
+		game.Send("Panel_DailyTraining(Clone)", "OnBtnIntermediateDailyLock");
+		game.WaitFor(Label("labelMessage", HostProcess.Message("558", "Intermediate Training")));
+		game.Send("Panel_MessageBox(Clone)", "Click_OK");
+		game.WaitFor(Label("_lblResearchName", "Intermediate Training"));
+	});
+
+	// The daily training waits for its research; exploration wants a cleared stage and a chosen squad.
+	[Fact]
+	public void ModesRefuseWhatThePlayerLacks() => Play("seed.json", game =>
+	{
+		game.Send("Panel_GameModeMenu(Clone)", "OnBtnDailyLock");
+		game.WaitFor(Label("labelMessage", HostProcess.Message("753", "Daily Training")));
+		game.Send("Panel_MessageBox(Clone)", "Click_Cancel");
+		ToExploration(game);
+		game.Send("Panel_Chapter(Clone)/_goChapters[2]/Exploration/UIExplorationInfo(Clone)", "OnBtnExpeditionEnter");
+		game.WaitFor(Label("labelMessage", HostProcess.Message("110", "The Watchtower")));
+		Assert.DoesNotContain("Panel_ResourceResearch(Clone)", game.Tree());
+		game.Send("Panel_MessageBox(Clone)", "Click_OK");
+		game.Send(Broken, "OnBtnExpeditionEnter");
+		game.WaitFor("Panel_ResourceResearch(Clone)");
+		game.Send("Panel_ResourceResearch(Clone)", "OnBtnExpeditionEnter");
+		game.WaitFor(Label("labelMessage", HostProcess.Message("119")));
+		Assert.DoesNotContain(Label("_lblExpSquadIndex", "01"), game.Tree());
+	});
+}

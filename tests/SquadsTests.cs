@@ -1,0 +1,63 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The squad editor (Scene_Formation2 from the lobby's squad button): squad 1 of seed.json holds Johanna, Constantia and
+// Gripon on slots 3-5 of its 3x3 grid; an empty slot's mark opens the android inventory, whose pick joins the squad.
+public class SquadsTests
+{
+	static string Free(int n) => $"_lblpcEmpty [UILabel] \"{HostProcess.Message("305", n)}\"";
+
+	// The lobby's squad button, then the first empty slot's mark; only the androids of that grade, class and role are listed.
+	static void PickForSlot0(HostProcess game, int grade, int type, int role)
+	{
+		ItemsPlayer.ToLobby(game);
+		game.Send("Panel_Lobby", "OnBtnSquad");
+		game.WaitFor(Free(2), 30);
+		game.Wait(1);
+		game.Send("_listAddCharacter[0]", "OnClick");
+		game.WaitFor("Panel_AndroidInventory(Clone)");
+		game.Send($"Panel_AndroidInventory(Clone)/_toggleGrade[{grade}]", "OnClick");
+		game.Send($"Panel_AndroidInventory(Clone)/_toggleType[{type}]", "OnClick");
+		game.Send($"Panel_AndroidInventory(Clone)/_toggleRole[{role}]", "OnClick");
+		game.WaitFor("UIInvenSquad(Clone) [UIInvenSquad]");
+		game.Send("Panel_AndroidInventory(Clone)/_reUseGrid/UIInvenSquad(Clone)", "OnSelectPC");
+	}
+
+	// Goltarion (squad 2's only android) joins squad 1 on slot 0: the server keeps it, so after going back to the lobby
+	// and reopening the editor squad 1 shows four androids, a higher combat power, and slot 0 no longer offers a place.
+	[Fact]
+	public void AnAndroidPutOnAnEmptySlotIsThereAfterReopening()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		{
+			PickForSlot0(game, 0, 1, 0);
+			game.WaitFor(Free(1));
+			game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
+			game.WaitFor("Scene_Lobby [", 30);
+			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+			game.Send("Panel_Lobby", "OnBtnSquad");
+			game.WaitFor(Free(1), 30);
+			game.Wait(1);
+			string squad = game.Tree();
+			Assert.Contains("Model_Goltarion", squad);
+			Assert.DoesNotContain("_listAddCharacter[0]", squad);
+			Assert.True(HostProcess.Number(squad, "_lblSquadAttack") > 3211);
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
+	// The same android (table key) twice in one squad is refused with the client's message 102, and nothing changes:
+	// the second Gripon (made grade 3 here so that it is the only one listed) may not join the squad of the first.
+	[Fact]
+	public void TheSameAndroidTwiceInASquadIsRefused()
+	{
+		string seed = HostProcess.Seed(a => a["PCs"][4]["Grade"] = 3);
+		using (var game = new HostProcess("Scene_Title", seed))
+		{
+			PickForSlot0(game, 1, 2, 1);
+			string screen = game.WaitFor(HostProcess.Message("102"));
+			Assert.Contains(Free(2), screen);
+			Assert.Single(Regex.Matches(screen, "Model_Gripon"));
+		}
+	}
+}
