@@ -29,8 +29,16 @@ static class SceneBuilder
         }
         var type = Engine.FindProjectType(scene, typeof(MonoBehaviour)) ?? Engine.FindProjectType(scene.Replace("_", ""), typeof(MonoBehaviour));
         if (type == null) Console.WriteLine($"[host] {scene}: its class is not in the build yet");
-        Placeholders.Create(scene, type, false);
+        var root = Placeholders.Create(scene, type, false);
         if (scene == "Scene_StageBattle") BattleMap();
+        if (scene == "Scene_Formation2")
+        {
+            // the scene holds 8 monster lines: Panel_SquadInfo writes squad slot i at ListCreature[8 + i]
+            var formation2 = root.GetComponent<MonoBehaviour>();
+            var lines = (Transform[])type.GetField("_transMonsterLine", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(formation2);
+            Array.Resize(ref lines, 8);
+            Set(formation2, "_transMonsterLine", lines);
+        }
     }
 
     // What the battle scene holds and the code walks by name: the map's spots, each with the androids' and the monsters'

@@ -21,7 +21,7 @@ public class BattleTests
 	}
 
 	// The player's rounds: play the chosen skills, tap through a wave's result, go on to the next wave, until the stage's result shows.
-	static string Fight(HostProcess game, string result)
+	internal static string Fight(HostProcess game, string result)
 	{
 		for (int round = 0; round < 30; round++)
 		{

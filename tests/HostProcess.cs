@@ -108,6 +108,9 @@ public sealed class HostProcess : IDisposable
 
 	public void Touch() => Command("touch", "[host] touched");
 
+	// A touch on a model: OnClick to the collider that encloses it.
+	public string Click(string target) => Command($"click {target}", "[host] ");
+
 	public void Wait(float seconds) => Command($"wait {seconds}", "[host] waited");
 
 	// Lets the game run (frames go on between commands) until the screen shows the text.

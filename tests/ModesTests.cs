@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -52,6 +53,23 @@ public class ModesTests
 		Assert.Contains(Label("_lblCurTicket", "3"), daily);
 		game.Send("Panel_DailyTraining(Clone)", "OnBtnStart");
 		game.WaitFor(Label("_lblStageNumber", "D-1"));
+	});
+
+	// The day's training fought to its clear: its ticket is spent, its reward (300 metal, beside the sortie's 80) shows and is on the account.
+	[Fact]
+	public void DailyTrainingClearSpendsItsTicketAndPaysItsReward() => Play(DailySeed(3), game =>
+	{
+		game.Send("Panel_GameModeMenu(Clone)", "OnBtnDayMode");
+		int metal = HostProcess.Number(game.WaitFor(Label("_lblCurTicket", "3")), "_lblMetal");
+		game.Send("Panel_DailyTraining(Clone)", "OnBtnStart");
+		game.WaitFor("UISquadSelectSlot(Clone)");
+		game.Send("Panel_SquadSelect(Clone)/_grid/UISquadSelectSlot(Clone)", "OnSelectPC");
+		game.Send("Panel_SquadSelect(Clone)", "OnBtnBattleEnter");
+		game.WaitFor("Panel_StageBattle [", 30);
+		Assert.Contains(Label("_lblCount", "x 300"), BattleTests.Fight(game, "Panel_DailyBattleResult(Clone)"));
+		game.Send("Panel_DailyBattleResult(Clone)", "OnBtnEscape");
+		game.WaitFor(Label("_lblDayCount", HostProcess.Message("754", 2)), 30);
+		game.WaitFor(Label("_lblMetal", (metal - 80 + 300).ToString("N0", CultureInfo.InvariantCulture)));
 	});
 
 	// The event dungeon lists the event's chapter; it opens on the world map with its stage, whose squad choice follows.

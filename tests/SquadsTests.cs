@@ -7,13 +7,28 @@ public class SquadsTests
 {
 	static string Free(int n) => $"_lblpcEmpty [UILabel] \"{HostProcess.Message("305", n)}\"";
 
+	// The lobby's squad button: the editor with that many free places.
+	static void ToEditor(HostProcess game, int free)
+	{
+		game.Send("Panel_Lobby", "OnBtnSquad");
+		game.WaitFor(Free(free), 30);
+		game.Wait(1);
+	}
+
+	// The squad confirmed, back to the lobby, and the editor opened again.
+	static void Reopen(HostProcess game, int free)
+	{
+		game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
+		game.WaitFor("Scene_Lobby [", 30);
+		game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+		ToEditor(game, free);
+	}
+
 	// The lobby's squad button, then the first empty slot's mark; only the androids of that grade, class and role are listed.
 	static void PickForSlot0(HostProcess game, int grade, int type, int role)
 	{
 		ItemsPlayer.ToLobby(game);
-		game.Send("Panel_Lobby", "OnBtnSquad");
-		game.WaitFor(Free(2), 30);
-		game.Wait(1);
+		ToEditor(game, 2);
 		game.Send("_listAddCharacter[0]", "OnClick");
 		game.WaitFor("Panel_AndroidInventory(Clone)");
 		game.Send($"Panel_AndroidInventory(Clone)/_toggleGrade[{grade}]", "OnClick");
@@ -32,16 +47,42 @@ public class SquadsTests
 		{
 			PickForSlot0(game, 0, 1, 0);
 			game.WaitFor(Free(1));
-			game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
-			game.WaitFor("Scene_Lobby [", 30);
-			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
-			game.Send("Panel_Lobby", "OnBtnSquad");
-			game.WaitFor(Free(1), 30);
-			game.Wait(1);
+			Reopen(game, 1);
 			string squad = game.Tree();
 			Assert.Contains("Model_Goltarion", squad);
 			Assert.DoesNotContain("_listAddCharacter[0]", squad);
 			Assert.True(HostProcess.Number(squad, "_lblSquadAttack") > 3211);
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
+	// Johanna made leader (yes to message 345: her info shows the leader mark), then Gripon taken out of slot 5 (its add
+	// mark shows, one more place); after reopening both hold: Johanna, not Constantia (the seed's), is the leader.
+	[Fact]
+	public void ALeaderSetAndAnAndroidTakenOutHoldAfterReopening()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		{
+			ItemsPlayer.ToLobby(game);
+			ToEditor(game, 2);
+			game.Click("Model_Johanna");
+			Assert.DoesNotContain("_goLeader", game.WaitFor("_lblName [UILabel] \"Johanna\""));
+			game.Send("Panel_SquadInfo(Clone)", "OnBtnSetLeader");
+			game.WaitFor(HostProcess.Message("345", "Johanna"));
+			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
+			game.WaitFor("_goLeader");
+			game.Touch();
+			game.Click("Model_Gripon");
+			game.Send("UISquadInfoCreatureSelect(Clone)", "OnBtnSquadRemove");
+			Assert.DoesNotContain("Model_Gripon", game.WaitFor("_listAddCharacter[5]"));
+			game.WaitFor(Free(3));
+			Reopen(game, 3);
+			Assert.DoesNotContain("Model_Gripon", game.Tree());
+			game.Click("Model_Constantia");
+			Assert.DoesNotContain("_goLeader", game.WaitFor("_lblName [UILabel] \"Constantia"));
+			game.Touch();
+			game.Click("Model_Johanna");
+			game.WaitFor("_goLeader");
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -37,8 +38,9 @@ public class TitleTests
 	}
 
 	// The nickname is asked in the tutorial's opening cutscene; the client sends no empty name (the stand-in server would take it).
+	// The name sent goes through the tutorial battle and its end cutscene to the lobby.
 	[Fact]
-	public void NewPlayerIsAskedANameAndTheClientChecksIt()
+	public void NewPlayerIsAskedANameAndTheLobbyShowsIt()
 	{
 		using (var game = new HostProcess("Scene_Title", "seed-new.json"))
 		{
@@ -66,6 +68,36 @@ public class TitleTests
 			game.Type("_inputNickName", "Rookie");
 			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
 			game.WaitFor("Scene_StageBattle", 30);
+
+			// The tutorial's guide talks as the first round opens; the player plays each round as it opens, taps a cleared
+			// wave's result away and goes on to the next wave with the same squad, until the stage is cleared.
+			game.WaitFor("Panel_TutorialDialogNovel(Clone)", 60);
+			game.Send("Panel_TutorialDialogNovel(Clone)", "OnBtnPressed");
+			game.Send("Panel_TutorialDialogNovel(Clone)", "OnBtnPressed");
+			string tree;
+			for (int round = 1, i = 0; i < 300 && !(tree = game.Tree()).Contains("Panel_MissionComplete(Clone)"); i++, Thread.Sleep(500))
+				if (tree.Contains("Panel_BattleResult ["))
+					game.Touch();
+				else if (tree.Contains("Panel_StageBattleSquad ["))
+					game.Send("Panel_StageBattleSquad", "OnBtnStageNext");
+				else if (tree.Contains($"_lblRound [UILabel] \"{round:00}\""))
+				{
+					Thread.Sleep(1000);
+					game.Send("Panel_StageBattle", "SetPlay");
+					round++;
+				}
+			game.Send("Panel_MissionComplete(Clone)", "OnBtnEscape");
+
+			// The stage's end cutscene, then the lobby: the name sent, the account's metal (1,000 - 80 for the sortie + 100 for the clear).
+			game.WaitFor("Panel_DialogNovel(Clone)", 30);
+			for (int i = 0; i < 20 && !game.Output.Contains("[scene] Scene_Lobby"); i++)
+			{
+				game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
+				game.Wait(1);
+			}
+			game.WaitFor("Scene_Lobby [", 30);
+			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+			Assert.Contains("_lblUserName [UILabel] \"Rookie\"", game.WaitFor("_lblMetal [UILabel] \"1,020\""));
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}

@@ -89,11 +89,14 @@ public sealed class BattleServer : Frames
             battles.Remove(c);
     }
 
-    // The androids of the chosen squads and every wave's monsters are loaded at once; the sortie's resources are paid.
+    // The androids of the chosen squads and every wave's monsters are loaded at once; the sortie's resources are paid,
+    // and a daily stage's training tickets (its Table_DailyStage TokenCost).
     void EnterStage(Connection c, string stage, int difficulty, List<int> squads)
     {
         var b = Battle.Enter(a, stage, squads);
         var cost = new[] { "Metal", "Nutrient", "Power" }.ToDictionary(n => n, n => b?.Pcs.Sum(p => Cost(p, n)) ?? 0);
+        cost["TrainingTicket"] = Account.Tables["Table_DailyStage"].OfType<JObject>().SelectMany(r => Enumerable.Range(1, 4)
+            .Where(n => (string)r["Daily_StageKey_" + n] == stage).Select(n => (int?)r["TokenCost_" + n] ?? 0)).FirstOrDefault();
         int error = b == null ? NoStage : cost.Any(k => a.Currency(k.Key) < k.Value) ? NotEnoughResources : 0;
         if (error != 0)
         {
