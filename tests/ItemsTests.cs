@@ -67,6 +67,24 @@ public class AndroidsTests
 		}
 	}
 
+	// The warehouse lists the highest grade first; its sort-order button turns the list around.
+	[Fact]
+	public void SortOrderButtonTurnsTheWarehouseAround()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		{
+			ItemsPlayer.ToLobby(game);
+			ItemsPlayer.PickInWarehouse(game);
+			Assert.True(Order(game, "Constantia S2") < Order(game, "Goltarion"));
+			game.Send("Panel_PcWarehouse(Clone)", "OnBtnSortOrder");
+			game.Wait(1);
+			Assert.True(Order(game, "Constantia S2") > Order(game, "Goltarion"));
+		}
+	}
+
+	static int Order(HostProcess game, string name) => Regex.Matches(game.Tree(), @"UIPcWarehouse\(Clone\) \[UIPcWarehouse\]\n(?:.*\n)*?\s*_lblName \[UILabel\] ""([^""]*)""")
+		.Select(m => m.Groups[1].Value).ToList().IndexOf(name);
+
 	// Equipment slots open with the android's level: at 20 its first chip slot takes the chip off and back on.
 	[Fact]
 	public void DetailsTakeAChipOffAndPutItBackOn()

@@ -903,18 +903,18 @@ public static class Common
     #endregion
 
     #region 정렬
-    // 내림차순 (큰 것 먼저)
-    public static int SortGrade(IReuseCellData a, IReuseCellData b) { return b.GetGrade().CompareTo(a.GetGrade()); }
-    public static int SortLevel(IReuseCellData a, IReuseCellData b) { return b.GetLevel().CompareTo(a.GetLevel()); }
-    public static int SortFavor(IReuseCellData a, IReuseCellData b) { return b.GetFavor().CompareTo(a.GetFavor()); }
-    public static int SortHp(IReuseCellData a, IReuseCellData b) { return b.GetHp().CompareTo(a.GetHp()); }
-    public static int SortAtt(IReuseCellData a, IReuseCellData b) { return b.GetAtt().CompareTo(a.GetAtt()); }
-    public static int SortDef(IReuseCellData a, IReuseCellData b) { return b.GetDef().CompareTo(a.GetDef()); }
-    public static int SortApply(IReuseCellData a, IReuseCellData b) { return b.GetApply().CompareTo(a.GetApply()); }
-    public static int SortEvade(IReuseCellData a, IReuseCellData b) { return b.GetEvade().CompareTo(a.GetEvade()); }
-    public static int SortCri(IReuseCellData a, IReuseCellData b) { return b.GetCri().CompareTo(a.GetCri()); }
-    public static int SortActivePoint(IReuseCellData a, IReuseCellData b) { return b.GetActivePoint().CompareTo(a.GetActivePoint()); }
-    public static int SortGetTime(IReuseCellData a, IReuseCellData b) { return b.GetGetTime().CompareTo(a.GetGetTime()); }
+    // 내림차순 (큰 것 먼저), 정렬 순서 버튼으로 GameManager.InvertSort가 -1이면 오름차순
+    public static int SortGrade(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetGrade().CompareTo(a.GetGrade()); }
+    public static int SortLevel(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetLevel().CompareTo(a.GetLevel()); }
+    public static int SortFavor(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetFavor().CompareTo(a.GetFavor()); }
+    public static int SortHp(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetHp().CompareTo(a.GetHp()); }
+    public static int SortAtt(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetAtt().CompareTo(a.GetAtt()); }
+    public static int SortDef(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetDef().CompareTo(a.GetDef()); }
+    public static int SortApply(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetApply().CompareTo(a.GetApply()); }
+    public static int SortEvade(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetEvade().CompareTo(a.GetEvade()); }
+    public static int SortCri(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetCri().CompareTo(a.GetCri()); }
+    public static int SortActivePoint(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetActivePoint().CompareTo(a.GetActivePoint()); }
+    public static int SortGetTime(IReuseCellData a, IReuseCellData b) { return SingleTon<GameManager>.Instance.InvertSort * b.GetGetTime().CompareTo(a.GetGetTime()); }
 
     // 행동 순서: 턴 값이 작은 쪽이 먼저
     public static int SortRoundValue(Creature a, Creature b)
