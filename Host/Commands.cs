@@ -43,7 +43,7 @@ static class Commands
     {
         var go = GameObject.Find(target);
         var t = go == null ? null : go.transform;
-        while (t != null && !t.GetComponents<Component>().Any(c => c is Collider)) t = t.parent;
+        while (t != null && !t.GetComponents<Component>().Any(c => c is Collider col && col.enabled)) t = t.parent;
         if (t == null) { Console.WriteLine($"[host] nothing to click at '{target}'"); return; }
         Console.WriteLine($"[host] click {Path(t)}");
         t.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);

@@ -104,9 +104,9 @@ public class SocialTests
 		}
 	}
 
-	// Yourself is not searched for (821, nothing sent); an unknown name clears the list.
+	// Yourself is not searched for (821, nothing sent); an unknown name clears the list; the UID search's field takes digits only.
 	[Fact]
-	public void SearchRefusesYourselfAndFindsNoOneForAnUnknownName()
+	public void SearchRefusesYourselfFindsNoOneForAnUnknownNameAndTakesDigitsForAUid()
 	{
 		using (var game = ToLobby())
 		{
@@ -125,6 +125,12 @@ public class SocialTests
 			game.Send("Panel_Friend(Clone)", "OnBtnSearch");
 			game.Wait(2);
 			Assert.DoesNotContain("UIFriendListAdd(Clone)", game.Tree());
+
+			game.Send("Panel_Friend(Clone)", "OnBtnUidSearch");
+			game.Type("Panel_Friend(Clone)/_inputSearch", "uid 2004");
+			game.Send("Panel_Friend(Clone)", "OnBtnSearch");
+			game.WaitFor(Row("Carol"));
+			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
 

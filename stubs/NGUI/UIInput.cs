@@ -37,6 +37,7 @@ public class UIInput : UIWidgetContainer
 	public void Set(string value, bool notify = true)
 	{
 		value ??= "";
+		if (validation == Validation.Integer) value = new string(System.Array.FindAll(value.ToCharArray(), char.IsDigit));
 		if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
 		if (mValue == value) return;
 		mValue = value;

@@ -119,7 +119,7 @@ public static class Common
 
     public static WEEKDAY GetDay()
     {
-        int day = (int)DateTime.Now.DayOfWeek;
+        int day = SingleTon<DataManager>.Instance.Weekday != 0 ? SingleTon<DataManager>.Instance.Weekday : (int)DateTime.Now.DayOfWeek;
         return (WEEKDAY)(day == 0 ? 7 : day);
     }
 
