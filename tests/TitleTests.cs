@@ -1,16 +1,10 @@
-using System;
 using System.IO;
-using System.Linq;
 using System.Threading;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 // The title as a player goes through it, against the stand-in game server started by the host.
 public class TitleTests
 {
-	static string Message(string key) => File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources/Localization.txt"))
-		.First(l => l.StartsWith(key + ",")).Split(',')[1];
-
 	// The title's animation ends, the player touches the screen and signs in with Google (the stand-in signs in at once):
 	// server list, version check and login follow.
 	static void SignIn(HostProcess game)
@@ -62,7 +56,7 @@ public class TitleTests
 
 			game.Type("_inputNickName", "Taken");
 			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
-			game.WaitFor(Message("758"));
+			game.WaitFor(HostProcess.Message("758"));
 			game.Send("Panel_MessageBox(Clone)", "Click_OK");
 
 			game.Type("_inputNickName", "Rookie");
@@ -106,16 +100,13 @@ public class TitleTests
 	[Fact]
 	public void BadVersionShowsTheClientsMessage()
 	{
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		var account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-		account["PacketVersion"] = 367;
-		File.WriteAllText(seed, account.ToString());
+		string seed = HostProcess.Seed(a => a["PacketVersion"] = 367);
 		try
 		{
 			using (var game = new HostProcess("Scene_Title", seed))
 			{
 				SignIn(game);
-				Assert.Contains("Panel_MessageBox(Clone)", game.WaitFor(Message("810"), 30));
+				Assert.Contains("Panel_MessageBox(Clone)", game.WaitFor(HostProcess.Message("810"), 30));
 				game.Send("Panel_MessageBox(Clone)", "Click_OK");
 				game.Wait(2);
 				Assert.DoesNotContain("Scene_Loading", game.Output);
