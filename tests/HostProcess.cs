@@ -127,15 +127,21 @@ public sealed class HostProcess : IDisposable
 		return tree;
 	}
 
-	// The title as a player goes through it: its animation ends, a touch, Google sign-in (the stand-in signs in at once),
-	// the lists after login, loading, then the lobby's camera shows the lobby.
-	public void ToLobby()
+	// The title's animation ends, the player touches the screen and signs in with Google (the stand-in signs in at once):
+	// server list, version check and login follow.
+	public void SignIn()
 	{
 		WaitFor("Panel_Title(Clone)");
 		Send("Panel_Title(Clone)", "OnFinish");
 		WaitFor("_lblTouch");
 		Send("Panel_Title(Clone)", "OnBtnTouch");
 		Send("Panel_Title(Clone)", "OnBtnGoogleBind");
+	}
+
+	// The title as a player goes through it, the lists after login, loading, then the lobby's camera shows the lobby.
+	public void ToLobby()
+	{
+		SignIn();
 		WaitFor("Scene_Lobby [", 60);
 		Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
 	}

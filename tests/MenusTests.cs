@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -193,8 +192,7 @@ public class MenusTests
 			// The master: the filters set on, Johanna picked and confirmed.
 			game.Send("Panel_Profile(Clone)", "OnBtnChange");
 			game.WaitFor("Panel_AideInventory(Clone)");
-			foreach (var filter in new[] { "Grade[0]", "Grade[1]", "Grade[2]", "Grade[3]", "Type[0]", "Type[1]", "Type[2]", "Role[0]", "Role[1]", "Role[2]" })
-				game.Send("Panel_AideInventory(Clone)/_toggle" + filter, "OnClick");
+			game.Filters("Panel_AideInventory(Clone)");
 			game.WaitFor(Label("_lblName", "Johanna"));
 			game.Send("UIInvenSquad(Clone)", "OnSelectPC");
 			game.WaitFor("Panel_AideSelect(Clone)");

@@ -1,8 +1,6 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 // The lodging (Scene_Lodging) and its PC stories, the dialog novel that plays them, gifts, and the lobby's own character.

@@ -5,25 +5,12 @@ using Xunit;
 // The title as a player goes through it, against the stand-in game server started by the host.
 public class TitleTests
 {
-	// The title's animation ends, the player touches the screen and signs in with Google (the stand-in signs in at once):
-	// server list, version check and login follow.
-	static void SignIn(HostProcess game)
-	{
-		game.WaitFor("Panel_Title(Clone)");
-		game.Send("Panel_Title(Clone)", "OnFinish");
-		game.WaitFor("_lblTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnTouch");
-		game.Send("Panel_Title(Clone)", "OnBtnGoogleBind");
-	}
-
 	[Fact]
 	public void TitleRunsToTheLobbyWithTheAccountsNameAndResources()
 	{
 		using (var game = new HostProcess("Scene_Title", "seed.json"))
 		{
-			SignIn(game);
-			game.WaitFor("Scene_Lobby [", 60);
-			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+			game.ToLobby();
 			string lobby = game.WaitFor("_lblNutrient [UILabel] \"4,200\"");
 			Assert.Contains("_lblUserName [UILabel] \"Commander\"", lobby);
 			Assert.Contains("[scene] Scene_Loading", game.Output);
@@ -38,7 +25,7 @@ public class TitleTests
 	{
 		using (var game = new HostProcess("Scene_Title", "seed-new.json"))
 		{
-			SignIn(game);
+			game.SignIn();
 			game.WaitFor("Panel_Terms(Clone)", 30);
 			game.Send("Panel_Terms(Clone)", "OnBtnTerms");
 			game.WaitFor("Panel_DialogNovel(Clone)", 60);
@@ -105,7 +92,7 @@ public class TitleTests
 		{
 			using (var game = new HostProcess("Scene_Title", seed))
 			{
-				SignIn(game);
+				game.SignIn();
 				Assert.Contains("Panel_MessageBox(Clone)", game.WaitFor(HostProcess.Message("810"), 30));
 				game.Send("Panel_MessageBox(Clone)", "Click_OK");
 				game.Wait(2);
