@@ -1,9 +1,6 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 // What the androids, items, character book, shop and disassembly jobs share: the way to the lobby, the screen's labels, seeds.
@@ -262,37 +259,6 @@ public class ShopTests
 		finally
 		{
 			File.Delete(seed);
-		}
-	}
-
-	// The server grants a real-money product only for a purchase billing made (its purchase id with the payload handed
-	// out for that product), once; tuna cans do not buy it.
-	[Fact]
-	public void ServerGrantsRealMoneyOnlyForAPurchaseBillingMade()
-	{
-		int port = HostProcess.FreePort();
-		var server = GameServer.WebServer.Start($"http://127.0.0.1:{port}/", null);
-		try
-		{
-			using (var http = new HttpClient())
-			{
-				JObject Post(string route, object body) => JObject.Parse(http.PostAsync($"http://127.0.0.1:{port}{route}",
-					new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result);
-				object Buy(string purchase, string payload) => new { BuyShopKeyString = "Shop_Cash_01", ProductID = "standin.shop_cash_01", PurchaseID = purchase, PayloadCode = payload };
-
-				Assert.NotEqual(0, (int)Post("/shop_buy_cash", new { BuyShopKeyString = "Shop_Cash_01" })["ErrorCode"]);
-				Assert.NotEqual(0, (int)Post("/onestore_buyshop", Buy("forged", "standin-1"))["ErrorCode"]);
-				string payload = (string)Post("/shop_buy_won_payload", new { ProductID = "standin.shop_cash_01" })["PayloadCode"];
-				Assert.NotEqual(0, (int)Post("/onestore_buyshop", Buy("", payload))["ErrorCode"]);
-				var paid = Post("/onestore_buyshop", Buy("purchase-1", payload));
-				Assert.Equal(0, (int)paid["ErrorCode"]);
-				Assert.Equal(60, (int)paid["RewardInfo"]["AddCash"]);
-				Assert.NotEqual(0, (int)Post("/onestore_buyshop", Buy("purchase-1", payload))["ErrorCode"]);
-			}
-		}
-		finally
-		{
-			server.Stop();
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Threading;
 using Xunit;
 
 public class LogoTests
@@ -15,8 +16,7 @@ public class LogoTests
 			game.Wait(4);
 			Assert.Contains(message, game.WaitFor("Panel_MessageBox(Clone)"));
 			game.Send("Panel_MessageBox(Clone)", "Click_OK");
-			Assert.True(game.Quit());
-			Assert.Contains("[host] quit", game.Output);
+			Assert.True(SpinWait.SpinUntil(() => game.Exited, 20000), "OK did not end the game");
 		}
 	}
 }
