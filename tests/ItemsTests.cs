@@ -64,23 +64,69 @@ public class AndroidsTests
 		}
 	}
 
-	// The warehouse lists the highest grade first; its sort-order button turns the list around.
+	// The lists show their own sort, not the account's order (here reversed): the warehouse the highest grade first, turned
+	// around by its sort-order button; the equipment list the used item first, its rank button the highest grade first, again the lowest.
 	[Fact]
-	public void SortOrderButtonTurnsTheWarehouseAround()
+	public void ListsShowTheirSortWhateverTheAccountsOrder()
 	{
-		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		string seed = HostProcess.Seed(a =>
 		{
-			ItemsPlayer.ToLobby(game);
-			ItemsPlayer.PickInWarehouse(game);
-			Assert.True(Order(game, "Constantia S2") < Order(game, "Goltarion"));
-			game.Send("Panel_PcWarehouse(Clone)", "OnBtnSortOrder");
-			game.Wait(1);
-			Assert.True(Order(game, "Constantia S2") > Order(game, "Goltarion"));
+			a["PCs"] = new JArray(a["PCs"].Reverse());
+			a["Items"] = new JArray(a["Items"].Reverse());
+		});
+		try
+		{
+			using (var game = new HostProcess("Scene_Title", seed))
+			{
+				ItemsPlayer.ToLobby(game);
+				ItemsPlayer.PickInWarehouse(game);
+				Assert.Equal(new[] { "Johanna", "Constantia S2", "Gripon", "Goltarion", "Gripon" }, Names(game, "UIPcWarehouse"));
+				game.Send("Panel_PcWarehouse(Clone)", "OnBtnSortOrder");
+				game.Wait(1);
+				Assert.Equal(new[] { "Gripon", "Goltarion", "Gripon", "Johanna", "Constantia S2" }, Names(game, "UIPcWarehouse"));
+
+				game.Send("Panel_PcWarehouse(Clone)", "OnBack");
+				game.Send("Panel_Lobby", "OnBtnDirectLinkEquip");
+				game.WaitFor("_lblItemCount [UILabel] \"3 / 100\"");
+				Assert.Equal(new[] { "Attack Chip T1", "Armor Chip T1", "Scope T1" }, Names(game, "UIInvenItem"));
+				game.Send("Panel_ItemInventory(Clone)", "OnBtnSortRank");
+				Assert.Equal(new[] { "Armor Chip T1", "Attack Chip T1", "Scope T1" }, Names(game, "UIInvenItem"));
+				game.Send("Panel_ItemInventory(Clone)", "OnBtnSortRank");
+				Assert.Equal(new[] { "Scope T1", "Attack Chip T1", "Armor Chip T1" }, Names(game, "UIInvenItem"));
+				Assert.DoesNotContain("Exception", game.Output);
+			}
+		}
+		finally
+		{
+			File.Delete(seed);
 		}
 	}
 
-	static int Order(HostProcess game, string name) => Regex.Matches(game.Tree(), @"UIPcWarehouse\(Clone\) \[UIPcWarehouse\]\n(?:.*\n)*?\s*_lblName \[UILabel\] ""([^""]*)""")
-		.Select(m => m.Groups[1].Value).ToList().IndexOf(name);
+	// The names on a list's cells, in the list's order.
+	static string[] Names(HostProcess game, string cell) => Regex.Matches(game.Tree(), cell + @"\(Clone\) \[" + cell + @"\]\n(?:.*\n)*?\s*_lblName \[UILabel\] ""([^""]*)""")
+		.Select(m => m.Groups[1].Value).ToArray();
+
+	// A skin the android doesn't own shows greyed, with the item that unlocks it.
+	[Fact]
+	public void DetailsNameTheItemThatUnlocksASkinNotOwned()
+	{
+		string seed = HostProcess.Seed(a => a["PCs"][0]["HaveSkinList"] = new JArray());
+		try
+		{
+			using (var game = new HostProcess("Scene_Title", seed))
+			{
+				ItemsPlayer.ToLobby(game);
+				ItemsPlayer.ToDetails(game);
+				game.Send("Panel_CharacterDetails(Clone)", "OnBtnRigthSkin");
+				Assert.Contains("_lblSkinName [UILabel] \"Summer Uniform\"", game.WaitFor(HostProcess.Message("540", "Summer Uniform Box")));
+				Assert.DoesNotContain("Exception", game.Output);
+			}
+		}
+		finally
+		{
+			File.Delete(seed);
+		}
+	}
 
 	// Equipment slots open with the android's level: at 20 its first chip slot takes the chip off and back on.
 	[Fact]

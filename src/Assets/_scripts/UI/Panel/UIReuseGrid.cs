@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UIReuseGrid : MonoBehaviour
@@ -74,9 +75,17 @@ public class UIReuseGrid : MonoBehaviour
 			_listCell[index].UpdateData(_listData[index]);
 	}
 
-	// one cell a data item (spare cells hidden), filled and laid out in lines
+	// one cell a data item in the order of onCustomSort (spare cells hidden), filled and laid out in lines
 	public void UpdateAllCellData()
 	{
+		if (onCustomSort != null)
+		{
+			// stable: items the sort finds equal keep their places
+			List<IReuseCellData> sorted = _listData.OrderBy(d => d, Comparer<IReuseCellData>.Create(onCustomSort)).ToList();
+			_listData.Clear();
+			_listData.AddRange(sorted);
+			ResetIndex();
+		}
 		_listCell.RemoveAll(c => c == null);
 		int need = _listData.Count - _listCell.Count;
 		for (int i = 0; i < need && (_createCell != null || m_ScrollViewPrefab != null); i++)
@@ -130,11 +139,6 @@ public class UIReuseGrid : MonoBehaviour
 		if (!repositionNow)
 			return;
 		repositionNow = false;
-		if (onCustomSort != null)
-		{
-			_listData.Sort(onCustomSort);
-			ResetIndex();
-		}
 		UpdateAllCellData();
 	}
 }
