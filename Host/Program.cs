@@ -35,6 +35,8 @@ static class Program
         // the formation's runtime lists; and what they hold off: a squad slot's "out exploring" mark.
         Placeholders.LeftEmpty = f => f.DeclaringType.Name == "Panel_Base" && f.Name == "_offAnim" || f.DeclaringType.Name == "FormationSet" && f.IsPublic;
         Placeholders.LeftInactive = f => f.DeclaringType.Name == "UISquadSelectSlot" && f.Name == "_goExplo";
+        // A digit wheel's cells hold their digits, 0-9, on their labels (the equipment creator reads the centred one).
+        Placeholders.Held = (f, i, e) => { if (f.Name.EndsWith("digits") && e is Transform cell) cell.gameObject.AddComponent<UILabel>().text = i.ToString(); };
         Engine.SceneChanged += s => Console.WriteLine($"[scene] {s}");
         new Thread(ReadInput) { IsBackground = true }.Start();
 

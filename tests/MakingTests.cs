@@ -108,12 +108,13 @@ public class MakingTests
 		}
 	}
 
-	// The equipment creator's amounts (10 of each by default) and a blueprint go in; the fast ticket gives the item.
-	// (The creator's digit wheels read their digit from the prefab's labels, which placeholders lack: a FormatException is logged.)
+	// The equipment creator's MAX dials what the player owns up to 990, its MIN the least (10); the making takes the dialed
+	// amounts and a blueprint, and the fast ticket gives the item.
 	[Fact]
-	public void EquipmentMakingTakesABlueprintAndTheFastTicketGivesTheItem()
+	public void EquipmentMakingTakesTheDialedAmountsAndTheFastTicketGivesTheItem()
 	{
-		int metal = HostProcess.Number(Workshop.Lobby(out var game), "_lblMetal");
+		string lobby = Workshop.Lobby(out var game, a => a["Currency"]["Metal"] = 400);
+		int metal = HostProcess.Number(lobby, "_lblMetal"), nutrient = HostProcess.Number(lobby, "_lblNutrient"), power = HostProcess.Number(lobby, "_lblPower");
 		using (game)
 		{
 			game.Send("Panel_Lobby", "OnBtnWorkShop");
@@ -122,11 +123,27 @@ public class MakingTests
 			int blueprints = HostProcess.Number(game.WaitFor("UIEquipMake(Clone)"), "_lblCoreTicket");
 			game.Send("UIEquipMake(Clone)", "OnBtnMaking");
 			game.WaitFor("Panel_Equipment_parts_Creator(Clone)");
-			game.Send("Panel_Equipment_parts_Creator(Clone)", "OnBtnMaking");
-			Assert.Equal(metal - 10, HostProcess.Number(game.WaitFor("_lblCoreTicket [UILabel] \"" + (blueprints - 1) + "\""), "_lblCurMetal"));
+			const string creator = "Panel_Equipment_parts_Creator(Clone)";
+			game.Send(creator, "OnBtnMax");
+			game.Send(creator, "OnBtnMakingNutrient");
+			game.Wait(1);
+			game.Send(creator, "OnBtnMax");
+			game.Send(creator, "OnBtnMakingPower");
+			game.Wait(1);
+			game.Send(creator, "OnBtnMax");
+			game.Wait(1);
+			game.Send(creator, "OnBtnMin");
+			string dialed = game.Tree();
+			Assert.Equal(metal, HostProcess.Number(dialed, "_lblMetal[0]"));
+			Assert.Equal(990, HostProcess.Number(dialed, "_lblNutrient[0]"));
+			Assert.Equal(10, HostProcess.Number(dialed, "_lblPower[0]"));
+			game.Send(creator, "OnBtnMaking");
+			string made = game.WaitFor("_lblCoreTicket [UILabel] \"" + (blueprints - 1) + "\"");
+			Assert.Equal((0, nutrient - 990, power - 10), (HostProcess.Number(made, "_lblCurMetal"), HostProcess.Number(made, "_lblCurNutrient"), HostProcess.Number(made, "_lblCurPower")));
 
 			Workshop.Fast(game, "UIEquipMake(Clone)");
 			Assert.Contains("_lblItemName [UILabel] \"Attack Chip T1\"", game.WaitFor("Panel_EquipCreateResult(Clone)"));
+			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
 

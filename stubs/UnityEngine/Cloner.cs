@@ -138,6 +138,8 @@ namespace UnityStandIn
         public static Func<FieldInfo, bool> LeftEmpty;
         // Serialized GameObject fields that the game's prefabs hold inactive (the host names them): filled inactive.
         public static Func<FieldInfo, bool> LeftInactive;
+        // Serialized array elements that the game's prefabs hold with more on them (the host adds it): the field, the index, the element made.
+        public static Action<FieldInfo, int, object> Held;
 
         // A blank prefab asset named name, holding the project's MonoBehaviour of that name where one exists (filled).
         public static GameObject Prefab(string name)
@@ -201,7 +203,11 @@ namespace UnityStandIn
                             f.SetValue(o, items);
                         }
                         for (int i = 0; parts && i < items.Count; i++)
-                            if (items[i] == null) items[i] = Element(c, $"{name}[{i}]", el, depth);
+                            if (items[i] == null)
+                            {
+                                items[i] = Element(c, $"{name}[{i}]", el, depth);
+                                Held?.Invoke(f, i, items[i]);
+                            }
                     }
                     else if (v != null) continue;
                     else if (ft == typeof(string)) f.SetValue(o, "");
