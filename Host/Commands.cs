@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityStandIn;
 
 static class Commands
@@ -49,14 +50,20 @@ static class Commands
         t.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
     }
 
-    // The player's typing: the text goes into the UIInput on that object.
+    // The player's typing: the text goes into the UIInput on that object, or into its uGUI InputField, whose editing then ends.
     static void Type(string target, string text)
     {
         var go = GameObject.Find(target);
         if (go == null) { Console.WriteLine($"[host] no active object '{target}'"); return; }
         var input = go.GetComponents<UIInput>().FirstOrDefault();
-        if (input == null) { Console.WriteLine($"[host] no UIInput on {Path(go.transform)}"); return; }
-        input.value = text;
+        var field = go.GetComponents<InputField>().FirstOrDefault();
+        if (input == null && field == null) { Console.WriteLine($"[host] no UIInput or InputField on {Path(go.transform)}"); return; }
+        if (input != null) input.value = text;
+        else
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+        }
         Console.WriteLine($"[host] typed into {Path(go.transform)}");
     }
 
@@ -69,7 +76,7 @@ static class Commands
         return sb.ToString();
     }
 
-    static bool IsLabel(Type t) => t != null && (t.Name == "UILabel" || IsLabel(t.BaseType));
+    static bool IsLabel(Type t) => t != null && (t.Name == "UILabel" || t == typeof(Text) || IsLabel(t.BaseType));
 
     static void Write(StringBuilder sb, Transform t, int depth)
     {

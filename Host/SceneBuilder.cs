@@ -31,6 +31,20 @@ static class SceneBuilder
         if (type == null) Console.WriteLine($"[host] {scene}: its class is not in the build yet");
         var root = Placeholders.Create(scene, type, false);
         if (scene == "Scene_StageBattle") BattleMap();
+        if (scene == "Scene_Lodging")
+        {
+            // the archive object beside the room captain: a touch on its collider opens the archives (RoomArchives.OnPick)
+            var archives = Child(root, "RoomArchives");
+            Set(archives.AddComponent(Engine.FindProjectType("RoomArchives", typeof(MonoBehaviour))), "_boxCollider", archives.AddComponent<BoxCollider>());
+        }
+        if (scene == "ChatRoomUI" || scene == "NGUIChatRoomUI")
+        {
+            // the emoji chat room's scene: how many messages its list keeps, no test history; the NGUI room's send button calls it
+            var room = root.GetComponent<MonoBehaviour>();
+            Set(room, "maxChatCount", 20);
+            Set(room, "testChatData", new UserData[0]);
+            if (scene == "NGUIChatRoomUI") ((UIButton)type.GetField("sendBtn").GetValue(room)).onClick.Add(new EventDelegate(room, "SendBtnClicker"));
+        }
         if (scene == "Scene_Formation2")
         {
             // the scene holds 8 monster lines: Panel_SquadInfo writes squad slot i at ListCreature[8 + i]
@@ -90,5 +104,5 @@ static class SceneBuilder
     }
 
     static void Set(Component c, string field, object value) =>
-        c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, value);
+        c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(c, value);
 }

@@ -117,6 +117,28 @@ public class StoriesTests
 		}
 	}
 
+	// The archive object beside the room captain opens the archives; their history lists the story stages the account has cleared
+	// (1-1, 1-2), the first one selected, and locks the one it has not (1-3), which a touch refuses.
+	[Fact]
+	public void ArchivesHistoryShowsTheClearedStoryStages()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		{
+			ToLobby(game);
+			ToLodging(game);
+			game.Click("RoomArchives");
+			game.WaitFor("Panel_RoomArchives(Clone) [Panel_RoomArchives]");
+			game.Send("Panel_RoomArchives(Clone)", "OnBtnHistory");
+			string history = game.WaitFor("_lblStageName [UILabel] \"Wake-up Call\"");
+			Assert.Matches("_mainStage\\[0\\] \\[.*\\] \"Wake-up Call\"\r?\n\\s+select", history);
+			Assert.Matches("_mainStage\\[1\\] \\[.*\\] \"Broken Road\"\r?\n\\s+select", history);
+			Assert.Matches("_mainStage\\[2\\] \\[.*\\] \"The Watchtower\"\r?\n\\s+Lock", history);
+			game.Send("Panel_LastStory(Clone)/_mainStage[2]", "OnClick");
+			game.WaitFor(HostProcess.Message("32", "The Watchtower"));
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
 	// The lobby's character answers a touch with a line of the band its favor is in (70..99: the third).
 	[Fact]
 	public void LobbyCharacterAnswersATouchWithALineOfItsFavor()

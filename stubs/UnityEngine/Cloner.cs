@@ -61,6 +61,7 @@ namespace UnityStandIn
             var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer, placeholder = src.placeholder, blank = src.blank };
             g.SetActiveRaw(src.activeSelf);
             map[src] = g;
+            if (src.transform is RectTransform rt) g.UseRectTransform().sizeDelta = rt.sizeDelta;
             map[src.transform] = g.transform;
             var t = g.transform;
             t.localPosition = src.transform.localPosition;
@@ -211,8 +212,8 @@ namespace UnityStandIn
                 }
         }
 
-        // A [Serializable] project class that a prefab holds by value.
-        static bool Value(Type t) => t.IsClass && t.IsSerializable && !t.IsGenericType && !Stub(t) && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null;
+        // A [Serializable] project class that a prefab holds by value (a component marked so is still held by reference).
+        static bool Value(Type t) => t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !t.IsGenericType && !Stub(t) && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null;
 
         static object Element(Component c, string name, Type type, int depth)
         {

@@ -62,6 +62,7 @@ namespace UnityEngine
         internal Component AddComponent(Type type, Action<Component> before)
         {
             if (type == typeof(Transform)) return transform;
+            if (type == typeof(RectTransform)) return transform as RectTransform ?? UseRectTransform();
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
@@ -70,6 +71,19 @@ namespace UnityEngine
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;
+        }
+
+        // A UI object's RectTransform takes its Transform's place (parent, children, position), as Unity's does.
+        internal RectTransform UseRectTransform()
+        {
+            var old = transform;
+            var rt = new RectTransform { localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale };
+            rt.gameObject = this;
+            rt.parentRaw = old.parentRaw;
+            if (!(old.parentRaw is null)) old.parentRaw.children[old.parentRaw.children.IndexOf(old)] = rt;
+            foreach (var c in old.children) { c.parentRaw = rt; rt.children.Add(c); }
+            components[0] = rt;
+            return rt;
         }
 
         public T GetComponent<T>() => (T)(object)(GetComponent(typeof(T)) ?? Supply(typeof(T)));

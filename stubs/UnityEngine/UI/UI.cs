@@ -4,6 +4,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : MonoBehaviour
     {
         public RectTransform rectTransform => transform as RectTransform;
@@ -50,7 +51,8 @@ namespace UnityEngine.UI
 
     public abstract class BaseMeshEffect : MonoBehaviour
     {
-        protected Graphic graphic => GetComponent<Graphic>();
+        // the object's own Graphic, if it has one (a placeholder does not make one up: an NGUI label is none)
+        protected Graphic graphic => (Graphic)gameObject.GetComponent(typeof(Graphic));
         public abstract void ModifyMesh(VertexHelper vh);
         protected virtual void OnDestroy() { }
         public bool IsActive() => isActiveAndEnabled;
