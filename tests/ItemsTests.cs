@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // What the androids, items, character book, shop and disassembly jobs share: the way to the lobby, the screen's labels, seeds.
