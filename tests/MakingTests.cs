@@ -13,7 +13,7 @@ using Xunit;
 // What the workbench, research and exploration jobs share: a game on a changed seed, the way to the lobby, the screen's numbers.
 static class Workshop
 {
-	// The game from the title on the account the change makes of seed.json; the lobby's tree.
+	// The game from the title on the account the change makes of seed.json; the lobby's tree once the day's attendance is paid.
 	public static string Lobby(out HostProcess game, Action<JObject> change = null)
 	{
 		string seed = HostProcess.Seed(change);
@@ -21,6 +21,7 @@ static class Workshop
 		game.WaitFor("Panel_Title(Clone)");
 		File.Delete(seed);
 		game.ToLobby();
+		game.WaitFor("Panel_AttendanceResult(Clone)");
 		string tree = game.WaitFor("_lblMetal [UILabel]");
 		for (int i = 0; i < 40 && !Regex.IsMatch(tree, @"_lblMetal \[UILabel\] ""\d"); i++)
 			tree = game.WaitFor("_lblMetal [UILabel]");
@@ -224,8 +225,21 @@ public class MakingTests
 			game.WaitFor(HostProcess.Message("501", "Repair Know-how"));
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
 			string done = game.WaitFor(HostProcess.Message("496", "Repair Know-how"));
-			Assert.Contains("Panel_ResearchLabComplete(Clone)", done);
+			Assert.Contains("labelSubMessage [UILabel] \"Repairs cost 20% less.\"", done);
 			Assert.Contains("_lblInstItem [UILabel] \"1\"", done);
+
+			// The research's effect is what its result said: the destroyed Gripon's 600 metal repair now costs 480, and 480 is taken.
+			game.Send("Panel_ResearchLabComplete(Clone)", "OnBack");
+			game.Send("Panel_ResearchLab(Clone)", "OnBack");
+			game.Send("Panel_Lobby", "OnBtnRecovery");
+			game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"0/2\"", 30);
+			game.Send("UIUnitRecovery(Clone)", "OnBtnRecovery");
+			game.WaitFor("Panel_PcWarehouse(Clone)");
+			Workshop.Filters(game, "Panel_PcWarehouse(Clone)");
+			game.Send("Panel_PcWarehouse(Clone)/_reUseGrid/UIPcWarehouse(Clone)", "OnSelectPC");
+			Assert.Equal(480, HostProcess.Number(game.WaitFor("Panel_MessageBox_Recovery(Clone)"), "_lblRequireMetal"));
+			game.Send("Panel_MessageBox_Recovery(Clone)", "OnBtnRecoveryOk");
+			Assert.Equal(metal - 300 - 480, HostProcess.Number(game.WaitFor("_lblUnitRecoveryRoomState [UILabel] \"1/2\""), "_lblCurMetal"));
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}

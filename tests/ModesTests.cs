@@ -95,15 +95,22 @@ public class ModesTests
 		game.Send("Panel_World(Clone)", "OnBtnResourceView");
 	}
 
-	// A squad sent to explore a cleared stage comes back when its time is up; its return pays the stage's resources to the account.
+	// A squad sent to explore a cleared stage comes back when its time is up; its return pays the account what the squad choice
+	// showed: the stage's resources with the field survey's 20% (240 metal, 180 nutrient) and its ticket reward's 2 modules.
 	[Fact]
-	public void ExplorationSendsASquadAndItsReturnPaysTheAccount() => Play(HostProcess.Seed(a => a["WorkSeconds"] = 3), game =>
+	public void ExplorationSendsASquadAndItsReturnPaysTheAccount() => Play(HostProcess.Seed(a =>
+	{
+		a["WorkSeconds"] = 3;
+		((JArray)a["Research"]).Add(JObject.Parse("{EffectValue: '0.2', EndTime: 1735690200, ResearchKeyString: 'Research_ResourceSearchUp', ResultType: 12, StartTime: 1735689600, Status: 1, UID: 2}"));
+	}), game =>
 	{
 		ToExploration(game);
 		int metal = HostProcess.Number(game.WaitFor(Label("_lblExplorationTime", "00:30:00")), "_lblMetal");
 		game.Send(Broken, "OnBtnExpeditionEnter");
 		string choice = game.WaitFor(Label("_lblStageName", "Broken Road"));
-		Assert.Contains(Label("_lblGetMetal", "200"), choice);
+		Assert.Contains(Label("_lblAddResource", "20%"), choice);
+		Assert.Contains(Label("_lblGetMetal", "240"), choice);
+		Assert.Contains(Label("_lblGetNutrient", "180"), choice);
 		game.Send("Panel_ResourceResearch(Clone)/_grid/UISquadSelectSlot(Clone)", "OnSelectPC");
 		game.Send("Panel_ResourceResearch(Clone)", "OnBtnExpeditionEnter");
 		game.WaitFor(Label("_lblExpSquadIndex", "01"));
@@ -111,8 +118,9 @@ public class ModesTests
 		game.WaitFor("_goComplete", 15);
 		game.Send(Broken, "OnBtnExpeditionFinish");
 		string result = game.WaitFor("Panel_ExplorationResult(Clone)");
-		Assert.Contains(Label("_lblNutrient", "150"), result);
-		Assert.Equal(metal + 200, HostProcess.Number(result, "_lblMetal"));
+		Assert.Contains(Label("_lblNutrient", "180"), result);
+		Assert.Contains(Label("_lblRewardAmount[0]", "x 2"), result);
+		Assert.Equal(metal + 240, HostProcess.Number(result, "_lblMetal"));
 	});
 
 	// With no training ticket left the training is refused with the client's message, before any squad choice;

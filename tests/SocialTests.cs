@@ -176,8 +176,8 @@ public class SocialTests
 		}
 	}
 
-	// Each tab lists its type's quests; a completed quest's reward adds its nutrient once (the quest then leaves the list and
-	// "reward all" finds nothing more), and "reward all" in the research tab gives its item.
+	// Each tab lists its type's quests; a completed quest's reward adds the nutrient its row shows, once (the quest then leaves
+	// the list and "reward all" finds nothing more), and "reward all" in the research tab gives its item.
 	[Fact]
 	public void QuestTabsListTheirQuestsAndACompletedQuestsRewardIsAddedOnce()
 	{
@@ -187,6 +187,7 @@ public class SocialTests
 			string daily = game.WaitFor("\"Daily Making\"");
 			Assert.Contains("\"Daily Sortie\"", daily);
 			Assert.Contains("_lblQuestState [UILabel] \"0 / 2\"", daily);
+			Assert.Contains("_lblRewardCount [UILabel] \"x 200\"", daily);
 
 			game.Send("UIQuest(Clone)", "OnBtnComplete");
 			string reward = game.WaitFor("Panel_QuestCompleteReward(Clone)");

@@ -56,7 +56,8 @@ public class StoriesTests
 		}
 	}
 
-	// Full favor refuses a flower; a touch gives Johanna (on the favor list) a point; a flower adds another and is taken from the stack.
+	// Full favor refuses a flower; a touch gives Johanna (on the favor list) a point; a flower adds the 2 its description promises
+	// and is taken from the stack.
 	// The flower also ends Constantia's story (its end trigger): she leaves the lodging, the others stay, and back in the lodging the
 	// story shows complete, once (no second title when the first hides), and its closing dialog plays and returns there.
 	[Fact]
@@ -68,12 +69,16 @@ public class StoriesTests
 			using (var game = new HostProcess("Scene_Title", seed))
 			{
 				ToLobby(game);
-				Assert.Contains("UILogdingfavorSelect(Clone)", ToLodging(game));
+				ToLodging(game);
+				game.WaitFor("UILogdingfavorSelect(Clone)");
 				game.Send("Model_Johanna", "OnClick");
 				Assert.DoesNotContain("UILogdingfavorSelect(Clone)", game.WaitFor("_lblFavorPoint [UILabel] \"+1\""));
 
 				game.Send("Panel_Lodgin(Clone)", "OnBtnGift");
 				game.WaitFor("_lblAmount [UILabel] \"X 5\"");
+				game.Send("UICharacterGift(Clone)/_btnGift", "OnTooltip", "true");
+				game.WaitFor("Raises affection by 2.");
+				game.Send("Panel_ItemTooltip(Clone)", "OnBack");
 				game.Send("UICharacterGift(Clone)", "OnBtnSelect");
 				game.WaitFor("Highlighter");
 				game.Send("Model_Constantia", "OnClick");
@@ -82,7 +87,8 @@ public class StoriesTests
 				game.WaitFor(HostProcess.Message("536", "Johanna", "Flower Bouquet"));
 				game.Send("Panel_Lodgin(Clone)", "OnBtnSendGiftOk");
 				game.WaitFor(HostProcess.Message("537", "Johanna", "Flower Bouquet"));
-				game.WaitFor(HostProcess.Message("738", 2));
+				game.WaitFor("_lblFavorPoint [UILabel] \"+2\"");
+				game.WaitFor(HostProcess.Message("738", 3));
 				game.Send("Panel_MessageBox(Clone)", "Click_OK");
 				string lodging = game.Tree();
 				for (int i = 0; i < 50 && Count(lodging, "Model_") != 4; i++)

@@ -27,13 +27,28 @@ public sealed class Reward
 
     public Reward Cost(string name, long amount) => Currency(name, -amount);
 
+    static readonly string[] Currencies = { "Cash", "Metal", "Nutrient", "Power" };
+
     // Mail and shop rewards: Cash, Metal, Nutrient, Power and MailItemList of a mail-like object.
     public Reward From(JToken gift)
     {
-        foreach (var name in new[] { "Cash", "Metal", "Nutrient", "Power" })
+        foreach (var name in Currencies)
             Currency(name, (long?)gift[name] ?? 0);
         foreach (var item in gift["MailItemList"]?.OfType<JObject>() ?? Enumerable.Empty<JObject>())
             Item((string)item["ItemKeyString"], (int)item["ItemCount"]);
+        return this;
+    }
+
+    // A Table_Reward row of the client's tables, by its Key, as the client shows it: its currencies' maxima and its items.
+    public Reward Table(string key)
+    {
+        var row = Account.Row("Table_Reward", key);
+        if (row == null)
+            return this;
+        foreach (var name in Currencies)
+            Currency(name, (long?)row[name + "Max"] ?? 0);
+        foreach (var (item, count) in row["ItemIndexString"].Zip(row["ItemCount"], (k, c) => ((string)k, (int)c)))
+            Item(item, count);
         return this;
     }
 

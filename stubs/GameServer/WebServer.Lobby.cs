@@ -9,7 +9,7 @@ namespace GameServer;
 public sealed partial class WebServer
 {
     static readonly string[] Resources = { "Metal", "Nutrient", "Power" };
-    const int EnchantCostDown = 9, RepairCostDown = 10;
+    const int EnchantCostDown = 9, RepairCostDown = 10, ResourceSearchUp = 12;
 
     // Making slot -> what comes out of it (PC template or item key), decided when the making starts.
     readonly Dictionary<(string, int), JToken> making = new();
@@ -163,9 +163,21 @@ public sealed partial class WebServer
         foreach (var quest in taken)
         {
             quest["Status"] = 2;
-            reward.From(Gift((string)quest["QuestKeyString"]));
+            reward.Table((string)Account.Row("Table_Quest", (string)quest["QuestKeyString"])?["QuestReward"]);
         }
         return Ok(new { NewQuestList = new JArray(), RewardInfo = reward.Info(), RewardQuestIdxList = taken.Select(q => (ulong)q["UID"]) });
+    }
+
+    // The reward of an attendance's day as the client's attendance screens find it: the event rows of its type where it has
+    // them, else the login rows of its month.
+    static string AttendanceReward(JObject entry)
+    {
+        int day = (int)entry["RewardDayCount"];
+        var events = Account.Tables["Table_EventLoginReward"].Where(e => ((int?)e["AttendanceType"] ?? 0) == (int)entry["Type"]).ToList();
+        var row = events.Count > 0 ? events.FirstOrDefault(e => (int)e["LoginRewardDay"] == day)
+            : Account.Tables["Table_LoginReward"].FirstOrDefault(l => (int)l["Login_Reward_Year"] == (int)entry["RewardYear"]
+                && (int)l["Login_Reward_Month"] == (int)entry["RewardMonth"] && (int)l["Login_Reward_Day"] == day);
+        return (string)row?["Login_Reward"];
     }
 
     JObject MoveFriend(ulong wid, string from, string to)
@@ -310,12 +322,17 @@ public sealed partial class WebServer
         },
         ["/exploration_reward"] = r =>
         {
-            // The reward comes once, when the exploration has come back.
+            // The reward comes once, when the exploration has come back: the stage's resources with the exploration research's
+            // bonus, as the client works them out, and its ticket reward's items.
             var info = a.Objects("Explorations").FirstOrDefault(e => (string)e["StageKeyString"] == T(r, "StageKeyString") && (ulong)e["EndTime"] <= Account.Now);
             if (info == null)
                 return Err(Fail);
             info.Remove();
-            var reward = new Reward(a).From(Gift(T(r, "StageKeyString")));
+            var stage = Account.Row("Table_MapStage", T(r, "StageKeyString"));
+            var reward = new Reward(a).Table((string)stage["TicketReward1"]);
+            float bonus = ResearchRate(ResourceSearchUp);
+            foreach (var name in Resources)
+                reward.Currency(name, (int)((float)((int?)stage["Get" + name] ?? 0) * (1f + bonus)));
             return Ok(new { RewardInfo = reward.Info(), SquadIndex = (int)info["SquadIndex"], StageKeyString = T(r, "StageKeyString") });
         },
         ["/exploration_cancel"] = r =>
@@ -593,8 +610,9 @@ public sealed partial class WebServer
             var reward = new Reward(a);
             if (count > 0)
             {
-                reward.Use(item, (int)count).Favor((ulong)pc["PCId"], 100 * count);
-                pc["FavorPoint"] = (uint)pc["FavorPoint"] + 100 * count;
+                uint favor = count * ((uint?)Account.Row("Table_ItemConsumable", (string)item["ItemKeyString"])?["GiveFavorPoint"] ?? 0);
+                reward.Use(item, (int)count).Favor((ulong)pc["PCId"], favor);
+                pc["FavorPoint"] = (uint)pc["FavorPoint"] + favor;
             }
             return Ok(new { RewardInfo = reward.Info(), TargetPCID = (ulong)pc["PCId"] });
         },
@@ -635,13 +653,13 @@ public sealed partial class WebServer
 
         ["/research_begin"] = r =>
         {
-            // One research at a time, each once; it costs what its row shows; its effect (a rate the client reads) is 10%.
+            // One research at a time, each once; it costs what its row shows; its effect (a rate the client reads) is its row's EffectValue.
             var row = Account.Row("Table_Research", T(r, "ResearchKeyString"));
             var reward = row == null || a.Objects("Research").Any(j => (int)j["Status"] == 0 || (string)j["ResearchKeyString"] == (string)row["Key"]) ? null
                 : Charge((long)row["MetalCost"], (long)row["NutrientCost"], (long)row["PowerCost"], Needs(row));
             if (reward == null)
                 return Err(Fail);
-            var info = Timed(new JObject { ["EffectValue"] = "0.1", ["ResearchKeyString"] = row["Key"], ["ResultType"] = row["Research_Result"], ["Status"] = 0, ["UID"] = a.NewId() });
+            var info = Timed(new JObject { ["EffectValue"] = (string)row["EffectValue"] ?? "0", ["ResearchKeyString"] = row["Key"], ["ResultType"] = row["Research_Result"], ["Status"] = 0, ["UID"] = a.NewId() });
             a.List("Research").Add(info);
             return Ok(new { NewInfo = info, RewardInfo = reward.Info() });
         },
@@ -679,7 +697,7 @@ public sealed partial class WebServer
                 foreach (var entry in a.Objects("Attendance"))
                 {
                     entry["RewardDayCount"] = (int)entry["RewardDayCount"] + 1;
-                    reward.From(Gift("Attendance_" + entry["Type"] + "_" + entry["RewardDayCount"]));
+                    reward.Table(AttendanceReward(entry));
                     list.Add(entry);
                 }
             }
