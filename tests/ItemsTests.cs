@@ -4,12 +4,13 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// What the androids, items, character book, shop and disassembly jobs share: the way to the lobby, the screen's labels, seeds.
+// What the androids, items, character book, shop and disassembly jobs share: the way to the lobby (the day's attendance paid), the screen's labels, seeds.
 static class ItemsPlayer
 {
 	public static void ToLobby(HostProcess game)
 	{
 		game.ToLobby();
+		game.WaitFor("Panel_AttendanceResult(Clone)");
 		game.WaitFor("_lblNutrient [UILabel]");
 	}
 
