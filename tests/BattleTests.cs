@@ -37,33 +37,47 @@ public class BattleTests
 		return game.WaitFor(result);
 	}
 
-	// Stage 1-3 (three waves) is fought round by round to a clear: the sortie's cost (80 metal, 64 nutrient, 40 power for the
-	// three androids) is paid, the stage's rewards (150/150/80, first clear 20 cash) are added, and back on the world map the
-	// stage shows its four missions' stars.
+	// Stage 1-3 (three waves, the monsters on front cells of the lines: 0 and 6, then 0, 3 and 6) is fought round by round to a
+	// clear by the squad standing on slots 0, 4 and 8: attacks across lines jump to the target's line when the frontstep clip's
+	// event comes (the last wave's log shows Constantia, on slot 4, attacking a Night Chick on 0 or 6). The sortie's cost
+	// (80 metal, 64 nutrient, 40 power for the three androids) is paid, the stage's rewards (150/150/80, first clear 20 cash)
+	// are added, and back on the world map the stage shows its four missions' stars.
 	[Fact]
 	public void StageClearedPaysItsRewardsOnTheAccount()
 	{
-		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		string seed = HostProcess.Seed(account =>
 		{
-			string world = ToSquadSelect(game);
-			Assert.DoesNotContain("_sprRank[0]", world);
-			int metal = HostProcess.Number(world, "_lblMetal"), nutrient = HostProcess.Number(world, "_lblNutrient");
-			int power = HostProcess.Number(world, "_lblPower"), cash = HostProcess.Number(world, "_lblCan");
-			game.Send("Panel_SquadSelect(Clone)", "OnBtnBattleEnter");
-			game.WaitFor("Panel_StageBattle [", 30);
+			var slots = account["Squads"][0]["SquadSlotList"];
+			slots[0]["PCId"] = slots[3]["PCId"];
+			slots[8]["PCId"] = slots[5]["PCId"];
+			slots[3]["PCId"] = slots[5]["PCId"] = 0;
+		});
+		try
+		{
+			using (var game = new HostProcess("Scene_Title", seed))
+			{
+				string world = ToSquadSelect(game);
+				Assert.DoesNotContain("_sprRank[0]", world);
+				int metal = HostProcess.Number(world, "_lblMetal"), nutrient = HostProcess.Number(world, "_lblNutrient");
+				int power = HostProcess.Number(world, "_lblPower"), cash = HostProcess.Number(world, "_lblCan");
+				game.Send("Panel_SquadSelect(Clone)", "OnBtnBattleEnter");
+				game.WaitFor("Panel_StageBattle [", 30);
 
-			string clear = Fight(game, "Panel_MissionComplete(Clone)");
-			Assert.Contains("_listStar[3]", clear);
-			game.Send("Panel_MissionComplete(Clone)", "OnBtnEscape");
-			game.WaitFor("Panel_World(Clone)", 30);
-			string after = game.WaitFor("_lblStageIndex [UILabel] \"Stage.1-3\"");
-			Assert.Contains("_sprRank[3]", after);
-			Assert.Equal(metal - 80 + 150, HostProcess.Number(after, "_lblMetal"));
-			Assert.Equal(nutrient - 64 + 150, HostProcess.Number(after, "_lblNutrient"));
-			Assert.Equal(power - 40 + 80, HostProcess.Number(after, "_lblPower"));
-			Assert.Equal(cash + 20, HostProcess.Number(after, "_lblCan"));
-			Assert.DoesNotContain("Exception", game.Output);
+				string clear = Fight(game, "Panel_MissionComplete(Clone)");
+				Assert.Contains("_listStar[3]", clear);
+				Assert.Contains(HostProcess.Message("634", "Constantia S2", "Night Chick", "Suppressing Fire"), clear);
+				game.Send("Panel_MissionComplete(Clone)", "OnBtnEscape");
+				game.WaitFor("Panel_World(Clone)", 30);
+				string after = game.WaitFor("_lblStageIndex [UILabel] \"Stage.1-3\"");
+				Assert.Contains("_sprRank[3]", after);
+				Assert.Equal(metal - 80 + 150, HostProcess.Number(after, "_lblMetal"));
+				Assert.Equal(nutrient - 64 + 150, HostProcess.Number(after, "_lblNutrient"));
+				Assert.Equal(power - 40 + 80, HostProcess.Number(after, "_lblPower"));
+				Assert.Equal(cash + 20, HostProcess.Number(after, "_lblCan"));
+				Assert.DoesNotContain("Exception", game.Output);
+			}
 		}
+		finally { File.Delete(seed); }
 	}
 
 	// A squad of androids at 1 HP is beaten in the first wave: the defeat's result, the sortie's cost paid and no reward, no star.

@@ -205,7 +205,7 @@ namespace UnityStandIn
                     }
                     else if (v != null) continue;
                     else if (ft == typeof(string)) f.SetValue(o, "");
-                    else if (ft == typeof(AnimationClip)) f.SetValue(o, new AnimationClip());
+                    else if (ft == typeof(AnimationClip)) f.SetValue(o, AnimationClip.Placeholder(f.Name));
                     else if (Value(ft) || Part(ft)) f.SetValue(o, Element(c, name, ft, depth));
                     if (LeftInactive != null && LeftInactive(f) && f.GetValue(o) is GameObject g) g.SetActiveRaw(false);
                 }

@@ -134,6 +134,7 @@ namespace UnityStandIn
                 if (mb.started && mb.isActiveAndEnabled) Message(mb, "Update");
             RunInvokes();
             RunCoroutines();
+            Animator.Tick(Time.deltaTime);
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && mb.isActiveAndEnabled) Message(mb, "LateUpdate");
             inEndOfFrame = true;
@@ -244,6 +245,18 @@ namespace UnityStandIn
             foreach (var c in g.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) any |= Message(mb, name, value, true);
             return any;
+        }
+
+        // An animation event: its function on each behaviour of g, given the event's parameter of the type that it takes.
+        internal static void SendEvent(GameObject g, AnimationEvent e)
+        {
+            foreach (var c in g.components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed && Methods(mb.GetType(), e.functionName).FirstOrDefault() is MethodInfo m)
+                {
+                    var p = m.GetParameters().FirstOrDefault()?.ParameterType;
+                    var arg = p == typeof(float) ? e.floatParameter : p == typeof(int) ? e.intParameter : p == typeof(string) ? e.stringParameter : p == typeof(AnimationEvent) ? e : (object)null;
+                    Message(mb, e.functionName, arg, p != null);
+                }
         }
 
         // ---- life cycle ----
