@@ -32,9 +32,10 @@ static class Program
 
         Engine.SceneBuilder = SceneBuilder.Build;
         // What the game's prefabs leave empty: a panel's closing animation (Panel_Base.OnBack closes at once without one),
-        // the formation's runtime lists; and what they hold off: a squad slot's "out exploring" mark.
+        // the formation's runtime lists; and what they hold off: a squad slot's "out exploring" mark, the dialog's name box.
         Placeholders.LeftEmpty = f => f.DeclaringType.Name == "Panel_Base" && f.Name == "_offAnim" || f.DeclaringType.Name == "FormationSet" && f.IsPublic;
-        Placeholders.LeftInactive = f => f.DeclaringType.Name == "UISquadSelectSlot" && f.Name == "_goExplo";
+        Placeholders.LeftInactive = f => f.DeclaringType.Name == "UISquadSelectSlot" && f.Name == "_goExplo"
+            || f.DeclaringType.Name == "Panel_DialogNovel" && f.Name == "_inputNickName";
         Engine.SceneChanged += s => Console.WriteLine($"[scene] {s}");
         new Thread(ReadInput) { IsBackground = true }.Start();
 

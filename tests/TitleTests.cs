@@ -5,20 +5,28 @@ using Xunit;
 // The title as a player goes through it, against the stand-in game server started by the host.
 public class TitleTests
 {
+	// Settings -> Logout returns to the title, and the player signs in to the lobby again (the new DataManager reads the tables).
 	[Fact]
-	public void TitleRunsToTheLobbyWithTheAccountsNameAndResources()
+	public void TitleRunsToTheLobbyWithTheAccountsNameAndResourcesAndAgainAfterLogout()
 	{
 		using (var game = new HostProcess("Scene_Title", "seed.json"))
 		{
-			game.ToLobby();
-			string lobby = game.WaitFor("_lblNutrient [UILabel] \"4,200\"");
-			Assert.Contains("_lblUserName [UILabel] \"Commander\"", lobby);
+			for (int signIn = 0; signIn < 2; signIn++)
+			{
+				game.ToLobby();
+				string lobby = game.WaitFor("_lblNutrient [UILabel] \"4,200\"");
+				Assert.Contains("_lblUserName [UILabel] \"Commander\"", lobby);
+				game.Send("Panel_Lobby", "OnBtnSetting");
+				game.WaitFor("Panel_Setting(Clone)");
+				game.Send("Panel_Setting(Clone)", "OnBtnLogout");
+			}
 			Assert.Contains("[scene] Scene_Loading", game.Output);
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
 
-	// The nickname is asked in the tutorial's opening cutscene; the client sends no empty name (the stand-in server would take it).
+	// The nickname is asked in the tutorial's opening cutscene: the name box shows after the "my name is" choice, a tap does not
+	// skip it, the client sends no empty name (the stand-in server would take it), and the cutscene goes on once a name is taken.
 	// The name sent goes through the tutorial battle and its end cutscene to the lobby.
 	[Fact]
 	public void NewPlayerIsAskedANameAndTheLobbyShowsIt()
@@ -31,10 +39,14 @@ public class TitleTests
 			game.WaitFor("Panel_DialogNovel(Clone)", 60);
 			for (int i = 0; i < 20 && !game.Tree().Contains("UINovelChoice(Clone)"); i++)
 			{
+				Assert.DoesNotContain("_inputNickName", game.Tree());
 				game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
 				game.Wait(1);
 			}
 			game.Send("UINovelChoice(Clone)", "OnBtnChoiceSelect");
+			game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
+			game.Wait(2);
+			Assert.Contains("_inputNickName", game.Tree());
 
 			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
 			game.Wait(2);
@@ -48,6 +60,8 @@ public class TitleTests
 
 			game.Type("_inputNickName", "Rookie");
 			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
+			Assert.DoesNotContain("_inputNickName", game.WaitFor("Nice to meet you, Commander."));
+			game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
 			game.WaitFor("Scene_StageBattle", 30);
 
 			// The tutorial's guide talks as the first round opens; the player plays each round as it opens, taps a cleared

@@ -136,7 +136,7 @@ namespace UnityStandIn
         static int budget;
         // Serialized fields that the game's prefabs leave empty (the host names them): not filled.
         public static Func<FieldInfo, bool> LeftEmpty;
-        // Serialized GameObject fields that the game's prefabs hold inactive (the host names them): filled inactive.
+        // Serialized fields (a GameObject or a component's) that the game's prefabs hold inactive (the host names them): filled inactive.
         public static Func<FieldInfo, bool> LeftInactive;
 
         // A blank prefab asset named name, holding the project's MonoBehaviour of that name where one exists (filled).
@@ -207,7 +207,7 @@ namespace UnityStandIn
                     else if (ft == typeof(string)) f.SetValue(o, "");
                     else if (ft == typeof(AnimationClip)) f.SetValue(o, new AnimationClip());
                     else if (Value(ft) || Part(ft)) f.SetValue(o, Element(c, name, ft, depth));
-                    if (LeftInactive != null && LeftInactive(f) && f.GetValue(o) is GameObject g) g.SetActiveRaw(false);
+                    if (LeftInactive != null && LeftInactive(f)) (f.GetValue(o) as GameObject ?? (f.GetValue(o) as Component)?.gameObject)?.SetActiveRaw(false);
                 }
         }
 

@@ -4,6 +4,7 @@ namespace NodeEditorFramework
 {
     /// <summary>
     /// 선택지: 대화창이 고른 쪽의 노드로 cur_node 를 옮긴 뒤 끝납니다.
+    /// DirectFinish(이미 답한 이름)는 묻지 않고 선택지 줄의 남은 노드(이름 입력)도 건너뜁니다.
     /// </summary>
     public class NovelChoiceNode : Node
     {
@@ -16,7 +17,7 @@ namespace NodeEditorFramework
         {
             if (DirectFinish)
             {
-                Finish_Node();
+                GetComponentInParent<ConversationManager>().Skip_Row(this);
                 return;
             }
 

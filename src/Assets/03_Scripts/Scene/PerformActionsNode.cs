@@ -1,7 +1,7 @@
 namespace NodeEditorFramework
 {
     /// <summary>
-    /// 동작을 실행하고 다음 진행(Button_Pressed)을 기다립니다.
+    /// 동작을 실행하고 그 동작의 끝(대화창이 부르는 ConversationManager.Button_Pressed)을 기다립니다. 터치로는 넘어가지 않습니다.
     /// </summary>
     public class PerformActionsNode : Node
     {

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// 대화 씬: 시작 대화를 시작하고, 대화창 터치를 진행 중인 대화에 넘깁니다.
+/// 대화 씬: 시작 대화를 시작하고, 대화창 터치를 진행 중인 대화의 대사에 넘깁니다.
 /// </summary>
 public class VNSceneManager : MonoSingleton<VNSceneManager>
 {
@@ -22,9 +22,10 @@ public class VNSceneManager : MonoSingleton<VNSceneManager>
         _curConversation.Start_Conversation();
     }
 
+    // 터치는 대사를 넘깁니다. 동작 노드(이름 입력)는 대화창이 그 끝에 넘깁니다.
     public void Button_Pressed()
     {
-        if (_curConversation != null)
+        if (_curConversation != null && _curConversation.running_node is NodeEditorFramework.DialogueNode)
             _curConversation.Button_Pressed();
     }
 }

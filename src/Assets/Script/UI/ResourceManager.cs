@@ -11,6 +11,9 @@ public class ResourceManager : SingleTon<ResourceManager>
 
     public bool isConfirmDownload { get; set; }
 
+    // 테이블을 읽은 DataManager: 로그아웃으로 새로 만든 DataManager 는 다시 읽습니다.
+    private DataManager _tableOwner;
+
     // 번들 서버가 없으므로 받을 번들은 0개입니다.
     public void StartLoadBundles(UIProgressBar barPatch, Action<bool, int, double> callback)
     {
@@ -28,10 +31,11 @@ public class ResourceManager : SingleTon<ResourceManager>
             _barPatch.value = 1f;
 
         // 번들과 함께 온 테이블(textassets/data.bin)을 읽습니다.
-        if (!Initialized)
+        if (!Initialized || _tableOwner != SingleTon<DataManager>.Instance)
         {
             Initialized = true;
-            SingleTon<DataManager>.Instance.LoadTable();
+            _tableOwner = SingleTon<DataManager>.Instance;
+            _tableOwner.LoadTable();
         }
         return true;
     }

@@ -15,6 +15,10 @@ public class ConversationManager : MonoSingleton<ConversationManager>
 
     private Node _runNode;
     private bool _finished;
+    // 고른 선택지의 행선지: 선택지 줄(같은 key)의 남은 노드(이름 입력)가 끝난 뒤에 갑니다.
+    private int _choiceDest = -1;
+
+    public Node running_node { get { return _runNode; } }
 
     public void Start_Conversation()
     {
@@ -23,6 +27,7 @@ public class ConversationManager : MonoSingleton<ConversationManager>
             all_nodes[i].nodeCount = i;
 
         cur_node = 0;
+        _choiceDest = -1;
         _finished = false;
         Run_Next();
     }
@@ -49,8 +54,22 @@ public class ConversationManager : MonoSingleton<ConversationManager>
             return;
         _runNode = null;
 
-        // 선택지가 cur_node 를 옮기지 않았을 때만 NextKey 로 이어집니다. 빈 NextKey 는 대화의 끝입니다.
-        if (node.NextKey != null && cur_node == node.nodeCount + 1)
+        // 고른 선택지가 cur_node 를 옮겼으면, 그 행선지로는 선택지 줄(같은 key)의 남은 노드가 끝난 뒤에 갑니다.
+        int following = node.nodeCount + 1;
+        if (cur_node != following)
+        {
+            _choiceDest = cur_node;
+            cur_node = following;
+        }
+
+        // 줄이 끝나면 고른 행선지로, 없으면 NextKey 로 이어집니다. 빈 NextKey 는 대화의 끝입니다.
+        bool rowGoesOn = following < all_nodes.Count && all_nodes[following].key == node.key;
+        if (!rowGoesOn && _choiceDest >= 0)
+        {
+            cur_node = _choiceDest;
+            _choiceDest = -1;
+        }
+        else if (!rowGoesOn && node.NextKey != null)
         {
             Node next = all_nodes.Find(n => n.key == node.NextKey);
             if (next != null)
@@ -60,6 +79,21 @@ public class ConversationManager : MonoSingleton<ConversationManager>
         }
 
         Run_Next();
+    }
+
+    /// <summary>
+    /// 이미 답한 선택지: 그 줄(같은 key)의 남은 노드를 건너 줄의 NextKey 로 갑니다.
+    /// </summary>
+    public void Skip_Row(Node node)
+    {
+        if (node != _runNode)
+            return;
+
+        while (node.nodeCount + 1 < all_nodes.Count && all_nodes[node.nodeCount + 1].key == node.key)
+            node = all_nodes[node.nodeCount + 1];
+        _runNode = node;
+        cur_node = node.nodeCount + 1;
+        Node_Finished(node);
     }
 
     public void Button_Pressed()
