@@ -42,7 +42,8 @@ static class SceneBuilder
     }
 
     // What the battle scene holds and the code walks by name: the map's spots, each with the androids' and the monsters'
-    // 3x3 cells; the camera rig (MapCameraControl over its cameras) and the opening camera (BattleCamera).
+    // 3x3 cells; the camera rig (MapCameraControl over its cameras), the opening camera (BattleCamera) and the BattleManager
+    // with what it holds (the battle's UI root, which a mid-battle cutscene hides).
     static void BattleMap()
     {
         var map = new GameObject("StageMapData");
@@ -80,6 +81,7 @@ static class SceneBuilder
         rig.AddComponent(Engine.FindProjectType("MapCameraControl", typeof(MonoBehaviour)));
         rig.SetActive(true);
         Placeholders.Create("BattleCamera", Engine.FindProjectType("BattleCamera", typeof(MonoBehaviour)), false);
+        Placeholders.Create("BattleManager", Engine.FindProjectType("BattleManager", typeof(MonoBehaviour)), false);
     }
 
     static GameObject Child(GameObject parent, string name)

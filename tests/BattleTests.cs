@@ -1,27 +1,30 @@
+using System;
 using System.IO;
+using Newtonsoft.Json.Linq;
 using System.Threading;
 using Xunit;
 
 // Stage battles: the world map's stage, the squad's sortie (its cost), the battle server's rounds to a clear, and the result on the account.
 public class BattleTests
 {
-	// Lobby -> world (chapter 1, stage 1-3 selected) -> the squad select with squad 1 chosen; returns the world's screen.
-	static string ToSquadSelect(HostProcess game)
+	// Lobby -> world (chapter 1, the next stage to clear selected: 1-3) -> the squad select with squad 1 chosen; returns the world's screen.
+	static string ToSquadSelect(HostProcess game, string stage = "1-3")
 	{
 		game.ToLobby();
 		game.WaitFor("Panel_Lobby [Panel_Lobby");
 		game.Send("Panel_Lobby", "OnBtnWorld");
 		game.WaitFor("Panel_GameModeMenu(Clone)");
 		game.Send("Panel_GameModeMenu(Clone)", "OnBtnMainStroyMode");
-		string world = game.WaitFor("_lblStageIndex [UILabel] \"Stage.1-3\"", 30);
+		string world = game.WaitFor($"_lblStageIndex [UILabel] \"Stage.{stage}\"", 30);
 		game.Send("Panel_World(Clone)", "OnBtnEnter");
 		game.WaitFor("UISquadSelectSlot(Clone)");
 		game.Send("Panel_SquadSelect(Clone)/_grid/UISquadSelectSlot(Clone)", "OnSelectPC");
 		return world;
 	}
 
-	// The player's rounds: play the chosen skills, tap through a wave's result, go on to the next wave, until the stage's result shows.
-	internal static string Fight(HostProcess game, string result)
+	// The player's rounds: play the chosen skills, tap through a wave's result, go on to the next wave, until the stage's result shows;
+	// between: what the player does before going on (the squad shift's choice).
+	internal static string Fight(HostProcess game, string result, Action between = null)
 	{
 		for (int round = 0; round < 30; round++)
 		{
@@ -31,6 +34,7 @@ public class BattleTests
 			for (int i = 0; i < 8; i++) { Thread.Sleep(100); game.Wait(0.5f); }
 			game.Wait(9);
 			game.Touch();
+			between?.Invoke();
 			game.Send("Panel_StageBattleSquad", "OnBtnStageNext");
 			Thread.Sleep(500);
 		}
@@ -62,6 +66,66 @@ public class BattleTests
 			Assert.Equal(nutrient - 64 + 150, HostProcess.Number(after, "_lblNutrient"));
 			Assert.Equal(power - 40 + 80, HostProcess.Number(after, "_lblPower"));
 			Assert.Equal(cash + 20, HostProcess.Number(after, "_lblCan"));
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
+	// Stage 1-2, not yet cleared, has a cutscene at its second wave's start: the battle's dialog scene plays over the battle,
+	// the player reads it through, and the battle goes on to its clear.
+	[Fact]
+	public void MidBattleCutscenePlaysAndTheBattleGoesOn()
+	{
+		string seed = HostProcess.Seed(a => ((JArray)a["StageClears"]).Last.Remove());
+		try
+		{
+			using (var game = new HostProcess("Scene_Title", seed))
+			{
+				ToSquadSelect(game, "1-2");
+				game.Send("Panel_SquadSelect(Clone)", "OnBtnBattleEnter");
+				game.WaitFor("Panel_StageBattle [", 30);
+
+				Assert.Contains("Scene_BattleDialogNovel [", Fight(game, "Panel_DialogNovel(Clone)"));
+				Assert.Contains("Scene_StageBattle [", game.WaitFor("\"Commander, more of them are coming down the road!\""));
+				game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
+				game.WaitFor("\"Hold the line. We push through them.\"");
+				game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
+				Fight(game, "Panel_MissionComplete(Clone)");
+				Assert.DoesNotContain("Scene_BattleDialogNovel [", game.Tree());
+				Assert.DoesNotContain("Exception", game.Output);
+			}
+		}
+		finally { File.Delete(seed); }
+	}
+
+	// Stage 1-3 allows a friend's support: Alice's squad (Goltarion) is chosen beside squad 1, comes in for it when the first
+	// wave is cleared (the squad shift's friend line), and fights the stage to its clear.
+	[Fact]
+	public void FriendSupportSquadIsChosenAndFights()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		{
+			ToSquadSelect(game);
+			game.Send("Panel_SquadSelect(Clone)/_friendSquad", "OnSelectPC");
+			game.WaitFor("_lblSquadPower [UILabel] \"7,500\"");
+			game.Send("Panel_SupportSquadSetting(Clone)/_table/UISquadSelectSlot(Clone)", "OnSelectPC");
+			game.WaitFor("_lblFriendName [UILabel] \"Alice\"");
+			game.Send("Panel_SupportSquadSetting(Clone)", "OnBtnOK");
+			game.WaitFor("_lblAttack [UILabel] \"7500\"");
+			game.Send("Panel_SquadSelect(Clone)", "OnBtnBattleEnter");
+			game.WaitFor("Panel_StageBattle [", 30);
+
+			bool shifted = false;
+			Fight(game, "Panel_MissionComplete(Clone)", () =>
+			{
+				if (shifted || !game.Tree().Contains("_goFriendWrapper\n      UIStageBattleSquad(Clone)")) return;
+				game.Send("Panel_StageBattleSquad/_goFriendWrapper/UIStageBattleSquad(Clone)", "OnSelectPC");
+				shifted = true;
+			});
+			Assert.True(shifted);
+			string clear = game.Tree();
+			Assert.Contains("Creature 0 Goltarion [Character", clear);
+			Assert.DoesNotContain("Johanna [Character", clear);
+			Assert.Contains("Creature 2 Night Chick", game.Output);
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}

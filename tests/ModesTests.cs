@@ -9,11 +9,13 @@ public class ModesTests
 {
 	static string Label(string name, string text) => $"{name} [UILabel] \"{text}\"";
 
-	// seed.json with the daily training's research done.
-	static string DailySeed(int tickets) => HostProcess.Seed(a =>
+	// seed.json with the daily training's research done (and its Advanced level's, when asked), and its metal when given.
+	static string DailySeed(int tickets, bool advanced = false, int? metal = null) => HostProcess.Seed(a =>
 	{
 		a["Currency"]["TrainingTicket"] = tickets;
+		if (metal != null) a["Currency"]["Metal"] = metal;
 		((JArray)a["Research"]).Add(JObject.Parse("{EffectValue: '', EndTime: 1735690200, ResearchKeyString: 'Research_DailyStage', ResultType: 2, StartTime: 1735689600, Status: 1, UID: 2}"));
+		if (advanced) ((JArray)a["Research"]).Add(JObject.Parse("{EffectValue: '', EndTime: 1735690200, ResearchKeyString: 'Research_DailyAdvanced', ResultType: 4, StartTime: 1735689600, Status: 1, UID: 3}"));
 	});
 
 	static HostProcess ToModes(string seed)
@@ -55,21 +57,49 @@ public class ModesTests
 		game.WaitFor(Label("_lblStageNumber", "D-1"));
 	});
 
-	// The day's training fought to its clear: its ticket is spent, its reward (300 metal, beside the sortie's 80) shows and is on the account.
+	// The training's Hard level (its own stage, 2 tickets) fought to its clear with less metal than a sortie of squad 1 costs
+	// elsewhere (80): none is charged, as the squad choice shows none; the level's 2 tickets are spent, its reward
+	// (300 metal) shows and is on the account.
 	[Fact]
-	public void DailyTrainingClearSpendsItsTicketAndPaysItsReward() => Play(DailySeed(3), game =>
+	public void DailyTrainingClearSpendsItsLevelsTicketsAndNoSortie() => Play(DailySeed(3, true, 10), game =>
 	{
 		game.Send("Panel_GameModeMenu(Clone)", "OnBtnDayMode");
 		int metal = HostProcess.Number(game.WaitFor(Label("_lblCurTicket", "3")), "_lblMetal");
+		game.Send("Panel_DailyTraining(Clone)", "OnBtnClickTab", "Panel_DailyTraining(Clone)/_Tabs[2]");
+		game.WaitFor(Label("_lblTicket", "2"));
 		game.Send("Panel_DailyTraining(Clone)", "OnBtnStart");
-		game.WaitFor("UISquadSelectSlot(Clone)");
+		game.WaitFor(Label("_lblStageNumber", "D-3"));
 		game.Send("Panel_SquadSelect(Clone)/_grid/UISquadSelectSlot(Clone)", "OnSelectPC");
 		game.Send("Panel_SquadSelect(Clone)", "OnBtnBattleEnter");
 		game.WaitFor("Panel_StageBattle [", 30);
 		Assert.Contains(Label("_lblCount", "x 300"), BattleTests.Fight(game, "Panel_DailyBattleResult(Clone)"));
 		game.Send("Panel_DailyBattleResult(Clone)", "OnBtnEscape");
+		game.WaitFor(Label("_lblDayCount", HostProcess.Message("754", 1)), 30);
+		game.WaitFor(Label("_lblMetal", (metal + 300).ToString("N0", CultureInfo.InvariantCulture)));
+	});
+
+	// Skills level from their use in battle (10 experience a use; Table_SkillLevelExp asks 20 at level 1): after the day's
+	// training, back in the lobby, Constantia's details show her first skill at level 2 with the next level's requirement.
+	[Fact]
+	public void SkillsUsedInBattleLevelUpInTheAndroidsDetails() => Play(DailySeed(3), game =>
+	{
+		game.Send("Panel_GameModeMenu(Clone)", "OnBtnDayMode");
+		game.WaitFor(Label("_lblCurTicket", "3"));
+		game.Send("Panel_DailyTraining(Clone)", "OnBtnStart");
+		game.WaitFor("UISquadSelectSlot(Clone)");
+		game.Send("Panel_SquadSelect(Clone)/_grid/UISquadSelectSlot(Clone)", "OnSelectPC");
+		game.Send("Panel_SquadSelect(Clone)", "OnBtnBattleEnter");
+		game.WaitFor("Panel_StageBattle [", 30);
+		BattleTests.Fight(game, "Panel_DailyBattleResult(Clone)");
+		game.Send("Panel_DailyBattleResult(Clone)", "OnBtnEscape");
 		game.WaitFor(Label("_lblDayCount", HostProcess.Message("754", 2)), 30);
-		game.WaitFor(Label("_lblMetal", (metal - 80 + 300).ToString("N0", CultureInfo.InvariantCulture)));
+		game.Send("Panel_DailyTraining(Clone)", "OnBack");
+		game.Send("Panel_GameModeMenu(Clone)", "OnBack");
+		game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+		game.WaitFor("Panel_Lobby [Panel_Lobby");
+		ItemsPlayer.ToDetails(game);
+		game.Send("Panel_CharacterDetails(Clone)", "OnBtnSkill", "0");
+		Assert.Contains(Label("_lblSkillExp", "0/40"), game.WaitFor(Label("_lblSkillName", "Lv. 2 Suppressing Fire")));
 	});
 
 	// The event dungeon lists the event's chapter; it opens on the world map with its stage, whose squad choice follows.

@@ -22,9 +22,15 @@ public sealed class Battle
     }
 
     public readonly JObject Stage;
-    public readonly List<Actor> Pcs = new(), Monsters = new();
+    public readonly List<Actor> Monsters = new();
+    // The androids fighting, and the squad waiting to come in (a friend's support squad).
+    public List<Actor> Pcs = new(), Bench = new();
+    // The friend's androids as the client's PCInfo.
+    public readonly JArray FriendPCs = new();
+    // The account's skills used this wave: their experience and level before it, and the experience gained.
+    public readonly Dictionary<JObject, (int Exp, int Level, int Gained)> SkillsUsed = new();
     public readonly int Waves;
-    public int Wave, Round = 1;
+    public int Wave, Round = 1, Shifts;
     readonly Queue<Actor> order = new();
     int trid;
 
@@ -33,6 +39,7 @@ public sealed class Battle
     Battle(JObject stage)
     {
         Stage = stage;
+        Shifts = (int?)stage["SquadShiftLimit"] ?? 0;
         var groups = Enumerable.Range(1, 9).Select(n => stage["WaveMobGroup" + n]).Append(stage["BossMobGroup"])
             .Select(g => g?.Select(k => (string)k).ToList()).Where(g => g is { Count: > 0 }).ToList();
         Waves = groups.Count;
@@ -60,8 +67,9 @@ public sealed class Battle
             }
     }
 
-    // The stage's waves and the androids standing on the chosen squads' slots; null when the stage or the squads are empty.
-    public static Battle Enter(Account a, string stageKey, IEnumerable<int> squads)
+    // The stage's waves and the androids standing on the chosen squads' slots, the friend's support squad on the bench;
+    // null when the stage or the squads are empty.
+    public static Battle Enter(Account a, string stageKey, IEnumerable<int> squads, JObject friend)
     {
         var stage = Account.Row("Table_MapStage", stageKey);
         if (stage == null)
@@ -83,7 +91,44 @@ public sealed class Battle
                     Speed = Stat(ability, "TurnSpeed", level) + (int)pc["TURNSPEED"], Skills = (JArray)pc["HaveSkillList"],
                 });
             }
+        battle.Support(friend);
         return battle.Pcs.Count == 0 || battle.Waves == 0 ? null : battle;
+    }
+
+    // The friend's squad (its SquadInPCList: key, grade, level) made from the tables: its stats at its level, its skill group
+    // at level 1; its androids stand on the middle line's slots (3, 4, 5).
+    void Support(JObject friend)
+    {
+        foreach (var (simple, i) in (friend?["SquadInPCList"] ?? new JArray()).Select((p, i) => (p, i)))
+        {
+            string key = (string)simple["Index"];
+            int level = (int)simple["Level"];
+            var ability = Account.Row("Table_PCAbility", key);
+            var group = Account.Row("Table_SkillGroup", (string)Account.Row("Table_PC", key)?["SkillGroupIndex"]);
+            var skills = new JArray(Enumerable.Range(1, 10).Select(n => (string)group?["SkillIndex" + n]).Where(k => k != null && k != "0")
+                .Select(k => new JObject { ["SkillExp"] = 0, ["SkillKeyString"] = k, ["SkillLevel"] = 1 }));
+            var pc = new Actor
+            {
+                Aid = (ulong)simple["PCId"], PCId = (ulong)simple["PCId"], Key = key, Group = "255", Grid = 3 + i, Level = level,
+                HP = Stat(ability, "HP", level), Atk = Stat(ability, "ATK", level), Def = Stat(ability, "DEF", level),
+                Speed = Stat(ability, "TurnSpeed", level), Skills = skills,
+            };
+            pc.MaxHP = pc.HP;
+            Bench.Add(pc);
+            FriendPCs.Add(new JObject
+            {
+                ["PCId"] = pc.PCId, ["Index"] = key, ["Grade"] = simple["Grade"], ["Level"] = level, ["HP"] = pc.HP, ["MaxHP"] = pc.MaxHP,
+                ["HaveSkillList"] = skills, ["HaveSkinList"] = new JArray(), ["PCEquipSlotList"] = new JArray(),
+                ["PCEnchantAttrInfoList"] = new JArray(), ["SetSkinKeyString"] = "",
+            });
+        }
+    }
+
+    // The squad on the bench comes in for the one fighting (a squad shift).
+    public void Shift()
+    {
+        (Pcs, Bench) = (Bench, Pcs);
+        Shifts--;
     }
 
     public IEnumerable<Actor> Fighting => Pcs.Where(p => p.Alive).Concat(Monsters.Where(m => m.Wave == Wave && m.Alive));

@@ -15,12 +15,13 @@ public sealed class BattleServer : Frames
     // Packet ids: the index of the name in the client's C2S and S2C enums.
     const int C2S_PACKET_VERSION = 1, C2S_BATTLE_LOGIN = 3, C2S_ENTER_STAGE = 4, C2S_STAGE_RESOURCE_LOADING_STATE = 5,
         C2S_REQUEST_START_TURN_PLAY = 6, C2S_SKILL_SELECT_COMPLETE = 7, C2S_SKILL_PLAY_TIME_ENDED = 8, C2S_WAVE_CHANGE_ENDED = 9,
-        C2S_ROUND_CHANGE_ENDED = 10, C2S_BATTLE_LOGOUT = 11, C2S_CHECK_CONNECTION = 23;
+        C2S_ROUND_CHANGE_ENDED = 10, C2S_BATTLE_LOGOUT = 11, C2S_CHANGE_FRIENDSQUAD = 16, C2S_CHECK_CONNECTION = 23;
     const int S2C_PACKET_VERSION_SUCCESS = 0, S2C_BATTLE_LOGIN_SUCCESS = 3, S2C_ENTER_STAGE_FAIL = 5, S2C_ENTER_STAGE_SUCCESS = 6,
         S2C_LOAD_STAGE_RESOURCE = 7, S2C_START_NEW_TURN = 15, S2C_HP = 16, S2C_ATTACK_TARGET = 17, S2C_CHANGE_WAVE_BEGIN = 18,
         S2C_STAGE_CLEAR = 19, S2C_CREATEPC_SUCCESS = 21, S2C_CHANGE_ROUND = 25, S2C_STAGECLEAR_UPDATE = 26, S2C_ITEM_UPDATE = 27,
-        S2C_BATTLE_LOGOUT = 29, S2C_ACCOUNT_EXP = 39, S2C_CHECK_CONNECTION = 45;
-    const int NoStage = 1, NotEnoughResources = 2;
+        S2C_SKILL_LEVELUP = 28, S2C_BATTLE_LOGOUT = 29, S2C_CHANGE_FRIENDSQUAD = 33, S2C_ACCOUNT_EXP = 39, S2C_CHECK_CONNECTION = 45;
+    const int SkillExpPerUse = 10;
+    const int NoStage = 1, NotEnoughResources = 2, DailyMode = 2;
 
     readonly Account a;
     readonly Dictionary<Connection, Battle> battles = new();
@@ -43,6 +44,9 @@ public sealed class BattleServer : Frames
                     c.Send(S2C_PACKET_VERSION_SUCCESS);
                     break;
                 case C2S_BATTLE_LOGIN:
+                    body.ReadString();
+                    body.ReadUInt64();
+                    c.FriendWid = body.ReadUInt64();
                     c.Send(S2C_BATTLE_LOGIN_SUCCESS);
                     break;
                 case C2S_ENTER_STAGE:
@@ -68,6 +72,14 @@ public sealed class BattleServer : Frames
                 case C2S_SKILL_PLAY_TIME_ENDED when b != null:
                     Next(c, b);
                     break;
+                case C2S_CHANGE_FRIENDSQUAD when b != null:
+                    b.Shift();
+                    c.Send(S2C_CHANGE_FRIENDSQUAD, w =>
+                    {
+                        w.Write(0);
+                        w.Write(b.Shifts);
+                    });
+                    break;
                 case C2S_ROUND_CHANGE_ENDED when b != null:
                     b.NextRound();
                     StartTurn(c, b, true);
@@ -89,12 +101,15 @@ public sealed class BattleServer : Frames
             battles.Remove(c);
     }
 
-    // The androids of the chosen squads and every wave's monsters are loaded at once; the sortie's resources are paid,
-    // and a daily stage's training tickets (its Table_DailyStage TokenCost).
+    // The androids of the chosen squads, the friend's support squad (the friend named at login) and every wave's monsters
+    // are loaded at once; the sortie's resources are paid (none for daily training, whose squad choice shows none),
+    // and a daily stage's training tickets (the TokenCost of its level in Table_DailyStage).
     void EnterStage(Connection c, string stage, int difficulty, List<int> squads)
     {
-        var b = Battle.Enter(a, stage, squads);
-        var cost = new[] { "Metal", "Nutrient", "Power" }.ToDictionary(n => n, n => b?.Pcs.Sum(p => Cost(p, n)) ?? 0);
+        var friend = a.Objects("Friends").FirstOrDefault(f => (ulong)f["WID"] == c.FriendWid);
+        var b = Battle.Enter(a, stage, squads, friend);
+        bool daily = (int?)b?.Stage["GameModeType"] == DailyMode;
+        var cost = new[] { "Metal", "Nutrient", "Power" }.ToDictionary(n => n, n => daily ? 0 : b?.Pcs.Sum(p => Cost(p, n)) ?? 0);
         cost["TrainingTicket"] = Account.Tables["Table_DailyStage"].OfType<JObject>().SelectMany(r => Enumerable.Range(1, 4)
             .Where(n => (string)r["Daily_StageKey_" + n] == stage).Select(n => (int?)r["TokenCost_" + n] ?? 0)).FirstOrDefault();
         int error = b == null ? NoStage : cost.Any(k => a.Currency(k.Key) < k.Value) ? NotEnoughResources : 0;
@@ -109,10 +124,10 @@ public sealed class BattleServer : Frames
         c.Send(S2C_LOAD_STAGE_RESOURCE, w =>
         {
             w.Write(stage);
-            w.Write(0UL);
-            w.Write(Json(b.Pcs.Select(p => new { p.Aid, GridPosIndex = p.Grid, p.HP, p.MaxHP, PCID = p.PCId })));
+            w.Write(friend == null ? 0UL : c.FriendWid);
+            w.Write(Json(b.Pcs.Concat(b.Bench).Select(p => new { p.Aid, GridPosIndex = p.Grid, p.HP, p.MaxHP, PCID = p.PCId })));
             w.Write(Json(b.Monsters.Select(m => new { m.Aid, Grade = 1, GridPosIndex = m.Grid, m.HP, Index = m.Key, m.Level, m.MaxHP, MobGroupKeyString = m.Group })));
-            w.Write("[]");
+            w.Write(Json(b.FriendPCs));
         });
     }
 
@@ -163,6 +178,13 @@ public sealed class BattleServer : Frames
                 w.Write((byte)0);
                 w.Write(Json(new[] { attack }));
             });
+            var skill = a.PC((ulong)attack["AttackerAid"])?["HaveSkillList"].OfType<JObject>().FirstOrDefault(s => (string)s["SkillKeyString"] == (string)attack["AttackerSkillKeyString"]);
+            if (skill != null && GainSkillExp(b, skill))
+                c.Send(S2C_SKILL_LEVELUP, w =>
+                {
+                    w.Write((ulong)attack["AttackerAid"]);
+                    w.Write(Json(skill));
+                });
         }
         else if (b.Lost)
             End(c, b, false);
@@ -172,11 +194,28 @@ public sealed class BattleServer : Frames
             c.Send(S2C_CHANGE_ROUND, w => w.Write(Json(b.Fighting.Select(t => new { t.Aid, GridPosIndex = t.Grid, TeamId = t.PCId != 0 ? 0 : 1 }))));
     }
 
-    // Each android still standing gets 10 experience a level of the wave's monsters; the last wave ends the stage.
+    // Each of the account's androids in the sortie still standing (fighting or on the bench while a friend's squad fights)
+    // gets 10 experience a level of the wave's monsters, and the wave's skill experience is shown (every skill of theirs,
+    // before and after); the last wave ends the stage.
     void WaveCleared(Connection c, Battle b)
     {
         int exp = b.Monsters.Where(m => m.Wave == b.Wave).Sum(m => 10 * m.Level);
-        var levels = new JArray(b.Pcs.Where(p => p.Alive).Select(p => GainExp(a.PC(p.PCId), exp)));
+        var own = b.Pcs.Concat(b.Bench).Where(p => p.Alive && a.PC(p.PCId) != null).ToList();
+        var levels = new JArray(own.Select(p => GainExp(a.PC(p.PCId), exp)));
+        var skills = new JArray(own.Select(p => new JObject
+        {
+            ["PCID"] = p.PCId,
+            ["SkillInfo"] = new JArray(p.Skills.OfType<JObject>().Select(s =>
+            {
+                var (before, level, gained) = b.SkillsUsed.GetValueOrDefault(s, ((int)s["SkillExp"], (int)s["SkillLevel"], 0));
+                return new JObject
+                {
+                    ["SkillKeyString"] = s["SkillKeyString"], ["BeforeExp"] = before, ["BeforeLevel"] = level, ["OffsetExp"] = gained,
+                    ["AfterExp"] = s["SkillExp"], ["AfterLevel"] = s["SkillLevel"],
+                };
+            })),
+        }));
+        b.SkillsUsed.Clear();
         bool last = b.Wave + 1 >= b.Waves;
         c.Send(S2C_CHANGE_WAVE_BEGIN, w =>
         {
@@ -184,7 +223,7 @@ public sealed class BattleServer : Frames
             w.Write((byte)0);
             w.Write(0UL);
             w.Write(Json(levels));
-            w.Write("[]");
+            w.Write(Json(skills));
             w.Write(Json(new GiftInfo()));
         });
         if (last)
@@ -205,12 +244,30 @@ public sealed class BattleServer : Frames
         return info;
     }
 
+    // A use of one of the account's skills gives it SkillExpPerUse experience; Table_SkillLevelExp's requirement for its
+    // level moves it up while Table_SkillLevel has the next level. True when it went up.
+    bool GainSkillExp(Battle b, JObject skill)
+    {
+        string key = (string)skill["SkillKeyString"];
+        int level = (int)skill["SkillLevel"], exp = (int)skill["SkillExp"];
+        var (before, from, gained) = b.SkillsUsed.GetValueOrDefault(skill, (exp, level, 0));
+        b.SkillsUsed[skill] = (before, from, gained + SkillExpPerUse);
+        exp += SkillExpPerUse;
+        for (int need; (need = (int?)Account.Row("Table_SkillLevelExp", level.ToString())?["RequireSkillExp"] ?? 0) > 0 && exp >= need
+            && Account.Row("Table_SkillLevel", key + "_" + (level + 1)) != null; level++)
+            exp -= need;
+        skill["SkillExp"] = exp;
+        bool up = level > (int)skill["SkillLevel"];
+        skill["SkillLevel"] = level;
+        return up;
+    }
+
     // The stage's end: the androids keep their HP; a clear is recorded with its missions and gives the stage's rewards
     // (Table_Reward: the stage's, the first clear's, all missions' once), then the client shows the result.
     void End(Connection c, Battle b, bool won)
     {
         battles.Remove(c);
-        foreach (var p in b.Pcs)
+        foreach (var p in b.Pcs.Concat(b.Bench).Where(p => a.PC(p.PCId) != null))
             a.PC(p.PCId)["HP"] = p.HP;
         var missions = new JArray(Enumerable.Range(1, 4).Select(n => (string)b.Stage["StageMission" + n]).Where(k => !string.IsNullOrEmpty(k) && k != "0")
             .Select(k => new JObject

@@ -72,7 +72,7 @@ public abstract class Frames
     public sealed class Connection
     {
         public readonly NetworkStream Stream;
-        public ulong Wid;
+        public ulong Wid, FriendWid;
 
         public Connection(NetworkStream stream)
         {
