@@ -14,6 +14,8 @@ public class TutorialManager : SingleTon<TutorialManager>
     private ulong _tutorialSqIndex;
     private Table_Tutorial _tutorial;
     private bool _skip;
+    // 닫히는 중인 튜토리얼 씬: 다음 단계는 새로 엽니다.
+    private AsyncOperation _unload;
 
     public ulong TutorialSqIndex
     {
@@ -61,8 +63,11 @@ public class TutorialManager : SingleTon<TutorialManager>
         if (_skip || !IsTutorial(type))
             return false;
 
-        if (!SceneManager.GetSceneByName(TUTORIAL_SCENE).isLoaded)
+        if (!SceneManager.GetSceneByName(TUTORIAL_SCENE).isLoaded || _unload != null && !_unload.isDone)
+        {
+            _unload = null;
             SceneManager.LoadScene(TUTORIAL_SCENE, LoadSceneMode.Additive);
+        }
         return true;
     }
 
@@ -87,8 +92,8 @@ public class TutorialManager : SingleTon<TutorialManager>
 
     public void UnLoadSceneTutorial()
     {
-        if (SceneManager.GetSceneByName(TUTORIAL_SCENE).isLoaded)
-            SceneManager.UnloadSceneAsync(TUTORIAL_SCENE);
+        if (SceneManager.GetSceneByName(TUTORIAL_SCENE).isLoaded && (_unload == null || _unload.isDone))
+            _unload = SceneManager.UnloadSceneAsync(TUTORIAL_SCENE);
     }
 
     public void GuideUiOff()
@@ -133,9 +138,15 @@ public class TutorialManager : SingleTon<TutorialManager>
         JumpTo(SingleTon<DataManager>.Instance.GetTableTutorialByGroupLast(TUTORIAL_GUIDE_TYPE.LOBBY_CHAR_COMPLETE), 0);
     }
 
+    /// <summary>
+    /// 전투에서 시작하는 단계는 스테이지 클리어로 끝납니다: 같은 종류의 마지막 단계 다음으로 갑니다.
+    /// </summary>
     public void BattleOverwriteSave()
     {
-        JumpTo(SingleTon<DataManager>.Instance.GetTableTutorialByGroupLast(TUTORIAL_GUIDE_TYPE.STAGE_BATTLE_3), 1);
+        if (_tutorial == null || _tutorial.Start_Type != (int)TUTORIAL_START_TYPE.STAGE_BATTLE)
+            return;
+
+        JumpTo(SingleTon<DataManager>.Instance.GetTableTutorialByGroupLast((TUTORIAL_GUIDE_TYPE)_tutorial.Guide_Type), 1);
     }
     #endregion
 
