@@ -27,12 +27,46 @@ public class TitleTests
 
 	// The nickname is asked in the tutorial's opening cutscene: the name box shows after the "my name is" choice, a tap does not
 	// skip it, the client sends no empty name (the stand-in server would take it), and the cutscene goes on once a name is taken.
-	// The name sent goes through the tutorial battle and its end cutscene to the lobby.
+	// Then every tutorial step, each ended by the player's action that the client checks: the first battle (its clear), the squad
+	// edit (Johanna added beside Constantia, picked, made leader, the squad confirmed), the second battle (the squad panel between
+	// waves), making an android with the account's tickets, and the way to the world map; the lobby shows the name sent.
 	[Fact]
-	public void NewPlayerIsAskedANameAndTheLobbyShowsIt()
+	public void NewPlayerIsAskedANameAndGoesThroughEveryTutorialStep()
 	{
 		using (var game = new HostProcess("Scene_Title", "seed-new.json"))
 		{
+			void Guide(string text) => game.WaitFor($"_lblTalk [UILabel] \"{text}\"", 30);
+			void Lobby()
+			{
+				game.WaitFor("Scene_Lobby [", 30);
+				game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+				game.WaitFor("Panel_Lobby [Panel_Lobby");
+			}
+			// The player plays each round as it opens, taps a cleared wave's result away and goes on to the next wave with the
+			// same squad (the guide of the second battle ends there), until the stage is cleared.
+			void Battle(string guide, bool squadPanelEndsGuide)
+			{
+				Guide(guide);
+				game.Send("Panel_TutorialDialogNovel(Clone)", "OnBtnPressed");
+				game.Send("Panel_TutorialDialogNovel(Clone)", "OnBtnPressed");
+				string tree;
+				for (int round = 1, i = 0; i < 300 && !(tree = game.Tree()).Contains("Panel_MissionComplete(Clone)"); i++, Thread.Sleep(500))
+					if (tree.Contains("Panel_BattleResult ["))
+						game.Touch();
+					else if (tree.Contains("Panel_StageBattleSquad ["))
+					{
+						Assert.Equal(!squadPanelEndsGuide, tree.Contains("Panel_TutorialDialogNovel(Clone)"));
+						game.Send("Panel_StageBattleSquad", "OnBtnStageNext");
+					}
+					else if (tree.Contains($"_lblRound [UILabel] \"{round:00}\""))
+					{
+						Thread.Sleep(1000);
+						game.Send("Panel_StageBattle", "SetPlay");
+						round++;
+					}
+				game.Send("Panel_MissionComplete(Clone)", "OnBtnEscape");
+			}
+
 			game.SignIn();
 			game.WaitFor("Panel_Terms(Clone)", 30);
 			game.Send("Panel_Terms(Clone)", "OnBtnTerms");
@@ -62,37 +96,70 @@ public class TitleTests
 			game.Send("Panel_DialogNovel(Clone)", "OnBtnNicknameOk");
 			Assert.DoesNotContain("_inputNickName", game.WaitFor("Nice to meet you, Commander."));
 			game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
-			game.WaitFor("Scene_StageBattle", 30);
+			Battle("Play each round: pick the skills and press Play.", false);
 
-			// The tutorial's guide talks as the first round opens; the player plays each round as it opens, taps a cleared
-			// wave's result away and goes on to the next wave with the same squad, until the stage is cleared.
-			game.WaitFor("Panel_TutorialDialogNovel(Clone)", 60);
-			game.Send("Panel_TutorialDialogNovel(Clone)", "OnBtnPressed");
-			game.Send("Panel_TutorialDialogNovel(Clone)", "OnBtnPressed");
-			string tree;
-			for (int round = 1, i = 0; i < 300 && !(tree = game.Tree()).Contains("Panel_MissionComplete(Clone)"); i++, Thread.Sleep(500))
-				if (tree.Contains("Panel_BattleResult ["))
-					game.Touch();
-				else if (tree.Contains("Panel_StageBattleSquad ["))
-					game.Send("Panel_StageBattleSquad", "OnBtnStageNext");
-				else if (tree.Contains($"_lblRound [UILabel] \"{round:00}\""))
-				{
-					Thread.Sleep(1000);
-					game.Send("Panel_StageBattle", "SetPlay");
-					round++;
-				}
-			game.Send("Panel_MissionComplete(Clone)", "OnBtnEscape");
-
-			// The stage's end cutscene, then the lobby: the name sent, the account's metal (1,000 - 80 for the sortie + 100 for the clear).
+			// The stage's end cutscene, then the lobby, where the squad button opens the squad edit.
 			game.WaitFor("Panel_DialogNovel(Clone)", 30);
 			for (int i = 0; i < 20 && !game.Output.Contains("[scene] Scene_Lobby"); i++)
 			{
 				game.Send("Panel_DialogNovel(Clone)", "OnBtnPressed");
 				game.Wait(1);
 			}
-			game.WaitFor("Scene_Lobby [", 30);
-			game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
-			Assert.Contains("_lblUserName [UILabel] \"Rookie\"", game.WaitFor("_lblMetal [UILabel] \"1,020\""));
+			Lobby();
+			Assert.Contains("_lblUserName [UILabel] \"Rookie\"", game.Tree());
+			game.Send("Panel_Lobby", "OnBtnSquad");
+			Guide("Johanna is not in the squad yet. Tap the empty place beside Constantia.");
+			game.WaitFor("_listAddCharacter[3] [");
+			game.Send("_listAddCharacter[3]", "OnClick");
+			Guide("Pick Johanna.");
+			foreach (string toggle in new[] { "_toggleGrade[1]", "_toggleType[1]", "_toggleRole[0]" })
+				game.Send($"Panel_AndroidInventory(Clone)/{toggle}", "OnClick");
+			game.Send("Panel_AndroidInventory(Clone)", "ToogleChange");
+			game.WaitFor("UIInvenSquad(Clone) [UIInvenSquad]");
+			game.Send("Panel_AndroidInventory(Clone)/_reUseGrid/UIInvenSquad(Clone)", "OnSelectPC");
+			Guide("Tap Johanna in the squad.");
+			game.WaitFor("Model_Johanna [");
+			game.Click("Model_Johanna");
+			Guide("Make her the squad leader.");
+			game.Send("Panel_SquadInfo(Clone)", "OnBtnSetLeader");
+			game.WaitFor(HostProcess.Message("345", "Johanna"));
+			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
+			Guide("Confirm the squad to go back into battle.");
+			game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
+			Battle("Between waves you can check your squad.", true);
+
+			// Back in the squad editor, then the lobby: the workshop's steps, with the new account's making and fast tickets.
+			game.WaitFor("Panel_SquadInfo(Clone)", 60);
+			game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
+			Lobby();
+			Guide("Open the workshop.");
+			game.Send("Panel_Lobby", "OnBtnWorkShop");
+			Guide("Tap an empty slot to make an android.");
+			game.Send("UIUnitMake(Clone)", "OnBtnMaking");
+			Guide("Start making the android.");
+			game.Send("Panel_Character_Creator(Clone)", "OnBtnUnitMaking");
+			Guide("Finish the making at once with a fast-making ticket.");
+			game.Send("UIUnitMake(Clone)", "OnBtnInstanceComplate");
+			game.WaitFor(HostProcess.Message("172"));
+			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
+			Guide("Welcome your new android.");
+			game.Send("Panel_AndroidCreateResult(Clone)", "OnEndTrigger");
+			game.Send("Panel_AndroidCreateResult(Clone)/_everyOneAnimator", "CallbackDestroyEvent");
+			Guide("Go back to the lobby.");
+			game.Send("Panel_Workbench(Clone)", "OnBack");
+
+			// The world map's steps; then the tutorial is over and the lobby shows no guide.
+			Lobby();
+			Guide("Open the game modes.");
+			game.Send("Panel_Lobby", "OnBtnWorld");
+			Guide("Choose the main story.");
+			game.Send("Panel_GameModeMenu(Clone)", "OnBtnMainStroyMode");
+			Guide("Look at the stage's resources.");
+			game.Send("Panel_World(Clone)", "OnBtnResourceView");
+			game.Send("Panel_World(Clone)", "OnBack");
+			Lobby();
+			game.Wait(2);
+			Assert.DoesNotContain("Panel_TutorialDialogNovel(Clone)", game.Tree());
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
