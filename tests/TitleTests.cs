@@ -36,6 +36,12 @@ public class TitleTests
 		using (var game = new HostProcess("Scene_Title", "seed-new.json"))
 		{
 			void Guide(string text) => game.WaitFor($"_lblTalk [UILabel] \"{text}\"", 30);
+			// The guide's words, then the player's tap that the step waits for.
+			void Step(string text, string target, string method)
+			{
+				Guide(text);
+				game.Send(target, method);
+			}
 			void Lobby()
 			{
 				game.WaitFor("Scene_Lobby [", 30);
@@ -120,42 +126,31 @@ public class TitleTests
 			Guide("Tap Johanna in the squad.");
 			game.WaitFor("Model_Johanna [");
 			game.Click("Model_Johanna");
-			Guide("Make her the squad leader.");
-			game.Send("Panel_SquadInfo(Clone)", "OnBtnSetLeader");
+			Step("Make her the squad leader.", "Panel_SquadInfo(Clone)", "OnBtnSetLeader");
 			game.WaitFor(HostProcess.Message("345", "Johanna"));
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
-			Guide("Confirm the squad to go back into battle.");
-			game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
+			Step("Confirm the squad to go back into battle.", "Panel_SquadInfo(Clone)", "OnBtnConfirm");
 			Battle("Between waves you can check your squad.", true);
 
 			// Back in the squad editor, then the lobby: the workshop's steps, with the new account's making and fast tickets.
 			game.WaitFor("Panel_SquadInfo(Clone)", 60);
 			game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
 			Lobby();
-			Guide("Open the workshop.");
-			game.Send("Panel_Lobby", "OnBtnWorkShop");
-			Guide("Tap an empty slot to make an android.");
-			game.Send("UIUnitMake(Clone)", "OnBtnMaking");
-			Guide("Start making the android.");
-			game.Send("Panel_Character_Creator(Clone)", "OnBtnUnitMaking");
-			Guide("Finish the making at once with a fast-making ticket.");
-			game.Send("UIUnitMake(Clone)", "OnBtnInstanceComplate");
+			Step("Open the workshop.", "Panel_Lobby", "OnBtnWorkShop");
+			Step("Tap an empty slot to make an android.", "UIUnitMake(Clone)", "OnBtnMaking");
+			Step("Start making the android.", "Panel_Character_Creator(Clone)", "OnBtnUnitMaking");
+			Step("Finish the making at once with a fast-making ticket.", "UIUnitMake(Clone)", "OnBtnInstanceComplate");
 			game.WaitFor(HostProcess.Message("172"));
 			game.Send("Panel_MessageBox(Clone)", "Click_Yes");
-			Guide("Welcome your new android.");
-			game.Send("Panel_AndroidCreateResult(Clone)", "OnEndTrigger");
+			Step("Welcome your new android.", "Panel_AndroidCreateResult(Clone)", "OnEndTrigger");
 			game.Send("Panel_AndroidCreateResult(Clone)/_everyOneAnimator", "CallbackDestroyEvent");
-			Guide("Go back to the lobby.");
-			game.Send("Panel_Workbench(Clone)", "OnBack");
+			Step("Go back to the lobby.", "Panel_Workbench(Clone)", "OnBack");
 
 			// The world map's steps; then the tutorial is over and the lobby shows no guide.
 			Lobby();
-			Guide("Open the game modes.");
-			game.Send("Panel_Lobby", "OnBtnWorld");
-			Guide("Choose the main story.");
-			game.Send("Panel_GameModeMenu(Clone)", "OnBtnMainStroyMode");
-			Guide("Look at the stage's resources.");
-			game.Send("Panel_World(Clone)", "OnBtnResourceView");
+			Step("Open the game modes.", "Panel_Lobby", "OnBtnWorld");
+			Step("Choose the main story.", "Panel_GameModeMenu(Clone)", "OnBtnMainStroyMode");
+			Step("Look at the stage's resources.", "Panel_World(Clone)", "OnBtnResourceView");
 			game.Send("Panel_World(Clone)", "OnBack");
 			Lobby();
 			game.Wait(2);
