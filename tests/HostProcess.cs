@@ -142,7 +142,13 @@ public sealed class HostProcess : IDisposable
 	public void ToLobby()
 	{
 		SignIn();
-		WaitFor("Scene_Lobby [", 60);
+		LobbyShows(60);
+	}
+
+	// The lobby scene is there, and its camera shows the lobby.
+	public void LobbyShows(float seconds = 30)
+	{
+		WaitFor("Scene_Lobby [", seconds);
 		Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
 	}
 

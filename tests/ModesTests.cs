@@ -95,7 +95,7 @@ public class ModesTests
 		game.WaitFor(Label("_lblDayCount", HostProcess.Message("754", 2)), 30);
 		game.Send("Panel_DailyTraining(Clone)", "OnBack");
 		game.Send("Panel_GameModeMenu(Clone)", "OnBack");
-		game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+		game.LobbyShows();
 		game.WaitFor("Panel_Lobby [Panel_Lobby");
 		ItemsPlayer.ToDetails(game);
 		game.Send("Panel_CharacterDetails(Clone)", "OnBtnSkill", "0");

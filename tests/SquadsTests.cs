@@ -19,8 +19,7 @@ public class SquadsTests
 	static void Reopen(HostProcess game, int free)
 	{
 		game.Send("Panel_SquadInfo(Clone)", "OnBtnConfirm");
-		game.WaitFor("Scene_Lobby [", 30);
-		game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+		game.LobbyShows();
 		ToEditor(game, free);
 	}
 

@@ -103,8 +103,7 @@ public class StoriesTests
 				game.Send("Panel_CharacterGift(Clone)", "OnBack");
 				game.Wait(1);
 				game.Send("Panel_Lodgin(Clone)", "OnBack");
-				game.WaitFor("_cameraAnimator", 30);
-				game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+				game.LobbyShows();
 				game.WaitFor("Panel_Lobby [Panel_Lobby");
 				Assert.Contains(HostProcess.Message("314", 1, "A Quiet Morning"), ToLodging(game));
 				game.Send("Panel_Lodgin(Clone)", "OnBtnPopUpStory");

@@ -44,8 +44,7 @@ public class TitleTests
 			}
 			void Lobby()
 			{
-				game.WaitFor("Scene_Lobby [", 30);
-				game.Send("Scene_Lobby/_cameraAnimator", "EventLobbyShow");
+				game.LobbyShows();
 				game.WaitFor("Panel_Lobby [Panel_Lobby");
 			}
 			// The player plays each round as it opens, taps a cleared wave's result away and goes on to the next wave with the
