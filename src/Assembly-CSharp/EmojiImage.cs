@@ -29,6 +29,7 @@ public class EmojiImage : MonoBehaviour, IPointerClickHandler
     int curFrame = 0;
     bool isPlaying = true;
     Image image;
+    Coroutine playCoroutine;
 
     static Texture2D alphaTexture;
 
@@ -79,7 +80,7 @@ public class EmojiImage : MonoBehaviour, IPointerClickHandler
     {
         if (sprites != null && sprites.Count > 0)
         {
-            if (synchroPlay)
+            if (!synchroPlay)
             {
                 CurFrame = UnityEngine.Random.Range(0, sprites.Count);
             }
@@ -180,8 +181,11 @@ public class EmojiImage : MonoBehaviour, IPointerClickHandler
                 }
                 else if (sprites.Count > 1)
                 {
-                    StopCoroutine(PlayerAnimate());
-                    StartCoroutine(PlayerAnimate());
+                    if (playCoroutine != null)
+                    {
+                        StopCoroutine(playCoroutine);
+                    }
+                    playCoroutine = StartCoroutine(PlayerAnimate());
                 }
             }
         }
