@@ -85,7 +85,7 @@ namespace EventSystem
         {
             if (_listeners.ContainsKey(msg.Type))
             {
-                List<Listener> list = _listeners[msg.Type];
+                List<Listener> list = new List<Listener>(_listeners[msg.Type]);
 
                 for (int i = 0; i < list.Count; ++i)
                     list[i].OnEvent(msg);
