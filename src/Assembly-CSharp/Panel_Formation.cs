@@ -443,6 +443,8 @@ public class Panel_Formation : Panel_Base
         if (Skills.Count != 2)
         {
             ShowMessage(Localization.Get("38") + Skills.Count);
+            if (Skills.Count < 2)
+                return;
         }
 
         _lblSkill1Name.text = Skills[0].SkillName;
