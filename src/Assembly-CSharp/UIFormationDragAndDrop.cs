@@ -9,7 +9,7 @@ public class UIFormationDragAndDrop : UIDragDropItem
 
     protected override void OnDragDropRelease(GameObject uiSlot)
     {
-        if (uiSlot != UICamera.lastHit.transform.gameObject)
+        if (uiSlot != null && (UICamera.lastHit.transform == null || uiSlot != UICamera.lastHit.transform.gameObject))
         {
             // Slot Change to target Slot..
             uiSlot.SendMessage("OnSlotDrop");
