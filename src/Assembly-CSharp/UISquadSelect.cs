@@ -192,10 +192,12 @@ public class UISquadSelect : MonoBehaviour
         this._goLock.SetActive(false);
         this._goEmpty.SetActive(false);
         this._texPCIcon.gameObject.SetActive(true);
+        this._goExplo.SetActive(false);
         if (SingleTon<DataManager>.Instance.IsExplorationSquad(this._squadInfo.SquadIndex))
         {
             this._goExplo.SetActive(true);
         }
+        this._goNeedRecovery.SetActive(false);
         this._IsRecoveryIng = SingleTon<DataManager>.Instance.IsRecoveryIng(this._squadInfo);
         if (this._IsRecoveryIng)
         {
@@ -254,10 +256,12 @@ public class UISquadSelect : MonoBehaviour
         this._goLock.SetActive(false);
         this._goEmpty.SetActive(false);
         this._texPCIcon.gameObject.SetActive(true);
+        this._goExplo.SetActive(false);
         if (SingleTon<DataManager>.Instance.IsExplorationSquad(this._squadInfo.SquadIndex))
         {
             this._goExplo.SetActive(true);
         }
+        this._goNeedRecovery.SetActive(false);
         this._IsRecoveryIng = SingleTon<DataManager>.Instance.IsRecoveryIng(this._squadInfo);
         if (this._IsRecoveryIng)
         {
