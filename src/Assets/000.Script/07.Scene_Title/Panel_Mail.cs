@@ -449,6 +449,7 @@ public class Panel_Mail : Panel_Base, EventSystem.Listener
 			Panel_MailReward rewardPanel = NGUITools.AddChildRoot(SingleTon<ResourceManager>.Instance.LoadUIPrefab("Panel_MailReward")).GetComponent<Panel_MailReward>();
 			rewardPanel.SetMailRewardEtc(response.result.RewardInfo);
 		}
+		LO_ClientNetwork.C2WPacket.Send_C2W_MAIL_INFO(SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID);
 	}
 
 	private void HandlePakcetMailReward(LO_ClientNetwork.WebResponseState obj)
@@ -516,11 +517,11 @@ public class Panel_Mail : Panel_Base, EventSystem.Listener
 			}
 			if (_tabType == TABTYPE.TAB_NORMAL)
 			{
-				_NormalMailCount = (uint)_listMailInfo.Count;
+				_NormalMailCount = Math.Max(_NormalMailCount, (uint)_listMailInfo.Count);
 			}
 			else
 			{
-				_SystemMailCount = (uint)_listMailInfo.Count;
+				_SystemMailCount = Math.Max(_SystemMailCount, (uint)_listMailInfo.Count);
 			}
 			SetViewMailAmount();
 		}
