@@ -565,7 +565,7 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
             Table_BuffEffect_Client.BuffDesc buffsort = tablebuff.GetBuffDesc(buff.BuffSortIndex);
             Creature targetCreature = MonoSingleton<BattleManager>.Instance.GetCreature(buff.Aid);
             string sortValuetring = string.Empty;
-            if (buffsort != null)
+            if (buffsort != null && targetCreature != null)
             {
                 if (buffsort.BuffEffectType1_DescOutput == NUM_OUTPUTTYPE.NUMBER)
                 {
@@ -1313,7 +1313,7 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
             var pcInfo = pcinfoList[i];
             if (pcInfo.PCID > 0)
             {
-                LO_ClientNetwork.PCInfo info = friendList[i];
+                LO_ClientNetwork.PCInfo info = friendList.Find(f => f.PCId == pcInfo.PCID);
                 Creature character = CreateCreature(MonoSingleton<StageMapData>.Instance.CreatureParent, info, pcInfo.GridPosIndex, eCreatureType.CHARACTER, i);
                 character.SetActorInfo(pcInfo);
                 _listCreature.Add(character);
@@ -1805,7 +1805,7 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
         Character target = null;
         List<Character> listChar = _listCreature.OfType<Character>().ToList();
 
-        target = listChar[0];
+        target = listChar.Find(c => c.TablePC.Key == key);
 
         if (target == null)
         {
@@ -1888,7 +1888,7 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
         Enemy target = null;
         List<Enemy> listChar = _listCreature.OfType<Enemy>().ToList();
 
-        target = listChar[0];
+        target = listChar.Find(c => c.TableMonster.Key == key);
 
         if (target == null)
         {
@@ -2047,6 +2047,11 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
                         findLine.ListLineSummon.Remove(creature as Summon);
                     }
                 }
+                LineData monsterLine = MonoSingleton<StageMapData>.Instance.GetMonsterLineData(creature.LineSpot - 1);
+                if (monsterLine != null && monsterLine.ListLineSummon.Contains(creature as Summon))
+                {
+                    monsterLine.ListLineSummon.Remove(creature as Summon);
+                }
             }
 
             EventSystem.Handler.Broadcast(new EventSystem.Msg.DeleteCreature(creature.GetAid()));
@@ -2069,6 +2074,11 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
                 {
                     findLine.ListLineSummon.Remove(findCreature);
                 }
+            }
+            LineData monsterLine = MonoSingleton<StageMapData>.Instance.GetMonsterLineData(findCreature.LineSpot - 1);
+            if (monsterLine != null && monsterLine.ListLineSummon.Contains(findCreature))
+            {
+                monsterLine.ListLineSummon.Remove(findCreature);
             }
             EventSystem.Handler.Broadcast(new EventSystem.Msg.DeleteCreature(findCreature.GetAid()));
 
