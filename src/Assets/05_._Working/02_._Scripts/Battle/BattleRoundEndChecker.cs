@@ -24,7 +24,7 @@ public class BattleRoundEndChecker : MonoBehaviour
         while (true)
         {
             if (_CreatureList.Find(c => c.CurrentTurnValue >= GlobalDefines.Const.ACTIVE_ROUND) == null)
-                if (_CreatureList.Find(c => c.Animator.GetCurrentAnimType() != GlobalDefines.eAndroidAnimationType.idle01 && c.Animator.GetCurrentAnimType() != GlobalDefines.eAndroidAnimationType.idle02))
+                if (_CreatureList.Find(c => c.Animator.GetCurrentAnimType() != GlobalDefines.eAndroidAnimationType.idle01 && c.Animator.GetCurrentAnimType() != GlobalDefines.eAndroidAnimationType.idle02) == null)
                     break;
 
             yield return null;
