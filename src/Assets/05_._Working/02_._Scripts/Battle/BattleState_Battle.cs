@@ -105,7 +105,7 @@ public class BattleState_Battle : FSMState<eFSM_BattleRound_State>
         }
 
         MonoSingleton<BattleManager>.Instance.ActionDirectingFinishCreature = turnCreature;
-        MonoSingleton<BattleManager>.Instance.ActionDirectingFinishCreatureAid = turnCreature.GetAid();
+        MonoSingleton<BattleManager>.Instance.ActionDirectingFinishCreatureAid = turnCreature != null ? turnCreature.GetAid() : 0;
 
         StartCoroutine(coNewAttack(s2c_AttackTarget));
     }
@@ -132,7 +132,7 @@ public class BattleState_Battle : FSMState<eFSM_BattleRound_State>
         turnCreature = listCreature.Find(c => c.GetAid() == attackInfo.AttackerAid);
 
 
-        if (listCreature.OfType<Enemy>().ToList().Count > 0)
+        if (listCreature.OfType<Enemy>().ToList().Count > 0 && turnCreature != null)
         {
             var anim = turnCreature.GetSkillAnim(attackInfo.AttackerSkillKeyString, attackInfo.TargetAidList);
             turnCreature.ReadySkill = anim;
