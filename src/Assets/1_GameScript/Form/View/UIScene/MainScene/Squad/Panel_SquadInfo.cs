@@ -344,7 +344,7 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
 
         MonoSingleton<FormationSet>.Instance._listFormationChr.Clear();
 
-        MonoSingleton<BattleManager>.Instance.ListCreature.RemoveAll(c => c as Character != null);
+        MonoSingleton<BattleManager>.Instance.ListCreature.RemoveAll(c => c == null || c as Character != null);
 
         foreach (var fchr in _listFormationCharacter)
         {
@@ -1036,9 +1036,9 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
                                 ClientPcInfo data = SingleTon<DataManager>.Instance.GetMyPCClient(list[i].PCId);
 
                                 if (data == null ||
-                                    (buffEffect.ApplyActorBodyType.Find(a => a == data.PCTable.ActorBodyType) != -1 &&
-                                                    buffEffect.ApplyActorClassType.Find(a => a == data.PCTable.ActorClassType) != -1 &&
-                                                    buffEffect.ApplyActorRoleType.Find(a => a == data.PCTable.RoleType) != -1))
+                                    (buffEffect.ApplyActorBodyType.FindIndex(a => a == data.PCTable.ActorBodyType) != -1 &&
+                                                    buffEffect.ApplyActorClassType.FindIndex(a => a == data.PCTable.ActorClassType) != -1 &&
+                                                    buffEffect.ApplyActorRoleType.FindIndex(a => a == data.PCTable.RoleType) != -1))
                                 {
                                     squad = list[i];
                                     break;
@@ -1067,9 +1067,9 @@ public class Panel_SquadInfo : Panel_Base, EventSystem.Listener
                                 ClientPcInfo data = SingleTon<DataManager>.Instance.GetMyPCClient(list[i].PCId);
 
                                 if (data == null ||
-                                    (buffEffect.ApplyActorBodyType.Find(a => a == data.PCTable.ActorBodyType) != -1 &&
-                                                    buffEffect.ApplyActorClassType.Find(a => a == data.PCTable.ActorClassType) != -1 &&
-                                                    buffEffect.ApplyActorRoleType.Find(a => a == data.PCTable.RoleType) != -1))
+                                    (buffEffect.ApplyActorBodyType.FindIndex(a => a == data.PCTable.ActorBodyType) != -1 &&
+                                                    buffEffect.ApplyActorClassType.FindIndex(a => a == data.PCTable.ActorClassType) != -1 &&
+                                                    buffEffect.ApplyActorRoleType.FindIndex(a => a == data.PCTable.RoleType) != -1))
                                 {
                                     squad = list[i];
                                     break;
