@@ -451,6 +451,9 @@ public class Panel_World : Panel_Base, EventSystem.Listener {
         _goStateDetailInfo.SetActive(true);
 
         Table_MapStage mapStage = SingleTon<GameManager>.Instance.MapStage;
+        if (mapStage == null) {
+            return;
+        }
 
         if (!mapStage.VictoryDesc1.Equals("0")) {
             _lblWinCondition.text = mapStage.VictoryDesc1;
