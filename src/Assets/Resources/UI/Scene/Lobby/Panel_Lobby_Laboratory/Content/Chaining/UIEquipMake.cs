@@ -71,6 +71,9 @@ public class UIEquipMake : MonoBehaviour {
 	{
 		StopAllCoroutines();
 		_makingInfo		= null;
+		_goMaking.SetActive(false);
+		_goPerformanace.SetActive(false);
+		_goComplate.SetActive(false);
 		_goReady.SetActive(true);
 	}
 
@@ -112,6 +115,8 @@ public class UIEquipMake : MonoBehaviour {
 
 	public void SetComplate(LO_ClientNetwork.EquipMakingIngInfo makingInfo)
 	{
+		_goMaking.SetActive(false);
+		_goPerformanace.SetActive(false);
 		_goComplate.SetActive(true);
 
 		SingleTon<DataManager>.Instance.AlramNotice[8] = true;
