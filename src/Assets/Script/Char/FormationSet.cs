@@ -383,6 +383,7 @@ public class FormationSet : MonoSingleton<FormationSet>
     {
         yield return StartCoroutine(Init());
         yield return new WaitForEndOfFrame();
+        ClearBuffeffect();
         var skillLevel = SingleTon<DataManager>.Instance.GetTableSkillLevel(skillTable.Key, 1);
         var tableGrid = SingleTon<DataManager>.Instance.GetTableGrid(skillLevel.GridIndex);
         var gridData = SingleTon<DataManager>.Instance.GetTargetGridData(tableGrid);
@@ -543,6 +544,7 @@ public class FormationSet : MonoSingleton<FormationSet>
     {
         yield return StartCoroutine(Init());
         yield return new WaitForEndOfFrame();
+        ClearBuffeffect();
 
         var skillLevel = SingleTon<DataManager>.Instance.GetTableSkillLevel(skillTable.Key, 1);
         var buffTable = SingleTon<DataManager>.Instance.GetTableBuffEffect(skillLevel.BuffEffectIndex[0]);
