@@ -1683,6 +1683,7 @@ public class Panel_StageBattle : Panel_Base, EventSystem.Listener {
                         if (_goCutin[i] != null)
                             Destroy(_goCutin[i]);
                     }
+                    _goCutin.Clear();
 
                     CutInEffect(null, bc.tCurrentSkin.PC2DModelID, CUTINPOSTYPE.CUTINPOSTYPE_CENTER);
                 break;
@@ -1698,6 +1699,7 @@ public class Panel_StageBattle : Panel_Base, EventSystem.Listener {
                     if (_goCutin[i] != null)
                         Destroy(_goCutin[i]);
                 }
+                _goCutin.Clear();
 
                 if (bcd.Characters.Count == 1)
                 {
@@ -1755,7 +1757,6 @@ public class Panel_StageBattle : Panel_Base, EventSystem.Listener {
 
         _goCutInPc[(int)posType].SetActive(true);
 
-		_goCutin = new List<GameObject>();
         GameObject g = new GameObject();
         g.transform.SetParent(_goViewParent[(int)posType]);
         g.transform.localPosition = Vector3.zero;
