@@ -554,9 +554,9 @@ public class Enemy : Creature
     }
     public override bool IsBuffPossible(Table_BuffEffect_Client buff)
     {
-        if (buff.ApplyActorBodyType.Find(a => a == _table_Monster.ActorBodyType) != -1 &&
-            buff.ApplyActorClassType.Find(a => a == _table_Monster.ActorClassType) != -1 &&
-            buff.ApplyActorRoleType.Find(a => a == _table_Monster.RoleType) != -1)
+        if (buff.ApplyActorBodyType.Exists(a => a == _table_Monster.ActorBodyType) &&
+            buff.ApplyActorClassType.Exists(a => a == _table_Monster.ActorClassType) &&
+            buff.ApplyActorRoleType.Exists(a => a == _table_Monster.RoleType))
         {
             return true;
         }
