@@ -96,7 +96,7 @@ public class Panel_CreatureTouch : MonoBehaviour , EventSystem.Listener
                                 {
                                     Destroy(obj);
                                     _listTouchUI.Remove(obj);
-                                    _listTouchChr.RemoveAt(i);
+                                    _listTouchChr.Remove(chaSelect.SelectCreature);
                                 }
                             }
                         }
@@ -108,7 +108,7 @@ public class Panel_CreatureTouch : MonoBehaviour , EventSystem.Listener
                         if (CreatureTouch.create)
                         {
                             if (!_listTouchChr.Contains(chr) ||
-                                !_listTouchUI[_listTouchChr.FindIndex((c) => c == chr)].
+                                !_listTouchUI.Find((l) => l.GetComponent<UIChaSelect>().SelectCreature == chr).
                                 GetComponent<UIChaSelect>().IsAttackeSelect && CreatureTouch.IsAttackeSelect)
                             {
                                 GameObject addObj = null;
