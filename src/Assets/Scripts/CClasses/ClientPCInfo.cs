@@ -425,7 +425,7 @@ public class ClientPcInfo : PCInfo
             }
         }
 
-        return (attackPower + defensePower) * (1 + skillPower / 100) * 2;
+        return (attackPower + defensePower) * (1 + skillPower / 100f) * 2;
     }
 
     public List<Table_CharSkin> ListCharSkin
@@ -479,7 +479,7 @@ public class ClientPcInfo : PCInfo
 
         for ( int i = beforeLevel ; i < afterLevel ; ++i )
         {
-            uint levelMaxExp = (uint)SingleTon<DataManager>.Instance.GetSkillExpRequire(beforeLevel.ToString(), afterLevel);
+            uint levelMaxExp = (uint)SingleTon<DataManager>.Instance.GetSkillExpRequire(i.ToString(), afterLevel);
             diffExp += levelMaxExp - currentExp;
             currentExp = 0;
         }
