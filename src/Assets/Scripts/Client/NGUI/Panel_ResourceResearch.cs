@@ -176,17 +176,17 @@ public class Panel_ResourceResearch : Panel_Base
         _lblSquadPersonnel.color = _colorSquadPerson._disableColor;
         _lblAddResource.text = "0%";
         _lbResearchTime.text = Common.ConvertSecToTimeString(table_MapStage.GetTimeNeeds);
-        float num = float.Parse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.RESOURCE_SEARCH_UP));
+        float num = float.Parse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.RESOURCE_SEARCH_UP), System.Globalization.CultureInfo.InvariantCulture);
         Common.SetStringBuilder(_lblGetMetal, (int)((float)table_MapStage.GetMetal * (1f + num)));
         Common.SetStringBuilder(_lblGetNutrient, (int)((float)table_MapStage.GetNutrient * (1f + num)));
         Common.SetStringBuilder(_lblGetPower, (int)((float)table_MapStage.GetPower * (1f + num)));
         Common.SetStringBuilder(_lblAddResource, num * 100f, "%");
-        Common.SetStringBuilder(_lblItemAddPercentage, float.Parse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.TICKET_SEARCH_UP)) * 100f, "%");
+        Common.SetStringBuilder(_lblItemAddPercentage, float.Parse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.TICKET_SEARCH_UP), System.Globalization.CultureInfo.InvariantCulture) * 100f, "%");
         if (num == 0f)
         {
             _goAddResource.SetActive(false);
         }
-        if (float.Parse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.TICKET_SEARCH_UP)) == 0f)
+        if (float.Parse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.TICKET_SEARCH_UP), System.Globalization.CultureInfo.InvariantCulture) == 0f)
         {
             _goAddItem.SetActive(false);
         }
@@ -266,7 +266,7 @@ public class Panel_ResourceResearch : Panel_Base
             if (resourceSearchInfo != null)
             {
                 Table_Research tableResearch = SingleTon<DataManager>.Instance.GetTableResearch(resourceSearchInfo.ResearchKeyString);
-                empty += Localization.Format("504", tableResearch.Research_Name, float.Parse(resourceSearchInfo.EffectValue) * 100f) + "%";
+                empty += Localization.Format("504", tableResearch.Research_Name, float.Parse(resourceSearchInfo.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100f) + "%";
             }
         }
         if (rResult2 != RESEARCH_RESULT.__MAX__)
@@ -276,7 +276,7 @@ public class Panel_ResourceResearch : Panel_Base
             {
                 Table_Research tableResearch2 = SingleTon<DataManager>.Instance.GetTableResearch(resourceSearchInfo2.ResearchKeyString);
                 empty += "\n";
-                empty += Localization.Format("504", tableResearch2.Research_Name, float.Parse(resourceSearchInfo2.EffectValue) * 100f) + "%";
+                empty += Localization.Format("504", tableResearch2.Research_Name, float.Parse(resourceSearchInfo2.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100f) + "%";
             }
         }
         component.SetTooltip(title, empty, null);
