@@ -278,7 +278,7 @@ public static class Common
     // 능력치 표시 등급(1~5)을 글자로
     public static string GetStatGradeString(int grade)
     {
-        return GetGradeString(grade);
+        return GetGradeString(grade - 1);
     }
 
     public static string GetClassRoleType(ACTOR_CLASS actorClass, ROLE_TYPE roleType)
