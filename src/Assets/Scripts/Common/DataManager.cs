@@ -48,7 +48,7 @@ public partial class DataManager : SingleTon<DataManager>
 
             LitJson.JsonData jd = LitJson.JsonMapper.ToObject(_shopData);
 
-            List<Table_Shop> oldShopList = _listShopData;
+            List<Table_Shop> oldShopList = new List<Table_Shop>(_listShopData);
             _listShopData.Clear();
             _listNewShopData.Clear();
 
@@ -84,7 +84,7 @@ public partial class DataManager : SingleTon<DataManager>
             if (string.IsNullOrEmpty(_shopData))
                 return;
 
-            List<Table_Shop> oldShopList = _listShopData;
+            List<Table_Shop> oldShopList = new List<Table_Shop>(_listShopData);
             _listShopData.Clear();
             _listNewShopData.Clear();
             LitJson.JsonData jd = LitJson.JsonMapper.ToObject(_shopData);
