@@ -398,7 +398,7 @@ public partial class DataManager : SingleTon<DataManager>
             List<Table_CharCollection> lists = GetTableCharCollection().Where(w => w.Value.Troop_Category.Equals(troop.Key) == true).Select(s => s.Value).ToList();
             foreach (Table_CharCollection collection in lists)
             {
-                if (!string.IsNullOrEmpty(_listCollectionHero.Find(p => p.Equals(collection.Char_Key))))
+                if (string.IsNullOrEmpty(_listCollectionHero.Find(p => p.Equals(collection.Char_Key))))
                 {
                     return;
                 }
