@@ -227,7 +227,7 @@ public class Panel_Quest : Panel_Base, EventSystem.Listener
     void ReplaceQuest(List<ClientQuestInfo> questInfo)
     {
         _grid.ClearItem(true);
-        _goRewardGetAll.SetActive(false);
+        _goRewardGetAll.SetActive(SingleTon<DataManager>.Instance.IsReddotQuestCompelte(_eCurQuestType));
         _goEmpty.SetActive(true);
 			
         questInfo.Sort((a, b) =>
