@@ -57,6 +57,7 @@ public class Panel_MissionComplete : Panel_Base
 	{
 		if(KeyListener.GetClass().listSceneObj.Count == 0)
 		{
+			KeyListener.GetClass().listSceneObj.Push("Scene_Lobby");
 		}
 
 		string BackScene = KeyListener.GetClass().listSceneObj.Pop();
@@ -119,6 +120,7 @@ public class Panel_MissionComplete : Panel_Base
 			if (tablePC == null)
             {
                 ShowMessage("미션 클리어 tablePc 이 null =>" + rewardPc.PCKeyString, GlobalDefines.MessageType.OK);
+                continue;
             }
 
 			UITexture pcTexture = NGUITools.AddChild(_tableIcon.gameObject, SingleTon<ResourceManager>.Instance.LoadUIPrefabObejct("UIMissconPcreward")).GetComponent<UITexture>();
@@ -154,6 +156,7 @@ public class Panel_MissionComplete : Panel_Base
 				{
 				    if (itemInfo is Table_ItemMaterial materialItem)
 					{
+						_listItemIcon[i].spriteName = materialItem.ImgName;
 					}
 				}
 				else if (itemInfo is Table_ItemEquip equipItem)
