@@ -21,6 +21,10 @@ public class Panel_MissionFail : Panel_Base
 	private void HandlerPacketBattleLogOut(LO_ClientNetwork.IPacketHandler obj)
 	{		
         SingleTon<GameManager>.Instance.RemoveAllOpenUI();		
+		if(KeyListener.GetClass().listSceneObj.Count == 0)
+		{
+			KeyListener.GetClass().listSceneObj.Push("Scene_Lobby");
+		}
 		KeyListener.GetClass().Call_BackAction();
     }
 
@@ -45,6 +49,7 @@ public class Panel_MissionFail : Panel_Base
             if (tablePC == null)
             {
                 ShowMessage("미션 실패 tablePc 이 null =>" + rewardPc.PCKeyString, GlobalDefines.MessageType.OK);
+                continue;
             }
 			_listIcon[i].mainTexture = SingleTon<ResourceManager>.Instance.LoadTbTexture(tablePC.PCTbarIconID);
 			_listIcon[i].gameObject.SetActive(true);
