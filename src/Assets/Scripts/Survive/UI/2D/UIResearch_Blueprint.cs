@@ -60,6 +60,8 @@ public class UIResearchBlueprint : UIReuseScrollViewCell
         TableRobotMaking = data.TableRobotMaking;
 
         IsCreateRobot = true;
+        _btnClick.SetGray(false);
+        _btnInfo.isEnabled = true;
         for (int i = 0; i < TableRobotMaking.ReqResearch.Count; i++)
         {
             string researchkey = TableRobotMaking.ReqResearch[i];
