@@ -92,7 +92,7 @@ public class Panel_MessageBox_Recovery : Panel_Base {
 
 		if(researchInfo != null)
 		{
-			float rd = float.Parse(researchInfo.EffectValue);
+			float rd = float.Parse(researchInfo.EffectValue, System.Globalization.CultureInfo.InvariantCulture);
 
 			nutrientNeed = (int)(nutrientNeed - nutrientNeed * rd);
 			powerNeed = (int)(powerNeed - powerNeed * rd);
