@@ -556,6 +556,7 @@ public class Panel_CharacterDetails : Panel_Base
                 LO_ClientNetwork.C2WPacket.Send_C2W_SET_SKIN(SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, _SelectPCInfo.PCId, _sendPacketSkin.Key);
             }
         }
+        _sendPacketSkin = null;
     }
 
     public void OnBtnRight()
