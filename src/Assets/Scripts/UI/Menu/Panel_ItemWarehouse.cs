@@ -157,8 +157,10 @@ public class Panel_ItemWarehouse : Panel_Base {
 			}
 		}
 		else if( clientPcInfo.PCEquipSlotList != null ) {
-			if(clientPcInfo.PCEquipSlotList.Find (p=>p.EquippedItemInfo.ItemSN ==itemInfo.ItemSN) ==null)
+			if(clientPcInfo.PCEquipSlotList.Find (p=>p.EquippedItemInfo.ItemSN ==itemInfo.ItemSN) ==null) {
+				LO_ClientNetwork.C2WPacket.Send_C2W_UNSET_EQUIPITEM( SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, itemInfo.EquippedPCID, itemInfo.EquipSlot );
 				StartCoroutine( coChangeEquip() );
+			}
 		}
 	}
 
@@ -178,6 +180,9 @@ public class Panel_ItemWarehouse : Panel_Base {
 			unquip = true;
 			if( !changeEquip)KeyListener.GetClass().DeletePopupObj();
 		}
+		else {
+			changeEquip = false;
+		}
 	}
 
 	/// <summary>
@@ -186,10 +191,11 @@ public class Panel_ItemWarehouse : Panel_Base {
 	/// <returns>The change equip.</returns>
 	private IEnumerator coChangeEquip() {
 		changeEquip = true;
-		while( !unquip ) {
+		while( !unquip && changeEquip ) {
 			yield return null;
 		}
-		OnBtnEquip();
+		if( unquip )
+			OnBtnEquip();
 		changeEquip = false;
 		unquip = false;
 	}
@@ -237,11 +243,12 @@ public class Panel_ItemWarehouse : Panel_Base {
 
 	public void OnBtnUnequip() {
 		if( _invenType == INVENTYPE.INVENTYPE_EQUIP_ITEM && _SelectItem != null ) {
-			ShowWaitMessage( true );
 
 			LO_ClientNetwork.ItemInfo itemInfo = _SelectItem.GetItemInfo();
-			if( itemInfo != null && itemInfo.EquippedPCID != 0)
+			if( itemInfo != null && itemInfo.EquippedPCID != 0) {
+				ShowWaitMessage( true );
 				LO_ClientNetwork.C2WPacket.Send_C2W_UNSET_EQUIPITEM( SingleTon<DataManager>.Instance.AccessToken, SingleTon<DataManager>.Instance.WID, itemInfo.EquippedPCID, itemInfo.EquipSlot );
+			}
 		}
 		
 	}
