@@ -338,16 +338,22 @@ public class Panel_ItemInventory : Panel_Base
 				KeyListener.GetClass().DeletePopupObj();
 			}
 		}
+		else
+		{
+			ShowWaitMessage(false);
+			changeEquip = false;
+		}
 	}
 
 	IEnumerator coChangeEquip()
 	{
 		changeEquip = true;
-		while(!unquip)
+		while(!unquip && changeEquip)
 		{
 			yield return null;
 		}
-		OnBtnEquip();
+		if(unquip)
+			OnBtnEquip();
 		changeEquip = false;
 		unquip = false;
 	}
@@ -411,10 +417,10 @@ public class Panel_ItemInventory : Panel_Base
 	{
 		if (_invenType == INVENTYPE.INVENTYPE_EQUIP_ITEM && _SelectItem != null)
 		{
-			ShowWaitMessage(true);
 			LO_ClientNetwork.ItemInfo it = _SelectItem.GetItemInfo();
 			if (it != null && it.EquippedPCID != 0)
 			{
+				ShowWaitMessage(true);
 				C2WPacket.Send_C2W_UNSET_EQUIPITEM(DataManager.Instance.AccessToken, DataManager.Instance.WID, it.EquippedPCID, it.EquipSlot);
 			}
 		}
