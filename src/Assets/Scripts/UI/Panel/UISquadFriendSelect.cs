@@ -156,6 +156,11 @@ public class UISquadFriendSelect : MonoBehaviour
         _SquadSelect = squadSelect;
         _squadInfo = squadInfo;
 
+        _goExplo.SetActive(false);
+        _goNeedRecovery.SetActive(false);
+        _goRecoveryIng.SetActive(false);
+        _IsRecoveryIng = false;
+
         if (_squadOrder == 0)
         {
             _lblSelectSquadNumber.text = selectSquadNumber.ToString();
