@@ -350,7 +350,11 @@ public class Panel_Lobby : Panel_Base, EventSystem.Listener
 				if (IsSuccess == true)
 					LO_ClientNetwork.C2WPacket.Send_C2W_ACCOUNT_LINK(DataManager.Instance.AccessToken, DataManager.Instance.WID, SingleTon<GPGManager>.Instance.Player.UserId, SingleTon<GPGManager>.Instance.Player.AuthCode, 1); 
 				else
+				{
+					DataManager.Instance.mAuthType = GlobalDefines.AUTH_TYPE.DEVICE;
+					PlayerPrefs.SetInt(GlobalDefines.OPTION_TYPE.OPTION_AUTH_TYPE_LAST.ToString(), (byte)DataManager.Instance.mAuthType);
 					MonoSingleton<SceneBase>.Instance.ShowWaitMessage(false);
+				}
 			});
 
 			return;
