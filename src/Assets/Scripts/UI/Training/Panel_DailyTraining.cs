@@ -78,6 +78,7 @@ public class Panel_DailyTraining : Panel_Base, EventSystem.Listener
             else if (a.DailyMainUiPos < b.DailyMainUiPos) return -1;
             return 0;
         });
+        if (!_listDailyStage.Contains(SingleTon<GameManager>.Instance.MapDailyStage)) SingleTon<GameManager>.Instance.MapDailyStage = null;
 
         for (int i = 0; i < _listDailyStage.Count; ++i)
         {
