@@ -149,8 +149,11 @@ public class Character : Creature
 
         foreach (var skillInfo in _PCInfo.HaveSkillList)
         {
-            _table_Skill.Add(SingleTon<DataManager>.Instance.GetTableSkill(skillInfo.SkillKeyString));
-            TableSkillLevel.Add(SingleTon<DataManager>.Instance.GetTableSkillLevel(skillInfo.SkillKeyString, skillInfo.SkillLevel));
+            if (!string.IsNullOrEmpty(skillInfo.SkillKeyString) && !string.Equals("0", skillInfo.SkillKeyString))
+            {
+                _table_Skill.Add(SingleTon<DataManager>.Instance.GetTableSkill(skillInfo.SkillKeyString));
+                TableSkillLevel.Add(SingleTon<DataManager>.Instance.GetTableSkillLevel(skillInfo.SkillKeyString, skillInfo.SkillLevel));
+            }
         }
     }
     /// <summary>
@@ -200,7 +203,7 @@ public class Character : Creature
         }
         _model = MonoSingleton<ObjectPools>.Instance.SpawnCreature(_table_skin.PCModelID, transform).gameObject;
 
-        _animator = GetComponentInChildren<CreatureAnimator>();
+        _animator = _model.GetComponentInChildren<CreatureAnimator>();
         _animator.SetCreature(this);
 
         _fsm.RemoveAllState();
@@ -808,9 +811,9 @@ public class Character : Creature
 
     public override bool IsBuffPossible(Table_BuffEffect_Client buff)
     {
-        if (buff.ApplyActorBodyType.Find(o => o == TablePC.ActorBodyType) != -1
-            && buff.ApplyActorClassType.Find(o => o == TablePC.ActorClassType) != -1
-            && buff.ApplyActorRoleType.Find(o => o == TablePC.RoleType) != -1)
+        if (buff.ApplyActorBodyType.FindIndex(o => o == TablePC.ActorBodyType) != -1
+            && buff.ApplyActorClassType.FindIndex(o => o == TablePC.ActorClassType) != -1
+            && buff.ApplyActorRoleType.FindIndex(o => o == TablePC.RoleType) != -1)
         {
             return true;
         }
