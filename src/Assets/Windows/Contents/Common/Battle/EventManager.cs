@@ -93,6 +93,10 @@ public class EventManager
             {
                 eventDictionary2[behaviour].Add(eventName, listener);
             }
+            else
+            {
+                eventDictionary2[behaviour][eventName] += listener;
+            }
         }
         else
         {
@@ -122,7 +126,8 @@ public class EventManager
             var listenerEnumer = dic.GetEnumerator();
             while (listenerEnumer.MoveNext())
             {
-                StopListening(listenerEnumer.Current.Key, listenerEnumer.Current.Value);
+                foreach (Delegate d in listenerEnumer.Current.Value.GetInvocationList())
+                    StopListening(listenerEnumer.Current.Key, (Action<WebResponseState>)d);
             }
             eventDictionary2.Remove(behaviour);
         }
@@ -140,7 +145,9 @@ public class EventManager
             
             if (dic.ContainsKey(eventName))
             {
-                dic.Remove(eventName);
+                dic[eventName] -= listener;
+                if (dic[eventName] == null)
+                    dic.Remove(eventName);
             }
 
         }
@@ -195,6 +202,10 @@ public class EventManager
             {
                 eventDictionaryBattle2[behaviour].Add(eventName, listener);
             }
+            else
+            {
+                eventDictionaryBattle2[behaviour][eventName] += listener;
+            }
         }
         else
         {
@@ -224,7 +235,8 @@ public class EventManager
             var listenerEnumer = dic.GetEnumerator();
             while (listenerEnumer.MoveNext())
             {
-                BattleStopListening(listenerEnumer.Current.Key, listenerEnumer.Current.Value);
+                foreach (Delegate d in listenerEnumer.Current.Value.GetInvocationList())
+                    BattleStopListening(listenerEnumer.Current.Key, (Action<IPacketHandler>)d);
             }
             eventDictionaryBattle2.Remove(behaviour);
         }
@@ -247,7 +259,13 @@ public class EventManager
                     }
                 }
             }
-            eventDictionaryBattle2.Remove(behaviour);
+            BattleStopListening(eventName, listener);
+            if (dic.ContainsKey(eventName))
+            {
+                dic[eventName] -= listener;
+                if (dic[eventName] == null)
+                    dic.Remove(eventName);
+            }
         }
     }
     #endregion
@@ -287,6 +305,10 @@ public class EventManager
             {
                 eventDictionaryChat2[behaviour].Add(eventName, listener);
             }
+            else
+            {
+                eventDictionaryChat2[behaviour][eventName] += listener;
+            }
         }
         else
         {
@@ -316,7 +338,8 @@ public class EventManager
             var listenerEnumer = dic.GetEnumerator();
             while (listenerEnumer.MoveNext())
             {
-                ChatStopListening(listenerEnumer.Current.Key, listenerEnumer.Current.Value);
+                foreach (Delegate d in listenerEnumer.Current.Value.GetInvocationList())
+                    ChatStopListening(listenerEnumer.Current.Key, (Action<IPacketHandler>)d);
             }
             eventDictionaryChat2.Remove(behaviour);
         }
