@@ -51,11 +51,19 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
         {
             _CenterTargetGrid = (int)param1;
         }
+        else
+        {
+            _CenterTargetGrid = -1;
+        }
 
         if (param3 != null)
         {
             _attackTargetInfo = (LO_ClientNetwork.AttackTargetInfo) param3;
             creature.ReadySkillTable = DataManager.Instance.GetTableSkill(_attackTargetInfo.AttackerSkillKeyString);
+        }
+        else
+        {
+            _attackTargetInfo = null;
         }
 
         // newskill
@@ -624,7 +632,7 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
 
             if (_CenterTargetGrid != -1)
             {
-                lineData = MonoSingleton<StageMapData>.Instance.GetMonsterSwapnTransform(creature.LineSpot + ((_CenterTargetGrid / 3) * 3) - 1).GetComponent<LineData>();
+                lineData = MonoSingleton<StageMapData>.Instance.GetMonsterSwapnTransform(creature.LineSpot + ((((_CenterTargetGrid / 3) + 1) - creature.Row) * 3) - 1).GetComponent<LineData>();
             }
         }
         else
@@ -633,7 +641,7 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
 
             if (_CenterTargetGrid != -1)
             {
-                lineData = MonoSingleton<StageMapData>.Instance.GetSwapnTransform(creature.LineSpot + ((_CenterTargetGrid / 3) * 3) - 1).GetComponent<LineData>();
+                lineData = MonoSingleton<StageMapData>.Instance.GetSwapnTransform(creature.LineSpot + ((((_CenterTargetGrid / 3) + 1) - creature.Row) * 3) - 1).GetComponent<LineData>();
             }
         }
 
@@ -976,7 +984,7 @@ public class CreatureState_SkillAttack : FSMState<GlobalDefines.eFSM_Creature_St
                                 }
                             }
 
-                            if( isCriCutin == false &&  _attackTargetInfo.SsInfoList != null && _attackTargetInfo.SsInfoList.Count > 0)
+                            if( isCriCutin == false && _attackTargetInfo != null && _attackTargetInfo.SsInfoList != null && _attackTargetInfo.SsInfoList.Count > 0)
                             {
                                 if(_attackTargetInfo.SsInfoList[0].Type == (int)GlobalDefines.eCDataType.COUNTER)
                                 {
