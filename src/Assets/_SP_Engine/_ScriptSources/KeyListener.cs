@@ -59,7 +59,7 @@ public class KeyListener : MonoBehaviour
 		string sceneName = string.Empty;
 		if (SingleTon<GameManager>.Instance.CurrentSceneType != GlobalDefines.eSceneType.BATTLESTAGE && listSceneObj.Count > 0)
 		{
-			for (sceneName = listSceneObj.Pop(); string.Equals(sceneName, SceneManager.GetActiveScene().name); sceneName = listSceneObj.Pop())
+			for (sceneName = listSceneObj.Pop(); string.Equals(sceneName, SceneManager.GetActiveScene().name); sceneName = ((listSceneObj.Count > 0) ? listSceneObj.Pop() : string.Empty))
 			{
 			}
 		}
@@ -139,6 +139,10 @@ public class KeyListener : MonoBehaviour
 		string text = listSceneObj.Pop();
 		while (string.Equals(text, SceneManager.GetActiveScene().name))
 		{
+			if (listSceneObj.Count == 0)
+			{
+				return;
+			}
 			text = listSceneObj.Pop();
 		}
 		switch (SingleTon<GameManager>.Instance.CurrentSceneType)
