@@ -213,6 +213,10 @@ public class Panel_AndroidInventory : Panel_Base, EventSystem.Listener
 		{
 			lastSlot = SingleTon<GameManager>.Instance.SelectPCSlot;
 		}
+		if (lastSlot < 0)
+		{
+			return;
+		}
 		byte slotFlag = cur.SquadSlotList.Find(p => p.PCId > 0) == null? (byte)1 : (byte)0;
 
 		SquadInfo otherSquad = SingleTon<DataManager>.Instance.GetSquad(_SelectPCInfo.PCId);
