@@ -751,7 +751,7 @@ public class CreatureAnimator : MonoBehaviour
     public bool IsDynamicBone(string dynamicBoneName)
     {
         List<DynamicBone> listDynamic = _listDynamicBone.FindAll(p => string.Equals(p.name, dynamicBoneName));
-        if (listDynamic != null)
+        if (listDynamic != null && listDynamic.Count > 0)
         {
             return true;
         }
