@@ -103,7 +103,10 @@ public class UICreatureTurnApEffect : MonoBehaviour
 
         while (index < currentTurnAp)
         {
-            _goTurnAps[index].SetActive(true);
+            if (_goTurnAps.Length > index)
+            {
+                _goTurnAps[index].SetActive(true);
+            }
 
             if (index >= GlobalDefines.Const.ACTIVE_ROUND && readyText == false)
             {
