@@ -83,7 +83,7 @@ public class GameSoundManager : SingleTon<GameSoundManager>
         sound.type = type;
         sound.volume = volume;
         sound.endTime = Time.unscaledTime + delay + clip.length;
-        sound.source.Play();
+        sound.source.PlayDelayed(delay);
 
         _listSound.Add(sound);
         return sound;
@@ -226,7 +226,7 @@ public class GameSoundManager : SingleTon<GameSoundManager>
             {
                 _listSound.RemoveAt(i);
             }
-            else if (!s.source.loop && s.source.isPlaying && Time.unscaledTime >= s.endTime)
+            else if (!s.source.loop && (s.source.isPlaying || !(_soundSFXPause && s.type == SOUND_TYPE.SFX)) && Time.unscaledTime >= s.endTime)
             {
                 _listSound.RemoveAt(i);
                 Destroy(s.source.gameObject);

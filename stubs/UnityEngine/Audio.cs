@@ -9,6 +9,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool isPlaying => playing;
         public void Play() => playing = clip != null;
+        public void PlayDelayed(float delay) => Play();
         public void Stop() => playing = false;
         public void Pause() => playing = false;
         public void UnPause() => playing = clip != null;
