@@ -116,14 +116,14 @@ public class CreatureSpecialPosition : MonoBehaviour, EventSystem.Listener
             case GlobalDefines.eCreatureSpecialPositionType._hit_2:
                 if (_HitList.Count > 0)
                 {
-                    return _hit2 == null ? vPos : _HitList[1];
+                    return _hit2 == null ? vPos : _HitList[_hit1 == null ? 0 : 1];
                 }
                 pos = _hit2;
                 break;
             case GlobalDefines.eCreatureSpecialPositionType._hit_3:
                 if (_HitList.Count > 0)
                 {
-                    return _hit3 == null ? vPos : _HitList[2];
+                    return _hit3 == null ? vPos : _HitList[(_hit1 == null ? 0 : 1) + (_hit2 == null ? 0 : 1)];
                 }
                 pos = _hit3;
                 break;
