@@ -68,6 +68,13 @@ namespace UnityEngine
         public float time { get; set; } = 5f;
         public void Clear() { }
     }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] positions = new Vector3[0];
+        public int positionCount { get => positions.Length; set => System.Array.Resize(ref positions, value); }
+        public void SetPositions(Vector3[] values) => System.Array.Copy(values, positions, System.Math.Min(values.Length, positions.Length));
+    }
 }
 
 namespace UnityEngine.Rendering

@@ -21,12 +21,22 @@ public class AnimatedLineRenderer : MonoBehaviour
         _resetTime = Time.time + seconds;
     }
 
+    private void ApplyPoints()
+    {
+        LineRenderer line = GetComponent<LineRenderer>();
+        if (line == null)
+            return;
+        line.positionCount = _points.Count;
+        line.SetPositions(_points.ToArray());
+    }
+
     void Update()
     {
         if (_resetTime >= 0f && Time.time >= _resetTime)
         {
             _queue.Clear();
             _points.Clear();
+            ApplyPoints();
             _resetTime = -1f;
             return;
         }
@@ -45,6 +55,7 @@ public class AnimatedLineRenderer : MonoBehaviour
         Vector3 to = _queue.Peek();
         float t = SecondsPerLine > 0f ? Mathf.Clamp01(_segmentTime / SecondsPerLine) : 1f;
         _points[_points.Count - 1] = Vector3.Lerp(from, to, t);
+        ApplyPoints();
         if (t >= 1f)
         {
             _queue.Dequeue();
