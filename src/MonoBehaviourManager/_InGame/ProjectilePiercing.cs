@@ -106,13 +106,14 @@ public class ProjectilePiercing : ProjectileBase
 
             goal = _targetCreature[i].GetSpecialPos(hit[0]);
             goal.y = start.y;
+            Vector3 segStart = transform.position;
 
             timer = 0f;
              missCheck = false;
 
             while (timer <= time)
             {
-                transform.position = Vector3.Lerp(start, goal, animationCurve.Evaluate(timer / time));
+                transform.position = Vector3.Lerp(segStart, goal, animationCurve.Evaluate(timer / time));
                 timer += Time.deltaTime;
                 if (timer + 0.2f >= time)
                 {
