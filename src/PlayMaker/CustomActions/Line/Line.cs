@@ -208,12 +208,12 @@ public class LineData : MonoBehaviour
                     pLineData = MonoSingleton<StageMapData>.Instance.GetMonsterLineData(Cur);
                 }
 
-                if (pLineData && pLineData.LineCreature != this && pLineData.LineCreature != null)
+                if (pLineData && pLineData != this && pLineData.LineCreature != null)
                 {
                     MonoSingleton<BattleManager>.Instance.SelectUICreature.MultiTarget.Add(pLineData);
                 }
 
-                if (pLineData && pLineData.LineCreature != this)
+                if (pLineData && pLineData != this)
                 {
                     _pList.Add(pLineData);
                 }
