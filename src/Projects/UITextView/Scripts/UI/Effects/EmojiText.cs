@@ -96,7 +96,7 @@ public class EmojiText : BaseMeshEffect
         var builder = new StringBuilder();
         if (EmojiDB.Instance.emojiNativeSize)//如果是原生大小，需要给emoji设置一个大小
         {
-            builder.Append(" < size=").Append(EmojiDB.DefaultEmojiImageSize).Append(">");
+            builder.Append("<size=").Append(EmojiDB.DefaultEmojiImageSize).Append(">");
             i += builder.Length;
         }
         if (emDic.TryGetValue(i, out ep))
@@ -313,6 +313,10 @@ public class EmojiText : BaseMeshEffect
         {
             foreach (var ep in emDic.Values)
             {
+                if (ep == null || ep.verts == null)
+                {
+                    continue;
+                }
                 ep.parent = (RectTransform)this.transform;
             }
         }
