@@ -427,6 +427,7 @@ public class Panel_MessageBox : Panel_Base
         {
             CurAmount = result;
             CurAmount = Mathf.Min(TotalAmount, CurAmount);
+            CurAmount = Mathf.Max(1, CurAmount);
             _slider.Set((float)CurAmount / TotalAmount, false);
             _input.Set(CurAmount.ToString(), false);
         }
