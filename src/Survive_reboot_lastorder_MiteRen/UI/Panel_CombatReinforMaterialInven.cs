@@ -135,7 +135,7 @@ public class Panel_CombatReinforMaterialInven : Panel_Base
             }
 
             nextEnchanterValue = SingleTon<DataManager>.Instance.GetTablePCEnchantReqReinforValue (level.ToString ());
-            _listActorAttr [(int)attr].SetValue (attr, level - 1, findInfo == null ? 0 : findInfo.EnchantExp / (float)nextEnchanterValue.NeedPoint);
+            _listActorAttr [(int)attr].SetValue (attr, level - 1, findInfo == null || nextEnchanterValue == null ? 0 : findInfo.EnchantExp / (float)nextEnchanterValue.NeedPoint);
 
             _listEnchantPoint [(int)attr] = findInfo == null ? 0 : findInfo.EnchantExp;
             _listEnchantPointTemp [(int)attr] = findInfo == null ? 0 : findInfo.EnchantExp;
