@@ -600,17 +600,23 @@ public class Panel_Character_Creator : Panel_Base, EventSystem.Listener
 				case PCMAKING_ROBOT_POS_TYPE.HEADARMOUR_METAL:
 					plusMax = max - (_mechanicResource[1] + _mechanicResource[2]);
 
-					plusMax = (int)(Mathf.Min(plusMax, SingleTon<DataManager>.Instance.Metal - (_mechanicResource[1] + _mechanicResource[2])));
+					plusMax = (SingleTon<DataManager>.Instance.Metal - (_mechanicResource[1] + _mechanicResource[2])) >= 0
+						? (int)(Mathf.Min(plusMax, SingleTon<DataManager>.Instance.Metal - (_mechanicResource[1] + _mechanicResource[2])))
+						: _mechanicResource[(byte)_robotPosType];
 					break;
 				case PCMAKING_ROBOT_POS_TYPE.HIGHARMOUR_METAL:
 					plusMax = max - (_mechanicResource[0] + _mechanicResource[2]);
 
-					plusMax = (int)(Mathf.Min(plusMax, SingleTon<DataManager>.Instance.Metal - (_mechanicResource[0] + _mechanicResource[2])));
+					plusMax = (SingleTon<DataManager>.Instance.Metal - (_mechanicResource[0] + _mechanicResource[2])) >= 0
+						? (int)(Mathf.Min(plusMax, SingleTon<DataManager>.Instance.Metal - (_mechanicResource[0] + _mechanicResource[2])))
+						: _mechanicResource[(byte)_robotPosType];
 					break;
 				case PCMAKING_ROBOT_POS_TYPE.LOWARMOUR_METAL:
 					plusMax = max - (_mechanicResource[0] + _mechanicResource[1]);
 
-					plusMax = (int)(Mathf.Min(plusMax, SingleTon<DataManager>.Instance.Metal - (_mechanicResource[0] + _mechanicResource[1])));
+					plusMax = (SingleTon<DataManager>.Instance.Metal - (_mechanicResource[0] + _mechanicResource[1])) >= 0
+						? (int)(Mathf.Min(plusMax, SingleTon<DataManager>.Instance.Metal - (_mechanicResource[0] + _mechanicResource[1])))
+						: _mechanicResource[(byte)_robotPosType];
 					break;
 			}
 
