@@ -607,7 +607,10 @@ public abstract class Creature : PickableObject, EventSystem.Listener
         {
             colors = new Color[rendererObjects.Length];
             for (int i = 0; i < rendererObjects.Length; ++i)
+            {
                 colors[i] = rendererObjects[i].sharedMaterial.color;
+                _listRendererBlock[i].SetColor("_Color", colors[i]);
+            }
         }
 
         float alphaValue = MaxAlpha();
