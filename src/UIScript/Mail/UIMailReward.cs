@@ -67,7 +67,9 @@ public class UIMailReward : MonoBehaviour
             if (table != null)
             {
                 _goItem.SetActive(true);
+                _sprItem.spriteName = table.ImgName;
                 _lblItemName.text = table.ItemName;
+                _lblItemAmount.text = "X " + amount.ToString();
             }
         }
     }
