@@ -400,7 +400,7 @@ public partial class DataManager : SingleTon<DataManager>
     public bool IsPCStoryRead(int idx)
     {
         int listIdx = _listStoryIng.FindIndex(l => l == idx);
-        return _listStoryRead[listIdx] != 0;
+        return listIdx >= 0 && _listStoryRead[listIdx] != 0;
     }
 
     public bool DlgStartTriggerCheck(DLG_START_TRIGGER_TYPE DgStartTriggerType, string tableTriggerValue,
@@ -433,7 +433,7 @@ public partial class DataManager : SingleTon<DataManager>
                 }
                 break;
             case DLG_START_TRIGGER_TYPE.PLAYERLEVEL:
-                if (_userInfo.AccountLevel < int.Parse(triggerValueSub))
+                if (_userInfo.AccountLevel < int.Parse(tableTriggerValueSub))
                 {
                     return false;
                 }
