@@ -125,7 +125,7 @@ public class Summon : Creature
         }
         _model = MonoSingleton<ObjectPools>.Instance.SpawnCreature(_table_Summon.SummonModelID, transform).gameObject;
 
-        _animator = GetComponentInChildren<CreatureAnimator>();
+        _animator = _model.GetComponentInChildren<CreatureAnimator>();
         _animator.SetCreature(this);
 
         // Animation 재생 이벤트 등록
@@ -313,9 +313,9 @@ public class Summon : Creature
 
     public override bool IsBuffPossible(Table_BuffEffect_Client buff)
     {
-        if ((buff.ApplyActorBodyType.Find((a) => a == this.TableSummon.ActorBodyType) != -1)
-        && (buff.ApplyActorClassType.Find((a) => a == this.TableSummon.ActorClassType) != -1)
-        && (buff.ApplyActorRoleType.Find((a) => a == this.TableSummon.RoleType) != -1)
+        if ((buff.ApplyActorBodyType.FindIndex((a) => a == this.TableSummon.ActorBodyType) != -1)
+        && (buff.ApplyActorClassType.FindIndex((a) => a == this.TableSummon.ActorClassType) != -1)
+        && (buff.ApplyActorRoleType.FindIndex((a) => a == this.TableSummon.RoleType) != -1)
         )
         {
             return true;
