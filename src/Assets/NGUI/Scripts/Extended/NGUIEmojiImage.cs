@@ -66,7 +66,7 @@ public class NGUIEmojiImage : MonoBehaviour, IPointerClickHandler
     //载入图片列表
     private void LoadSprites()
     {
-        if (sprites != null && sprites.Count > 0 && synchroPlay)
+        if (sprites != null && sprites.Count > 0 && !synchroPlay)
         {
             CurFrame = UnityEngine.Random.Range(0, sprites.Count);
         }
