@@ -378,7 +378,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		if (researchData != null)
 		{
 			_lblDisReserarch.gameObject.SetActive(true);
-			researchMulti = float.Parse(researchData.EffectValue);
+			researchMulti = float.Parse(researchData.EffectValue, System.Globalization.CultureInfo.InvariantCulture);
 			Common.SetStringBuilder(_lblDisReserarch, Localization.Format("505", researchMulti * 100f), "%");
 		}
 		else
@@ -447,7 +447,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		float researchMulti = 0;
 		var researchData = SingleTon<DataManager>.Instance.GetResourceSearchInfo(RESEARCH_RESULT.DISASSEMBLE_UP);
 		if (researchData != null)
-			researchMulti = float.Parse(researchData.EffectValue);
+			researchMulti = float.Parse(researchData.EffectValue, System.Globalization.CultureInfo.InvariantCulture);
 		if (Enchant_Exclusive != (int)Common.ENCHANT_EXCLUSIVE.SPECIAL_ACTIVE)
 		{
 			_getMetal -= (int)(table.MetalObtain * (1f + researchMulti));
@@ -475,7 +475,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		float researchMulti = 0;
 		var researchData = SingleTon<DataManager>.Instance.GetResourceSearchInfo(RESEARCH_RESULT.DISASSEMBLE_UP);
 		if (researchData != null)
-			researchMulti = float.Parse(researchData.EffectValue);
+			researchMulti = float.Parse(researchData.EffectValue, System.Globalization.CultureInfo.InvariantCulture);
 		if (Enchant_Exclusive != (int)Common.ENCHANT_EXCLUSIVE.SPECIAL_ACTIVE)
 		{
 			_getMetal += (int)(table.MetalObtain * (1f + researchMulti));
@@ -855,7 +855,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 			var researchDown = SingleTon<DataManager>.Instance.GetResourceSearchInfo(RESEARCH_RESULT.ENCHANTCOST_DOWN);
 			float researchDownValue = 0f;
 			if (researchDown != null)
-				researchDownValue = float.Parse(researchDown.EffectValue);
+				researchDownValue = float.Parse(researchDown.EffectValue, System.Globalization.CultureInfo.InvariantCulture);
 			
 			var metalValue = (int)(costTable.EquipUpMetalRatio * value - costTable.EquipUpMetalRatio * value * researchDownValue);
 			var nutrientValue = (int)(costTable.EquipUpNutrientRatio * value - costTable.EquipUpNutrientRatio * value * researchDownValue);
@@ -1408,6 +1408,8 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 
 		int level = curLevel + 1;
 		var exp = SingleTon<DataManager>.Instance.GetTablePCEnchantReqReinforValue(level.ToString());
+		if (exp == null)
+			return curLevel;
 		int needPoint = exp.NeedPoint;
         
 		while (point - needPoint >= 0)
@@ -1415,6 +1417,8 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 			point -= needPoint;
 			level++;
 			var nPoint = SingleTon<DataManager>.Instance.GetTablePCEnchantReqReinforValue(level.ToString());
+			if (nPoint == null)
+				break;
 			needPoint = nPoint.NeedPoint;
 		}
 
