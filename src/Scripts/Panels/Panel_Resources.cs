@@ -171,7 +171,7 @@ public class Panel_Resources : Panel_Base, EventSystem.Listener
 				* SingleTon<DataManager>.Instance.GetTableGlobalValue(GLOBAL_VALUE_TYPE.RESOURCE_CHARGE_MAX_ACCLEVEL).Value;
 
 		float chargeResearch = 0;
-		float.TryParse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.RESOURCE_CHANGE_UP),out chargeResearch);
+		float.TryParse(SingleTon<DataManager>.Instance.GetResourceSearchValue(RESEARCH_RESULT.RESOURCE_CHANGE_UP), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out chargeResearch);
 
 		_lblMetalTick.text = "+" + (SingleTon<DataManager>.Instance.GetTableGlobalValue(GLOBAL_VALUE_TYPE.METAL_CHARGE_VALUE).Value * (1 + chargeResearch)).ToString();
 		_lblNutrientTick.text = "+" + (SingleTon<DataManager>.Instance.GetTableGlobalValue(GLOBAL_VALUE_TYPE.NUTRIENT_CHARGE_VALUE).Value * (1 + chargeResearch)).ToString();
