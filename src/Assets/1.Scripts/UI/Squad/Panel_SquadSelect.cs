@@ -604,7 +604,7 @@ public class Panel_SquadSelect : Panel_Base
 		ResearchInfo researchInfo = SingleTon<DataManager>.Instance.GetResourceSearchInfo(RESEARCH_RESULT.SQUADCOST_DOWN);
 		if (researchInfo != null)
 		{
-			Common.SetStringBuilder(_lblReserarch, Localization.Format("506", float.Parse(researchInfo.EffectValue) * 100.0f), "%");
+			Common.SetStringBuilder(_lblReserarch, Localization.Format("506", float.Parse(researchInfo.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100.0f), "%");
 			_lblReserarch.gameObject.SetActive(true);
 		}
 		else
