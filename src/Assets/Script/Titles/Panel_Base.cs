@@ -474,7 +474,7 @@ public class Panel_Base : MonoBehaviour
                 Table_Research _table = SingleTon<DataManager>.Instance.GetTableResearch(_researchRelic.ResearchKeyString);
                 value += Localization.Format("504",
                     _table.Research_Name,
-                    float.Parse(_researchRelic.EffectValue) * 100.0f) + "%";
+                    float.Parse(_researchRelic.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100.0f) + "%";
             }
         }
 
@@ -488,7 +488,7 @@ public class Panel_Base : MonoBehaviour
                 value += "\n";
                 value += Localization.Format("504",
                     _table.Research_Name,
-                    float.Parse(_researchRelic2.EffectValue) * 100.0f) + "%";
+                    float.Parse(_researchRelic2.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100.0f) + "%";
             }
         }
 
