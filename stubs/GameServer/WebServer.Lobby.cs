@@ -128,7 +128,7 @@ public sealed partial class WebServer
     float ResearchRate(int result)
     {
         var research = a.Objects("Research").LastOrDefault(j => (int)j["Status"] == 1 && (int)j["ResultType"] == result);
-        return research == null ? 0f : float.Parse((string)research["EffectValue"]);
+        return research == null ? 0f : float.Parse((string)research["EffectValue"], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     JObject Restored(JObject slot, Reward reward)
