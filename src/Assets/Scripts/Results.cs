@@ -121,6 +121,7 @@ public class Panel_DailyBattleResult : Panel_Base
 
             Table_ItemEquip equipItem = obj as Table_ItemEquip;
             Table_ItemConsumable consumeItem = obj as Table_ItemConsumable;
+            Table_ItemMaterial materialItem = obj as Table_ItemMaterial;
 
             if (equipItem != null)
             {
@@ -130,6 +131,11 @@ public class Panel_DailyBattleResult : Panel_Base
             if (consumeItem != null)
             {
                 keyString = consumeItem.ImgName;
+            }
+
+            if (materialItem != null)
+            {
+                keyString = materialItem.ImgName;
             }
 
             UIDailyBattleReward reward = NGUITools.AddChild(_tbReward.gameObject,
