@@ -193,6 +193,31 @@ public class MakingTests
 		}
 	}
 
+	// An android whose attribute stands at the table's highest enchant level is picked, and its materials are chosen, as any other.
+	[Fact]
+	public void EnchantingAnAndroidWithAnAttributeAtTheHighestLevel()
+	{
+		Workshop.Lobby(out var game, a =>
+		{
+			foreach (var pc in a["PCs"])
+				pc["PCEnchantAttrInfoList"] = new JArray(new JObject { ["AttrType"] = 0, ["AttrValue"] = 0, ["EnchantAfterCount"] = 10, ["EnchantExp"] = 0 });
+		});
+		using (game)
+		{
+			game.Send("Panel_Lobby", "OnBtnWorkShop");
+			game.WaitFor("Panel_Workbench(Clone)", 30);
+			Workshop.Tab(game, "Panel_Workbench(Clone)", 1);
+			game.Send("Panel_Workbench(Clone)", "OnBtnEnchantPCSelect");
+			game.WaitFor("Panel_AndroidInventory(Clone)");
+			Workshop.Filters(game, "Panel_AndroidInventory(Clone)");
+			game.Send("Panel_AndroidInventory(Clone)/_reUseGrid/UIInvenSquad(Clone)", "OnSelectPC");
+			game.WaitFor("_lblPcName [UILabel] \"Constantia S2\"");
+			game.Send("UIUnitEnchant(Clone)", "OnBtnUnitEnchantClick");
+			game.WaitFor("Panel_CombatReinforMaterialInven(Clone)");
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
 	// The destroyed android goes into a repair slot at the shown cost; the fast-repair ticket finishes it.
 	[Fact]
 	public void RepairTakesTheShownCostAndTheFastTicketFinishesIt()

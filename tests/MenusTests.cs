@@ -10,9 +10,9 @@ public class MenusTests
 
 	// Title to lobby; the day's attendance (the monthly one, then the event one) and the notices come up on the way in.
 	// attendance gets the two attendance screens.
-	static HostProcess ToLobby(string prefs = null, Action<string> attendance = null)
+	static HostProcess ToLobby(string prefs = null, Action<string> attendance = null, string seed = "seed.json")
 	{
-		var game = new HostProcess("Scene_Title", "seed.json", prefs);
+		var game = new HostProcess("Scene_Title", seed, prefs);
 		try
 		{
 			game.ToLobby();
@@ -65,6 +65,34 @@ public class MenusTests
 			Assert.Contains(Label("_lblPower", "3,600"), lobby);
 			Assert.Contains(Label("_lblCan", "375"), lobby);
 			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
+	// A tab of more mails than the list's first page (ten) counts them all.
+	[Fact]
+	public void MailTabCountsMoreMailsThanItsFirstPage()
+	{
+		string seed = HostProcess.Seed(account =>
+		{
+			var mails = (JArray)account["SystemMail"];
+			for (int i = 0; i < 10; i++)
+			{
+				var mail = (JObject)mails[1].DeepClone();
+				mail["MailIndex"] = 10 + i;
+				mails.Add(mail);
+			}
+		});
+		try
+		{
+			using (var game = ToLobby(seed: seed))
+			{
+				game.Send("Panel_Lobby", "OnBtnMail");
+				Assert.Contains(Label("_lblSystemAmount", "12"), game.WaitFor(Label("_lblMailTitle", "Welcome")));
+			}
+		}
+		finally
+		{
+			File.Delete(seed);
 		}
 	}
 

@@ -176,8 +176,9 @@ public class SocialTests
 		}
 	}
 
-	// Each tab lists its type's quests; a completed quest's reward adds the nutrient its row shows, once (the quest then leaves
-	// the list and "reward all" finds nothing more), and "reward all" in the research tab gives its item.
+	// Each tab lists its type's quests, and shows "reward all" where one is completed; a completed quest's reward adds the
+	// nutrient its row shows, once (the quest then leaves the list and "reward all" finds nothing more), and "reward all" in the
+	// research tab gives its item.
 	[Fact]
 	public void QuestTabsListTheirQuestsAndACompletedQuestsRewardIsAddedOnce()
 	{
@@ -185,6 +186,7 @@ public class SocialTests
 		{
 			game.Send("Panel_Lobby", "OnBtnMission");
 			string daily = game.WaitFor("\"Daily Making\"");
+			Assert.Contains("_goRewardGetAll", daily);
 			Assert.Contains("\"Daily Sortie\"", daily);
 			Assert.Contains("_lblQuestState [UILabel] \"0 / 2\"", daily);
 			Assert.Contains("_lblRewardCount [UILabel] \"x 200\"", daily);
@@ -206,7 +208,7 @@ public class SocialTests
 			Tab(game, "Panel_Quest(Clone)", 1);
 			Assert.DoesNotContain("\"Daily Sortie\"", game.WaitFor("\"Weekly Sortie\""));
 			Tab(game, "Panel_Quest(Clone)", 4);
-			game.WaitFor("\"Field Data\"");
+			Assert.Contains("_goRewardGetAll", game.WaitFor("\"Field Data\""));
 			game.Send("Panel_Quest(Clone)", "OnBtnAllRewardGet");
 			Assert.Contains("_lblRewardCount [UILabel] \"x 1\"", game.WaitFor("UIQuestCompleteReward(Clone)"));
 			Assert.DoesNotContain("\"Field Data\"", game.Tree());
