@@ -593,7 +593,7 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
     }
     private void HandlerPacketApplyBuff(IPacketHandler obj)
     {
-        #region 184 21.09.14 Condition Ignore Buff
+        #region Condition Ignore Buff
         S2C_APPLY_BUFF res = obj as S2C_APPLY_BUFF;
         ACTOR_ATTR_TYPE ActorAttrType = (ACTOR_ATTR_TYPE)res.AttrType;
         Table_BuffEffect buffInfo = SingleTon<DataManager>.Instance.GetTableBuffEffect(res.BuffTableKeyString);
@@ -618,7 +618,7 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
             {
                 BuffApply(res);
                 
-                //#182_21.08.26 이름 바꾸지 않고 HP만 바꿀 시 재역전  팻시브 스킬 수치 안보여주는 문제 처리
+                // 이름 바꾸지 않고 HP만 바꿀 시 재역전  팻시브 스킬 수치 안보여주는 문제 처리
                 if(buffsort != null && buffsort.BuffEffectType == 82)
                 {
                     ApplyBuffPassive.Add(res);
