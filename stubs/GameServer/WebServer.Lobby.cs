@@ -332,7 +332,7 @@ public sealed partial class WebServer
             var reward = new Reward(a).Table((string)stage["TicketReward1"]);
             float bonus = ResearchRate(ResourceSearchUp);
             foreach (var name in Resources)
-                reward.Currency(name, (int)((float)((int?)stage["Get" + name] ?? 0) * (1f + bonus)));
+                reward.Currency(name, (int)(((int?)stage["Get" + name] ?? 0) * (1f + bonus)));
             return Ok(new { RewardInfo = reward.Info(), SquadIndex = (int)info["SquadIndex"], StageKeyString = T(r, "StageKeyString") });
         },
         ["/exploration_cancel"] = r =>

@@ -37,8 +37,7 @@ public static class NGUITools
 	// Under a parent, keeping the prefab's own local placement and layer.
 	public static GameObject AddChildBasic(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab, parent.transform, false);
-		return go;
+		return Object.Instantiate(prefab, parent.transform, false);
 	}
 
 	static void Attach(GameObject parent, GameObject go)

@@ -187,7 +187,7 @@ public class TutorialManager : SingleTon<TutorialManager>
         C2S_ENTER_STAGE req = new C2S_ENTER_STAGE();
         req.StageKeyString = gameManager.MapStage.Key;
         req.Difficulty = 1;
-        req.SelectedSquadNoList.Add((int)SingleTon<DataManager>.Instance.GetMySquadInfo().SquadIndex);
+        req.SelectedSquadNoList.Add(SingleTon<DataManager>.Instance.GetMySquadInfo().SquadIndex);
         gameManager.BattleSquadIndex = req.SelectedSquadNoList;
 
         SingleTon<Network>.Instance.SendBattle(C2S.C2S_ENTER_STAGE, req);

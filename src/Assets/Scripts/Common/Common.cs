@@ -203,7 +203,7 @@ public static class Common
         if (sprName != null)
         {
             DataManager dm = SingleTon<DataManager>.Instance;
-            data = (object)dm.GetTableItemEquipBySpr(sprName) ?? (object)dm.GetTableItemConsumableBySpr(sprName) ?? (object)dm.GetTablePCBySpr(sprName);
+            data = dm.GetTableItemEquipBySpr(sprName) ?? (object)dm.GetTableItemConsumableBySpr(sprName) ?? dm.GetTablePCBySpr(sprName);
         }
         if (target == null || data == null)
             return;
