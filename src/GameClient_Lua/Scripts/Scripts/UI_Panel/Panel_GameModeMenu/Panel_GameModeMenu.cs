@@ -71,15 +71,15 @@ public class Panel_GameModeMenu : Panel_Base, EventSystem.Listener {
 			GameObject gameObject = goNotice[i];
 			gameObject.SetActive(false);
 		}
-		if (SingleTon<DataManager>.Instance.AlramNotice[0])
+		if (SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_DAILYTRAINING])
 		{
 			this._goNotice[(int)NOTICETYPE.NOTICETYPE_DALIY].SetActive(true);
 		}
-		if (SingleTon<DataManager>.Instance.AlramNotice[1])
+		if (SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_STORYDUNGEON])
 		{
 			this._goNotice[(int)NOTICETYPE.NOTICETYPE_SUBSTORY].SetActive(true);
 		}
-		if (SingleTon<DataManager>.Instance.AlramNotice[2])
+		if (SingleTon<DataManager>.Instance.AlramNotice[(int)GlobalDefines.REDDOT.REDDOT_EVENTDUNGEON])
 		{
 			this._goNotice[(int)NOTICETYPE.NOTICETYPE_EVENT].SetActive(true);
 		}
