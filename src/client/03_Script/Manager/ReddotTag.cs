@@ -1,4 +1,4 @@
 public static class ReddotTag
 {
-    public const int INDEX_SQUAD = 2;
+    public const int INDEX_SQUAD = (int)GlobalDefines.REDDOT.REDDOT_NEW_PC_COLLECTION;
 }
