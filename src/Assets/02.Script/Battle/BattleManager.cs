@@ -1587,8 +1587,8 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
 
     public void DamageCalcAttackHit(EventSystem.Msg.AttackHited msgAttackHit)
     {
-        eCreatureSpecialPositionType wrod = (eCreatureSpecialPositionType)UnityEngine.Random.Range((byte)eCreatureSpecialPositionType._hit_1, (byte)eCreatureSpecialPositionType._hit_3+1);
-        if (!msgAttackHit.pTarget.DoDamage(0, wrod))
+        eCreatureSpecialPositionType hitPosition = (eCreatureSpecialPositionType)UnityEngine.Random.Range((byte)eCreatureSpecialPositionType._hit_1, (byte)eCreatureSpecialPositionType._hit_3+1);
+        if (!msgAttackHit.pTarget.DoDamage(0, hitPosition))
         {
             msgAttackHit.miss = true;
         }
@@ -1596,12 +1596,12 @@ public class BattleManager : MonoSingleton<BattleManager>, EventSystem.Listener
         {
             if(msgAttackHit.hitPos != eCreatureSpecialPositionType._None)
             {
-                wrod = msgAttackHit.hitPos;
+                hitPosition = msgAttackHit.hitPos;
 
             }
             PlayHitEffect_SkillAttack(msgAttackHit.pAttacker,
                 msgAttackHit.pTarget,
-                wrod,
+                hitPosition,
                 msgAttackHit.hitEffectName,
                 msgAttackHit.hitScale, msgAttackHit.hitEffettTime);
         }

@@ -118,10 +118,10 @@ public class Scene_Lobby : SceneBase {
 		_lobbyActor.SetLobbyActorUI(textLoon.GoTalkWrapper);
 
 		Actor master = go.GetComponent<Actor> ();
-		GameObject might = master.GetSpecialTouch ();
+		GameObject specialTouch = master.GetSpecialTouch ();
 
-		if(might != null){
-			LobbyActorSpecialTouch lat = might.AddComponent<LobbyActorSpecialTouch>();
+		if(specialTouch != null){
+			LobbyActorSpecialTouch lat = specialTouch.AddComponent<LobbyActorSpecialTouch>();
 			lat.SetLobbyActorUI(textLoon.GoTalkWrapper);
 			lat.SetParentActor(_lobbyActor);
 			_lobbyActor.SetChildActor(lat);
@@ -159,10 +159,10 @@ public class Scene_Lobby : SceneBase {
 			_lobbyActor.SetLobbyActorUI(textLoon.GoTalkWrapper);
 
 			Actor master = go.GetComponent<Actor> ();
-			GameObject might = master.GetSpecialTouch ();
+			GameObject specialTouch = master.GetSpecialTouch ();
 			
-			if(might != null){
-				LobbyActorSpecialTouch lat = might.AddComponent<LobbyActorSpecialTouch>();
+			if(specialTouch != null){
+				LobbyActorSpecialTouch lat = specialTouch.AddComponent<LobbyActorSpecialTouch>();
 				lat.SetLobbyActorUI(textLoon.GoTalkWrapper);
 				lat.SetParentActor(_lobbyActor);
 				_lobbyActor.SetChildActor(lat);

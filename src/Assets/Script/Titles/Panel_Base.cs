@@ -467,28 +467,28 @@ public class Panel_Base : MonoBehaviour
         string value = string.Empty;
         if (rResult != RESEARCH_RESULT.__MAX__)
         {
-            LO_ClientNetwork.ResearchInfo _researchRelic = SingleTon<DataManager>.Instance.GetResourceSearchInfo(rResult);
+            LO_ClientNetwork.ResearchInfo researchInfo = SingleTon<DataManager>.Instance.GetResourceSearchInfo(rResult);
 
-            if (_researchRelic != null)
+            if (researchInfo != null)
             {
-                Table_Research _table = SingleTon<DataManager>.Instance.GetTableResearch(_researchRelic.ResearchKeyString);
+                Table_Research _table = SingleTon<DataManager>.Instance.GetTableResearch(researchInfo.ResearchKeyString);
                 value += Localization.Format("504",
                     _table.Research_Name,
-                    float.Parse(_researchRelic.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100.0f) + "%";
+                    float.Parse(researchInfo.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100.0f) + "%";
             }
         }
 
         if (rResult2 != RESEARCH_RESULT.__MAX__)
         {
-            LO_ClientNetwork.ResearchInfo _researchRelic2 = SingleTon<DataManager>.Instance.GetResourceSearchInfo(rResult2);
+            LO_ClientNetwork.ResearchInfo researchInfo2 = SingleTon<DataManager>.Instance.GetResourceSearchInfo(rResult2);
 
-            if (_researchRelic2 != null)
+            if (researchInfo2 != null)
             {
-                Table_Research _table = SingleTon<DataManager>.Instance.GetTableResearch(_researchRelic2.ResearchKeyString);
+                Table_Research _table = SingleTon<DataManager>.Instance.GetTableResearch(researchInfo2.ResearchKeyString);
                 value += "\n";
                 value += Localization.Format("504",
                     _table.Research_Name,
-                    float.Parse(_researchRelic2.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100.0f) + "%";
+                    float.Parse(researchInfo2.EffectValue, System.Globalization.CultureInfo.InvariantCulture) * 100.0f) + "%";
             }
         }
 

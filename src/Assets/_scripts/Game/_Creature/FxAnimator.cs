@@ -51,10 +51,10 @@ public class FxAnimator : MonoBehaviour
 
             if(!findEvent)
             {
-                var animPvnet = new AnimationEvent();
-                animPvnet.functionName = "EventEnd";
-                animPvnet.time = _animClip.length;
-                _animClip.AddEvent(animPvnet);
+                var animEvent = new AnimationEvent();
+                animEvent.functionName = "EventEnd";
+                animEvent.time = _animClip.length;
+                _animClip.AddEvent(animEvent);
             }
         }
 
@@ -78,10 +78,10 @@ public class FxAnimator : MonoBehaviour
 
                 var minHit = Mathf.Min(eventHitTime, eventHitFxParamTime, eventHitFxParamStringTime);
 
-                var animPvnet = new AnimationEvent();
-                animPvnet.functionName = "EventEvadeCheck";
-                animPvnet.time = Mathf.Max(0, minHit -1 );
-                _animClip.AddEvent(animPvnet);
+                var animEvent = new AnimationEvent();
+                animEvent.functionName = "EventEvadeCheck";
+                animEvent.time = Mathf.Max(0, minHit -1 );
+                _animClip.AddEvent(animEvent);
             }
         }
 

@@ -1388,7 +1388,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		int givePoint = reinforceTable.GiveReinforceValue;
 
 		double atkPoint = givePoint * propTable.ATKPercentage;
-		double cevaPoint = givePoint * propTable.DEFPercentage;
+		double defPoint = givePoint * propTable.DEFPercentage;
 		double hpPoint = givePoint * propTable.HPPercentage;
 
 		double evadePoint = givePoint * propTable.EVADEPercentage;
@@ -1396,7 +1396,7 @@ public class Panel_Workbench : Panel_Base, EventSystem.Listener
 		double criticalPoint = givePoint * propTable.CRIPercentage;
 
 		_listEnchantPoint[(int)ACTOR_ATTR_TYPE.ATK] += (add == true) ? atkPoint : -atkPoint;
-		_listEnchantPoint[(int)ACTOR_ATTR_TYPE.DEF] += (add == true) ? cevaPoint : - cevaPoint;
+		_listEnchantPoint[(int)ACTOR_ATTR_TYPE.DEF] += (add == true) ? defPoint : - defPoint;
 		_listEnchantPoint[(int)ACTOR_ATTR_TYPE.HP] += (add == true) ? hpPoint : -hpPoint;
 		_listEnchantPoint[(int)ACTOR_ATTR_TYPE.EVADE] += (add == true) ? evadePoint : -evadePoint;
 		_listEnchantPoint[(int)ACTOR_ATTR_TYPE.APPLY] += (add == true) ? hitPoint : -hitPoint;
