@@ -115,7 +115,7 @@ public class ModesTests
 		game.WaitFor(Label("_lblStageName", "Night Raid"));
 	});
 
-	const string Broken = "Panel_Chapter(Clone)/_goChapters[1]/Exploration/UIExplorationInfo(Clone)";
+	const string BrokenRoad = "Panel_Chapter(Clone)/_goChapters[1]/Exploration/UIExplorationInfo(Clone)";
 
 	static void ToExploration(HostProcess game)
 	{
@@ -136,7 +136,7 @@ public class ModesTests
 	{
 		ToExploration(game);
 		int metal = HostProcess.Number(game.WaitFor(Label("_lblExplorationTime", "00:30:00")), "_lblMetal");
-		game.Send(Broken, "OnBtnExpeditionEnter");
+		game.Send(BrokenRoad, "OnBtnExpeditionEnter");
 		string choice = game.WaitFor(Label("_lblStageName", "Broken Road"));
 		Assert.Contains(Label("_lblAddResource", "20%"), choice);
 		Assert.Contains(Label("_lblGetMetal", "240"), choice);
@@ -146,7 +146,7 @@ public class ModesTests
 		game.WaitFor(Label("_lblExpSquadIndex", "01"));
 		Assert.DoesNotContain("Panel_ResourceResearch(Clone)", game.Tree());
 		game.WaitFor("_goComplete", 15);
-		game.Send(Broken, "OnBtnExpeditionFinish");
+		game.Send(BrokenRoad, "OnBtnExpeditionFinish");
 		string result = game.WaitFor("Panel_ExplorationResult(Clone)");
 		Assert.Contains(Label("_lblNutrient", "180"), result);
 		Assert.Contains(Label("_lblRewardAmount[0]", "x 2"), result);
@@ -182,7 +182,7 @@ public class ModesTests
 		game.WaitFor(Label("labelMessage", HostProcess.Message("110", "The Watchtower")));
 		Assert.DoesNotContain("Panel_ResourceResearch(Clone)", game.Tree());
 		game.Send("Panel_MessageBox(Clone)", "Click_OK");
-		game.Send(Broken, "OnBtnExpeditionEnter");
+		game.Send(BrokenRoad, "OnBtnExpeditionEnter");
 		game.WaitFor("Panel_ResourceResearch(Clone)");
 		game.Send("Panel_ResourceResearch(Clone)", "OnBtnExpeditionEnter");
 		game.WaitFor(Label("labelMessage", HostProcess.Message("119")));

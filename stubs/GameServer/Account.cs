@@ -9,12 +9,12 @@ namespace GameServer;
 
 public sealed class Account
 {
-    public readonly JObject S;
+    public readonly JObject State;
     ulong nextId = 100000;
 
     public Account(string seedPath)
     {
-        S = JObject.Parse(File.ReadAllText(seedPath));
+        State = JObject.Parse(File.ReadAllText(seedPath));
     }
 
     public static ulong Now => (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -27,10 +27,10 @@ public sealed class Account
     // A row of one, by its Key.
     public static JObject Row(string table, string key) => Tables[table]?.OfType<JObject>().FirstOrDefault(r => (string)r["Key"] == key);
 
-    public JObject User => (JObject)S["User"];
-    public ulong WorkSeconds => (ulong?)S["WorkSeconds"] ?? 60;
+    public JObject User => (JObject)State["User"];
+    public ulong WorkSeconds => (ulong?)State["WorkSeconds"] ?? 60;
 
-    public JArray List(string name) => S[name] as JArray ?? (JArray)(S[name] = new JArray());
+    public JArray List(string name) => State[name] as JArray ?? (JArray)(State[name] = new JArray());
 
     public IEnumerable<JObject> Objects(string name) => List(name).OfType<JObject>();
 
@@ -42,11 +42,11 @@ public sealed class Account
 
     public ulong NewId() => nextId++;
 
-    public uint Currency(string name) => (uint?)S["Currency"][name] ?? 0;
+    public uint Currency(string name) => (uint?)State["Currency"][name] ?? 0;
 
-    public void AddCurrency(string name, long amount) => S["Currency"][name] = (uint)Math.Max(0, Currency(name) + amount);
+    public void AddCurrency(string name, long amount) => State["Currency"][name] = (uint)Math.Max(0, Currency(name) + amount);
 
-    public int ItemType(string key) => (int?)S["ItemTypes"]?[key] ?? 4;
+    public int ItemType(string key) => (int?)State["ItemTypes"]?[key] ?? 4;
 
     // Takes `count` from a stack; the client's UpdateItemInfo: 1 stack count changed, 0 removed.
     public JObject Use(JObject item, int count)

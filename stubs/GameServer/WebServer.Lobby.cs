@@ -20,7 +20,7 @@ public sealed partial class WebServer
 
     JObject Squad(int index) => a.Find("Squads", "SquadIndex", (ulong)index);
 
-    JObject Gift(string key) => a.S["Rewards"]?[key] as JObject ?? new JObject();
+    JObject Gift(string key) => a.State["Rewards"]?[key] as JObject ?? new JObject();
 
     JObject Timed(JObject job)
     {
@@ -352,7 +352,7 @@ public sealed partial class WebServer
         {
             string key = T(r, "PCMakingRobotKeyString");
             var row = Account.Row("Table_RobotMaking", key);
-            return row == null ? Err(Fail) : StartMaking("PCMaking", r, a.S["Robots"]?[key],
+            return row == null ? Err(Fail) : StartMaking("PCMaking", r, a.State["Robots"]?[key],
                 () => Charge((long)row["MetalCost"], (long)row["NutrientCost"], (long)row["PowerCost"], Needs(row).Append(("Consumable_RobotMaking", 1)).ToArray()));
         },
         ["/pcmaking_result"] = r => FinishMaking("PCMaking", r, false),
@@ -644,7 +644,7 @@ public sealed partial class WebServer
         ["/collection_reward"] = r =>
         {
             string troop = T(r, "TroopKeyString");
-            var squadIndex = a.S["TroopSquadIndex"]?[troop];
+            var squadIndex = a.State["TroopSquadIndex"]?[troop];
             if (squadIndex == null || a.List("CollectionRewardSq").Any(s => (int)s == (int)squadIndex))
                 return Err(Fail);
             a.List("CollectionRewardSq").Add(squadIndex);
@@ -691,9 +691,9 @@ public sealed partial class WebServer
             string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
             var reward = new Reward(a);
             var list = new JArray();
-            if ((string)a.S["AttendanceDate"] != today)
+            if ((string)a.State["AttendanceDate"] != today)
             {
-                a.S["AttendanceDate"] = today;
+                a.State["AttendanceDate"] = today;
                 foreach (var entry in a.Objects("Attendance"))
                 {
                     entry["RewardDayCount"] = (int)entry["RewardDayCount"] + 1;
@@ -710,7 +710,7 @@ public sealed partial class WebServer
         },
         ["/use_coupon"] = r =>
         {
-            var gift = a.S["Rewards"]?["Coupon_" + T(r, "CouponNo")] as JObject;
+            var gift = a.State["Rewards"]?["Coupon_" + T(r, "CouponNo")] as JObject;
             if (gift == null)
                 return Err(Fail);
             gift.Parent.Remove();

@@ -134,7 +134,7 @@ public sealed partial class WebServer
             WaitingPeopleCount = 0,
         }),
         ["/check_waiting"] = r => Ok(new { WaitingIndex = 0, WaitingPeopleCount = 0 }),
-        ["/version"] = r => I(r, "PacketVersion") == ((int?)a.S["PacketVersion"] ?? 366) ? Ok() : Err(AppVersionError),
+        ["/version"] = r => I(r, "PacketVersion") == ((int?)a.State["PacketVersion"] ?? 366) ? Ok() : Err(AppVersionError),
         ["/login"] = r => Ok(new
         {
             BlockEndTime = 0,
@@ -144,7 +144,7 @@ public sealed partial class WebServer
             IsMasterPCGiveToFavorPoint = 0,
             Result = a.User,
             ServerTime = Account.Now,
-            TutorialSqIndex = (ulong)a.S["TutorialSqIndex"],
+            TutorialSqIndex = (ulong)a.State["TutorialSqIndex"],
         }),
         ["/change_nickname"] = r =>
         {
@@ -163,7 +163,7 @@ public sealed partial class WebServer
         ["/pclist"] = r => Ok(new
         {
             FavorPCList = First(r) ? a.List("FavorPCList") : new JArray(),
-            MaxHavePCSlot = (uint)a.S["MaxHavePCSlot"],
+            MaxHavePCSlot = (uint)a.State["MaxHavePCSlot"],
             Result = Account.Page(a.List("PCs"), By("PCId"), First(r), U(r, "LastRecvPCID"), I(r, "Offset")),
         }),
         ["/currencyinfo"] = r => Ok(new
@@ -213,14 +213,14 @@ public sealed partial class WebServer
         },
         ["/collection_reward_sqlist"] = r => Ok(new { SqIdxList = a.List("CollectionRewardSq") }),
         ["/research_list"] = r => Ok(new { ResearchList = a.Finished("Research", 0, 1) }),
-        ["/shop_data"] = r => Ok(new { ShopData = ShopData(), Version = (ulong)a.S["ShopVersion"] }),
-        ["/shop_check_ver"] = r => Ok(new { NewVersion = (ulong)a.S["ShopVersion"], ShopData = ShopData() }),
+        ["/shop_data"] = r => Ok(new { ShopData = ShopData(), Version = (ulong)a.State["ShopVersion"] }),
+        ["/shop_check_ver"] = r => Ok(new { NewVersion = (ulong)a.State["ShopVersion"], ShopData = ShopData() }),
         ["/mailinfo"] = r => Ok(new { NormalMailCount = a.List("NormalMail").Count, SystemMailCount = a.List("SystemMail").Count }),
         ["/shop_buy_info"] = r => Ok(new { ShopAddInfoList = a.List("ShopBuyInfo") }),
         ["/server_time"] = r => Ok(new { Weekday = DateTime.Now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)DateTime.Now.DayOfWeek }),
         ["/tutorial_update_sqidx"] = r =>
         {
-            a.S["TutorialSqIndex"] = U(r, "TutorialSqIndex");
+            a.State["TutorialSqIndex"] = U(r, "TutorialSqIndex");
             return Ok();
         },
     };
