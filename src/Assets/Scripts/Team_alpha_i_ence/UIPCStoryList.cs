@@ -33,10 +33,10 @@ public class UIPCStoryList : MonoBehaviour {
 	void Start(){
 		PCStoryList = SingleTon<DataManager>.Instance.GetTablePcStoryList(StoryNo);
 		_tablePCStory = SingleTon<DataManager>.Instance.GetTablePcStory(StoryNo);
-		var pc = SingleTon<DataManager>.Instance.GetTablePC(PCStory.DialogPCKeyString);
-		STEP = _tablePCStory.StoryFileNo;
 		if(PCStory != null)
 		{
+			var pc = SingleTon<DataManager>.Instance.GetTablePC(PCStory.DialogPCKeyString);
+			STEP = _tablePCStory.StoryFileNo;
 			if(_lblStep != null){
 				_lblStep.text = "No. " + _tablePCStory.StoryFileNo;
 			}
