@@ -9,7 +9,8 @@ public class MenusTests
 	static string Label(string name, string text) => name + " [UILabel] \"" + text + "\"";
 
 	// Title to lobby; the day's attendance (the monthly one, then the event one) and the notices come up on the way in.
-	// attendance gets the two attendance screens.
+	// attendance gets the two attendance screens, the first after its attendance tab is pressed (the month and the day's result
+	// shown again).
 	static HostProcess ToLobby(string prefs = null, Action<string> attendance = null, string seed = "seed.json")
 	{
 		var game = new HostProcess("Scene_Title", seed, prefs);
@@ -18,6 +19,11 @@ public class MenusTests
 			game.ToLobby();
 			string first = game.WaitFor("Panel_AttendanceResult(Clone)");
 			game.Send("Panel_AttendanceResult(Clone)", "OnBack");
+			if (attendance != null)
+			{
+				first += game.Send("Panel_Attendance(Clone)", "OnBtnAtt");
+				game.Send("Panel_AttendanceResult(Clone)", "OnBack");
+			}
 			game.Send("Panel_Attendance(Clone)", "OnBack");
 			string second = game.WaitFor(Label("_lblAmount", "X 100"));
 			game.Send("Panel_AttendanceResult(Clone)", "OnBack");

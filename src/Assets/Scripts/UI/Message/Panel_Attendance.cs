@@ -116,7 +116,6 @@ public class Panel_Attendance : Panel_Base
             _goEventTab[l - 1].SetActive(true);
         }
 
-        _result = null;
         EventManager.StartListening(this, 90u, PacketHandlerAttendanceList);
     }
 
@@ -188,6 +187,7 @@ public class Panel_Attendance : Panel_Base
         ShowWaitMessage(false);
         if (w2C_ATTENDANCE_LIST.result.ErrorCode == 0L)
         {
+            _result = null;
             List<Table_LoginReward> tableLoginReward = SingleTon<DataManager>.Instance.GetTableLoginReward(w2C_ATTENDANCE_LIST.result.RewardYear, w2C_ATTENDANCE_LIST.result.RewardMonth);
             SetAttendace(tableLoginReward, w2C_ATTENDANCE_LIST.result);
             List<Table_EventLoginReward> tableEventLoginReward = SingleTon<DataManager>.Instance.GetTableEventLoginReward(w2C_ATTENDANCE_LIST.result.AttendanceType);
