@@ -22,8 +22,8 @@ public sealed class HostProcess : IDisposable
 	readonly StringBuilder output = new StringBuilder();
 	readonly string folder = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N"));
 
-	// prefs: a PlayerPrefs file kept between runs (else one of this run's own).
-	public HostProcess(string scene, string seed = null, string prefs = null)
+	// prefs: a PlayerPrefs file kept between runs (else one of this run's own); gateServerIp: the client's GATESERVER_IP setting.
+	public HostProcess(string scene, string seed = null, string prefs = null, string gateServerIp = null)
 	{
 		string dir = AppContext.BaseDirectory;
 		lock (dataLock)
@@ -40,6 +40,7 @@ public sealed class HostProcess : IDisposable
 		};
 		info.Environment["GATESERVER_PORT"] = FreePort().ToString();
 		info.Environment["PLAYERPREFS_FILE"] = prefs ?? Path.Combine(folder, "playerprefs.json");
+		if (gateServerIp != null) info.Environment["GATESERVER_IP"] = gateServerIp;
 		info.Environment["UNITY_PERSISTENT_DATA"] = folder;
 		if (seed != null) info.Environment["GAMESERVER_SEED"] = Path.Combine(dir, seed);
 		process = Process.Start(info);

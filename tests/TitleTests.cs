@@ -179,4 +179,18 @@ public class TitleTests
 			File.Delete(seed);
 		}
 	}
+
+	// No server where the setting points (the stand-in listens on IPv4 only): the failed request ends the wait with the client's
+	// error message, and no reply is taken for success.
+	[Fact]
+	public void AnUnreachableServerEndsTheWaitWithTheClientsErrorMessage()
+	{
+		using (var game = new HostProcess("Scene_Title", "seed.json", gateServerIp: "http://[::1]"))
+		{
+			game.SignIn();
+			string failed = game.WaitFor(HostProcess.Message("39", 0), 30);
+			Assert.DoesNotContain("Panel_Wait(Clone)", failed);
+			Assert.DoesNotContain("Scene_Loading", game.Output);
+		}
+	}
 }

@@ -65,6 +65,7 @@ namespace LO_ClientNetwork
                 }
                 catch (Exception e)
                 {
+                    OnRequestFail(_webRequestState, e);
                 }
             }
             else
@@ -90,6 +91,7 @@ namespace LO_ClientNetwork
             }
             catch (Exception e)
             {
+                OnRequestFail(webRequestState, e);
             }
             GetResponseAsync();
         }
@@ -105,6 +107,7 @@ namespace LO_ClientNetwork
             }
             catch (Exception e)
             {
+                OnRequestFail(_webRequestState, e);
             }
         }
 
@@ -128,6 +131,7 @@ namespace LO_ClientNetwork
             }
             catch (Exception e)
             {
+                OnRequestFail(webRequestState, e);
             }
         }
 
@@ -159,6 +163,25 @@ namespace LO_ClientNetwork
             }
             catch (Exception e)
             {
+                OnRequestFail(webRequestState, e);
+            }
+        }
+
+        private void OnRequestFail(WebRequestState webRequestState, Exception e)
+        {
+            HttpWebResponse errorResponse = e is WebException ? ((WebException)e).Response as HttpWebResponse : null;
+            if (errorResponse != null)
+            {
+                errorResponse.Close();
+            }
+            if (webRequestState.webResponse != null)
+            {
+                webRequestState.webResponse.Close();
+            }
+            if (_eventCallback != null)
+            {
+                _eventCallback(new ResultArgs(errorResponse != null ? (WebStatusCode)errorResponse.StatusCode : WebStatusCode.NO_RESPONSE, e.Message));
+                _eventCallback = null;
             }
         }
 

@@ -60,6 +60,12 @@ namespace LO_ClientNetwork
                 }
 
                 WebResponseState packet = received.Value;
+                if (packet.statusCode != WebStatusCode.OK)
+                {
+                    SceneBase.Instance.ShowWaitMessage(false);
+                    SceneBase.Instance.ShowMessage(string.Format(Localization.Get("39"), (int)packet.statusCode), string.Empty, GlobalDefines.MessageType.OK);
+                    continue;
+                }
                 int errcode = 0;
                 packet.Read(packet.response, ref errcode);
 

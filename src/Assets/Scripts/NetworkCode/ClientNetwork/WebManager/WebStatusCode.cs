@@ -2,6 +2,7 @@ namespace LO_ClientNetwork
 {
     public enum WebStatusCode
     {
+        NO_RESPONSE = 0,
         OK = 200,
     }
 
