@@ -127,9 +127,10 @@ public class AndroidsTests
 		}
 	}
 
-	// Equipment slots open with the android's level: at 20 its first chip slot takes the chip off and back on.
+	// Equipment slots open with the android's level: at 20 its first chip slot takes the chip off and back on, and its first
+	// core slot links another android (the warehouse closes, the slot shows the link value).
 	[Fact]
-	public void DetailsTakeAChipOffAndPutItBackOn()
+	public void DetailsTakeAChipOffAndPutItBackOnAndLinkACore()
 	{
 		string seed = HostProcess.Seed(a => a["PCs"][0]["Level"] = 20);
 		try
@@ -152,6 +153,13 @@ public class AndroidsTests
 				Assert.DoesNotContain("Panel_ItemInventory(Clone)", game.Tree());
 				game.Send(slot, "OnbtnEquipSelect");
 				Assert.Contains("_goUsed", game.WaitFor("_lblName [UILabel] \"Attack Chip T1\""));
+
+				game.Send("Panel_CharacterDetails(Clone)", "OnBtnCoreLink", "0");
+				game.WaitFor("Panel_PcWarehouse(Clone)");
+				game.Filters("Panel_PcWarehouse(Clone)");
+				game.Send("Panel_PcWarehouse(Clone)/_reUseGrid/UIPcWarehouse(Clone)", "OnSelectPC");
+				game.Send("Panel_MessageBox(Clone)", "Click_Yes");
+				Assert.DoesNotContain("Panel_PcWarehouse(Clone)", game.WaitFor("_lblCoreValue [UILabel] \"" + HostProcess.Message("790", "").TrimEnd('%')));
 				Assert.DoesNotContain("Exception", game.Output);
 			}
 		}

@@ -411,10 +411,9 @@ public class Panel_CharacterDetails : Panel_Base
             {
                 LO_ClientNetwork.PCEquipSlotInfo itemInfo = _SelectPCInfo.PCEquipSlotList[i];
 
-                Table_ItemEquip item = SingleTon<DataManager>.Instance.GetTableItemEquip(itemInfo.EquippedItemInfo.ItemKeyString);
-
                 if (itemInfo.EquippedItemInfo.ItemType != (byte)ITEM_TYPE.PCITEM)
                 {
+                    Table_ItemEquip item = SingleTon<DataManager>.Instance.GetTableItemEquip(itemInfo.EquippedItemInfo.ItemKeyString);
                     _listEquip[itemInfo.SlotNo].SetLock(false, item.ImgName);
                 }
                 else
