@@ -56,7 +56,8 @@ public class SquadsTests
 	}
 
 	// Johanna made leader (yes to message 345: her info shows the leader mark), then Gripon taken out of slot 5 (its add
-	// mark shows, one more place); after reopening both hold: Johanna, not Constantia (the seed's), is the leader.
+	// mark shows, one more place); after reopening both hold: Johanna, not Constantia (the seed's), is the leader. Her
+	// menu's "move" then gives way to the move marks.
 	[Fact]
 	public void ALeaderSetAndAnAndroidTakenOutHoldAfterReopening()
 	{
@@ -82,6 +83,9 @@ public class SquadsTests
 			game.Touch();
 			game.Click("Model_Johanna");
 			game.WaitFor("_goLeader");
+			game.Send("UISquadInfoCreatureSelect(Clone)", "OnBtnMoveSquadPos");
+			game.Wait(1);
+			Assert.DoesNotContain("UISquadInfoCreatureSelect(Clone)", game.Tree());
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}

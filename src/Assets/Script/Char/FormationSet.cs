@@ -645,7 +645,10 @@ public class FormationSet : MonoSingleton<FormationSet>
 
         foreach (FormationCharacterPick pick in _listFormationChr)
         {
-            pick.enabled = false;
+            if (pick != null)
+            {
+                pick.enabled = false;
+            }
         }
 
         foreach (FormationAddCharacter addChr in _listAddCharacter)
