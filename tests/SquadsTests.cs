@@ -23,7 +23,8 @@ public class SquadsTests
 		ToEditor(game, free);
 	}
 
-	// The lobby's squad button, then the first empty slot's mark; only the androids of that grade, class and role are listed.
+	// The lobby's squad button, then the first empty slot's mark; only the androids of that grade, class and role are listed,
+	// none of them marked as out exploring.
 	static void PickForSlot0(HostProcess game, int grade, int type, int role)
 	{
 		ItemsPlayer.ToLobby(game);
@@ -33,7 +34,8 @@ public class SquadsTests
 		game.Send($"Panel_AndroidInventory(Clone)/_toggleGrade[{grade}]", "OnClick");
 		game.Send($"Panel_AndroidInventory(Clone)/_toggleType[{type}]", "OnClick");
 		game.Send($"Panel_AndroidInventory(Clone)/_toggleRole[{role}]", "OnClick");
-		game.WaitFor("UIInvenSquad(Clone) [UIInvenSquad]");
+		string list = game.WaitFor("UIInvenSquad(Clone) [UIInvenSquad]");
+		Assert.DoesNotContain("_goExpo", Regex.Match(list, @"UIInvenSquad\(Clone\)[\s\S]*?_21SquadHave").Value);
 		game.Send("Panel_AndroidInventory(Clone)/_reUseGrid/UIInvenSquad(Clone)", "OnSelectPC");
 	}
 

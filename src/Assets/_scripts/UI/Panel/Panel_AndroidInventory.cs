@@ -518,10 +518,7 @@ public class UIInvenSquad : UIReuseScrollViewCell
 
 		if(_goExpo != null)
 		{
-			if(SingleTon<DataManager>.Instance.IsExploration(pcInfo.PCId) == true)
-			{
-				_goExpo.SetActive(true);
-			}
+			_goExpo.SetActive(SingleTon<DataManager>.Instance.IsExploration(pcInfo.PCId));
 		}
 		if( _pcInfo.IsLock == 1 )
 		{
