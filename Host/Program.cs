@@ -21,9 +21,8 @@ static class Program
         }
 
         // The stand-in game server, on this machine unless the client's setting names another.
-        string ip = Environment.GetEnvironmentVariable("GATESERVER_IP");
         GameServer.WebServer server = null;
-        if (ip == null || new Uri(ip).IsLoopback)
+        if (new Uri(LO_ClientNetwork.WebConfig.GATESERVER_IP).IsLoopback)
         {
             string prefix = $"http://127.0.0.1:{Environment.GetEnvironmentVariable("GATESERVER_PORT") ?? "5580"}/";
             server = GameServer.WebServer.Start(prefix, Environment.GetEnvironmentVariable("GAMESERVER_SEED"));

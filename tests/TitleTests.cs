@@ -6,10 +6,11 @@ using Xunit;
 public class TitleTests
 {
 	// Settings -> Logout returns to the title, and the player signs in to the lobby again (the new DataManager reads the tables).
+	// The server's setting is given as a plain address.
 	[Fact]
 	public void TitleRunsToTheLobbyWithTheAccountsNameAndResourcesAndAgainAfterLogout()
 	{
-		using (var game = new HostProcess("Scene_Title", "seed.json"))
+		using (var game = new HostProcess("Scene_Title", "seed.json", gateServerIp: "127.0.0.1"))
 		{
 			for (int signIn = 0; signIn < 2; signIn++)
 			{

@@ -11,7 +11,8 @@ namespace LO_ClientNetwork
         public static readonly int MAX_RESPONSE_TIMEOUT = 20 * _1SEC;
         public static readonly int MAX_RETRY_COUNT = 3;
 
-        public static readonly string GATESERVER_IP = System.Environment.GetEnvironmentVariable("GATESERVER_IP") ?? "http://127.0.0.1";
+        static readonly string _gateServerSetting = System.Environment.GetEnvironmentVariable("GATESERVER_IP") ?? "http://127.0.0.1";
+        public static readonly string GATESERVER_IP = _gateServerSetting.Contains("://") ? _gateServerSetting : "http://" + _gateServerSetting;
 
         public static readonly int GATESERVERLIST_PORT = int.Parse(System.Environment.GetEnvironmentVariable("GATESERVER_PORT") ?? "5580");
 
