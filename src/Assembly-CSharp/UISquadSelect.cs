@@ -198,6 +198,7 @@ public class UISquadSelect : MonoBehaviour
             this._goExplo.SetActive(true);
         }
         this._goNeedRecovery.SetActive(false);
+        this._goRecoveryIng.SetActive(false);
         this._IsRecoveryIng = SingleTon<DataManager>.Instance.IsRecoveryIng(this._squadInfo);
         if (this._IsRecoveryIng)
         {
@@ -262,6 +263,7 @@ public class UISquadSelect : MonoBehaviour
             this._goExplo.SetActive(true);
         }
         this._goNeedRecovery.SetActive(false);
+        this._goRecoveryIng.SetActive(false);
         this._IsRecoveryIng = SingleTon<DataManager>.Instance.IsRecoveryIng(this._squadInfo);
         if (this._IsRecoveryIng)
         {
