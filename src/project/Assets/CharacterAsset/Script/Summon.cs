@@ -199,8 +199,9 @@ public class Summon : Creature
          _eSummonGroup = (GlobalDefines.SUMMON_GROUP)_enterInfo.TeamId;
 
         yield return StartCoroutine(SingleTon<ResourceManager>.Instance.InstantiateGameObjectAsync("character", _table_Summon.SummonModelID, transform, reset_Scale));
+        _model = transform.GetChild(transform.childCount - 1).gameObject;
 
-        _animator = GetComponentInChildren<CreatureAnimator>();
+        _animator = _model.GetComponentInChildren<CreatureAnimator>();
         _animator.SetCreature(this);
 
 
