@@ -114,6 +114,7 @@ public class Panel_MissionComplete : Panel_Base
             if (string.IsNullOrEmpty(rewardPc.PCKeyString))
             {
                 ShowMessage("미션 클리어 PCKeyString 이 NullOrEmpty", GlobalDefines.MessageType.OK);
+                continue;
             }
 
             Table_PC tablePC = SingleTon<DataManager>.Instance.GetTablePC(rewardPc.PCKeyString);
