@@ -24,7 +24,7 @@ static class Program
         GameServer.WebServer server = null;
         if (new Uri(LO_ClientNetwork.WebConfig.GATESERVER_IP).IsLoopback)
         {
-            string prefix = $"http://127.0.0.1:{Environment.GetEnvironmentVariable("GATESERVER_PORT") ?? "5580"}/";
+            string prefix = $"http://127.0.0.1:{LO_ClientNetwork.WebConfig.GATESERVER_PORT}/";
             server = GameServer.WebServer.Start(prefix, Environment.GetEnvironmentVariable("GAMESERVER_SEED"));
             Console.WriteLine($"[host] game server on {prefix}");
         }
