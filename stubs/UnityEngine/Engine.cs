@@ -1,9 +1,11 @@
 // Stand-in for Unity's player loop (UnityEngine is not here): the host-driven frame, messages by name, destruction, coroutines, Invoke, scene loads.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -24,6 +26,15 @@ namespace UnityStandIn
         internal static string sceneForNew = "";
 
         class Invocation { public MonoBehaviour owner; public string name; public double at; public float repeat; }
+
+        // Unity's main-thread context: what other threads post to it (a task continued on the main thread) runs at the start of the next frame.
+        sealed class MainThreadContext : SynchronizationContext
+        {
+            readonly ConcurrentQueue<(SendOrPostCallback d, object state)> posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
+            public override void Post(SendOrPostCallback d, object state) => posted.Enqueue((d, state));
+            internal void Run() { while (posted.TryDequeue(out var p)) p.d(p.state); }
+        }
+        static readonly MainThreadContext mainContext = new MainThreadContext();
 
         // The scene builder: called with the scene name after the old scene's objects are gone.
         public static Action<string> SceneBuilder = DefaultSceneBuilder;
@@ -128,6 +139,8 @@ namespace UnityStandIn
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
+            SynchronizationContext.SetSynchronizationContext(mainContext);
+            mainContext.Run();
             foreach (var mb in behaviours.ToArray())
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled) { mb.started = true; Message(mb, "Start"); }
             foreach (var mb in behaviours.ToArray())

@@ -46,7 +46,7 @@ public class GPGManager : SingleTon<GPGManager>
         GoogleSignIn.Configuration.UseGameSignIn = false;
         GoogleSignIn.Configuration.RequestAuthCode = true;
 
-        GoogleSignIn.DefaultInstance.SignIn().ContinueWith(OnAuthenticationFinished);
+        GoogleSignIn.DefaultInstance.SignIn().ContinueWith(OnAuthenticationFinished, TaskScheduler.FromCurrentSynchronizationContext());
         this.callback = callback;
     }
     /// <summary>
@@ -57,7 +57,7 @@ public class GPGManager : SingleTon<GPGManager>
         GoogleSignIn.Configuration = configuration;
         GoogleSignIn.Configuration.UseGameSignIn = false;
         GoogleSignIn.Configuration.RequestAuthCode = true;
-        GoogleSignIn.DefaultInstance.SignIn().ContinueWith(OnAuthenticationFinished);
+        GoogleSignIn.DefaultInstance.SignIn().ContinueWith(OnAuthenticationFinished, TaskScheduler.FromCurrentSynchronizationContext());
         this.callback = callback;
     }
     internal void OnAuthenticationFinished (Task<GoogleSignInUser> task)
